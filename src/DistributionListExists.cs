@@ -1,0 +1,16 @@
+namespace PolicyExecutor
+{
+    using GVCommon;
+    using System.Activities;
+
+    /// <summary>
+    /// Conditional placeholder. It adds no arguments to the base activity.
+    /// </summary>
+    public class DistributionListExists : ScriptActivity
+    {
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            base.CacheMetadata(metadata);
+        }
+    }
+}

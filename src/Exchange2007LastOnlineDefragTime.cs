@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.Cryptography;
+using System.Xml;
+using System.Windows;
+using System.Management.Automation;
+
+using DataProvider;
+using DataProvider.ScriptBLL;
+using log4net;
+using System.Security.Cryptography.X509Certificates;
+using DataProvider.Activity;
+
+using System.Activities;
+using System.ComponentModel;
+using System.Security.Principal;
+using System.Security.Policy;
+using System.Runtime.Remoting;
+
+using System.Resources;
+
+using System.Xml.XPath;
+using System.Windows.Markup;
+
+
+
+namespace PolicyExecutor
+{
+    /// <summary>
+    /// Workflow activity that reads when a database was last defragmented online.
+    /// </summary>
+    public sealed class Exchange2007LastOnlineDefragTime : ScriptActivity
+    {
+        // Define an activity input argument of type string
+        public InArgument<string> Database { get; set; }
+        public string Database_DisplayArg { get; set; }
+        public InArgument<Object> Database_Item { get; set; }
+        public string Database_ItemProp { get; set; }
+
+        /* Output parameters */
+        public OutArgument<String> OutPut_64 { get; set; }
+        /// <summary>
+        /// Typed as DateTime, so the script's value has to convert to a date; this activity exposes
+        /// no Results_x64 output.
+        /// </summary>
+        public OutArgument<DateTime> LastDefragDateTime { get; set; }
+        public OutArgument<string> ResultString { get; set; }
+
+        public Exchange2007LastOnlineDefragTime()
+        {
+            //Localization	
+            this.DisplayName = GVCommon.Activity_ResourceText.Exchange2007LastOnlineDefragTime_DisplayName;
+
+        }
+
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            //You must call CacheMetadata in your overriden method
+            base.CacheMetadata(metadata);
+
+            //Add validations here
+            ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.Exchange2007LastOnlineDefragTime_IP_Database_Label, Database_DisplayArg);
+        }
+
+        /// <summary>
+        /// Clears the earlier run parameters, passes the database name and binds the date and
+        /// status outputs.
+        /// </summary>
+        protected override void Execute(NativeActivityContext context)
+        {
+            List<ScriptArgument> args = new List<ScriptArgument>();
+
+            //Initialize the list
+            m_dicRunParameters.Clear();
+
+            //Mandatory arguments
+            args.Add(new ScriptArgument("Database", Database_ItemProp, typeof(string), Database.Get(context), Database.Direction.ToString(), true));
+            // The linked item is registered under the Database argument name.
+            AddLinkedOjbect("Database", Database_Item.Get(context));
+            
+            //Output parameters
+            args.Add(new ScriptArgument("OutPut_64", typeof(string), context, OutPut_64, false));
+            // The declared type here must match the type of the out argument it fills.
+            args.Add(new ScriptArgument("LastDefragDateTime", typeof(DateTime), context, LastDefragDateTime, false));
+            args.Add(new ScriptArgument("ResultString", typeof(string), context, ResultString, false));
+            args.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
+
+            // Runs with no runspace type and asks for XML output.
+            Execute64bit(args, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
+        }
+    }
+
+}

@@ -1,0 +1,105 @@
+using GVCommon;
+using System;
+using System.Activities;
+using System.Collections.Generic;
+namespace PolicyExecutor
+{
+    /// <summary>
+    /// Get a list of n files/folders started from larges files/filders by filter criteria  If Recurse = true than get the search of teh sub-folders.
+    /// </summary>
+    public sealed class FindTopNFilesBySize : ScriptActivity
+    {
+        public InArgument<string> Folder
+        {
+            get;
+            set;
+        }
+
+        public string Folder_DisplayArg { get; set; }
+
+        public InArgument<object> Folder_Item { get; set; }
+
+        public string Folder_ItemProp { get; set; }
+
+        public InArgument<string> Filter
+        {
+            get;
+            set;
+        }
+
+        public string Filter_DisplayArg { get; set; }
+
+        public InArgument<object> Filter_Item { get; set; }
+
+        public string Filter_ItemProp { get; set; }
+
+        public InArgument<bool> Recurse
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Count is a double, so a fractional value can reach the script as given.
+        /// </summary>
+        public InArgument<double> Count
+        {
+            get;
+            set;
+        }
+
+        public string Count_DisplayArg { get; set; }
+
+        public InArgument<object> Count_Item { get; set; }
+
+        public string Count_ItemProp { get; set; }
+
+        public OutArgument<IEnumerable<object>> FileList
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Recurse defaults to false, so only the top folder is searched unless it is set.
+        /// </summary>
+        public FindTopNFilesBySize()
+        {
+            this.DisplayName = Activity_ResourceText.FindTopNFilesBySize_DisplayName;
+            Recurse = false;
+        }
+
+        /// <summary>
+        /// Folder, Filter and Count must all have display text. Recurse does not.
+        /// </summary>
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            base.CacheMetadata(metadata);
+            ValidateRequiredString(metadata, Activity_ResourceText.FindTopNFilesBySize_IP_Folder_Label, Folder_DisplayArg);
+            ValidateRequiredString(metadata, Activity_ResourceText.FindTopNFilesBySize_IP_Filter_Label, Filter_DisplayArg);
+            ValidateRequiredString(metadata, Activity_ResourceText.FindTopNFilesBySize_IP_Count_Label, Count_DisplayArg);
+        }
+
+        protected override void Execute(NativeActivityContext context)
+        {
+            List<ScriptArgument> arguments = new List<ScriptArgument>();
+
+            // Clears run parameters left from an earlier execution of this instance.
+            m_dicRunParameters.Clear();
+
+            arguments.Add(new ScriptArgument("Folder", Folder_ItemProp, typeof(String), Folder.Get(context), Folder.Direction.ToString(), true));
+            AddLinkedOjbect("Folder", Folder_Item.Get(context));
+            arguments.Add(new ScriptArgument("Filter", typeof(String), Filter.Get(context), Filter.Direction.ToString(), true));
+            AddLinkedOjbect("Filter", Filter_Item.Get(context));
+            // Recurse is declared here as a String even though the input is a bool.
+            arguments.Add(new ScriptArgument("Recurse", typeof(String), Recurse.Get(context), Recurse.Direction.ToString(), true));
+            arguments.Add(new ScriptArgument("Count", Count_ItemProp, typeof(double), Count.Get(context), Count.Direction.ToString(), true));
+            AddLinkedOjbect("Count", Count.Get(context));
+            arguments.Add(new ScriptArgument("AssemblyName", typeof(String), AssemblyName.Get(context), AssemblyName.Direction.ToString(), true, false));
+            // FileList receives the script's selected entries through the context.
+            arguments.Add(new ScriptArgument("FileList", typeof(IEnumerable<Object>), context, FileList));
+            arguments.Add(new ScriptArgument("Result", typeof(int), context, Result));
+            ExecuteDebug(arguments);
+        }
+    }
+}

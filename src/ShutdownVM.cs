@@ -1,0 +1,46 @@
+using System.Activities;
+using System.Collections.Generic;
+using Lib;
+using GVCommon;
+
+namespace PolicyExecutor
+{
+    /// <summary>
+    /// Workflow activity that shuts down the virtual machine named by VMName and returns the
+    /// script's integer status.
+    /// </summary>
+    public sealed class ShutdownVM : ScriptActivity
+    {
+        public InArgument<string> VMName { get; set; }
+
+        public string VMName_DisplayArg { get; set; }
+
+        public InArgument<object> VMName_Item { get; set; }
+
+        public string VMName_ItemProp { get; set; }
+
+        public ShutdownVM()
+        {
+            this.DisplayName = Activity_ResourceText.ShutdownVM_DisplayName;
+        }
+
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            base.CacheMetadata(metadata);
+            // VMName is the only input and must be supplied; the label is taken from resource
+            // text.
+            ValidateRequiredString(metadata, Activity_ResourceText.ShutdownVM_IP_VMName_Label, VMName_DisplayArg);
+        }
+
+        protected override void Execute(NativeActivityContext context)
+        {
+            var scriptArgument = new List<ScriptArgument>();
+            // Clearing first stops linked objects from an earlier run carrying over.
+            m_dicRunParameters.Clear();
+            scriptArgument.Add(new ScriptArgument("VMName", VMName_ItemProp, typeof(string), VMName.Get(context), VMName.Direction.ToString(), true));
+            AddLinkedOjbect("VMName", VMName_Item.Get(context));
+            scriptArgument.Add(new ScriptArgument("Result", typeof(int), context, this.Result, false));
+            ExecuteDebug(scriptArgument);
+        }
+    }
+}

@@ -1,0 +1,104 @@
+namespace PolicyExecutor
+{
+    using System.Activities;
+    using System.Security;
+    using System.Collections.Generic;
+    using GVCommon;
+    using CloudSAAS.Shared.Model;
+
+    /// <summary>
+    /// Workflow step that reports the processes using the most memory, taking the same inputs as
+    /// the processor time step but a different counter.
+    /// </summary>
+    public sealed class TopNProcessMemory : ScriptActivity
+    {
+        public InArgument<string> Computer { get; set; }
+
+        public string Computer_DisplayArg { get; set; }
+
+        public InArgument<object> Computer_Item { get; set; }
+
+        public string Computer_ItemProp { get; set; }
+
+        public InArgument<string> PerfCntr { get; set; }
+
+        public string PerfCntr_DisplayArg { get; set; }
+
+        public InArgument<object> PerfCntr_Item { get; set; }
+
+        public string PerfCntr_ItemProp { get; set; }
+
+        public InArgument<string> SampleInterval { get; set; }
+
+        public string SampleInterval_DisplayArg { get; set; }
+
+        public InArgument<object> SampleInterval_Item { get; set; }
+
+        public string SampleInterval_ItemProp { get; set; }
+
+        public InArgument<string> MaxSample { get; set; }
+
+        public string MaxSample_DisplayArg { get; set; }
+
+        public InArgument<object> MaxSample_Item { get; set; }
+
+        public string MaxSample_ItemProp { get; set; }
+
+        public InArgument<double> TopCount { get; set; }
+
+        public string TopCount_DisplayArg { get; set; }
+
+        public InArgument<object>  TopCount_Item { get; set; }
+
+        public string TopCount_ItemProp { get; set; }
+
+        public OutArgument<IEnumerable<object>> Counter { get; set; }
+        
+        public TopNProcessMemory() : base()
+        {
+            this.DisplayName = GVCommon.Activity_ResourceText.TopNProcessMemory_DisplayName;
+            // Placeholder so the required check passes at design time; Execute replaces PerfCntr
+            // with a path built from localized counter names.
+            PerfCntr_DisplayArg = @"\Process(*)\Working Set";
+        }
+
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            base.CacheMetadata(metadata);
+            ValidateRequiredString(metadata, Activity_ResourceText.TopNProcessMemory_IP_Computer_Label, Computer_DisplayArg);
+            ValidateRequiredString(metadata, Activity_ResourceText.TopNProcessMemory_IP_PerfCntr_Label, PerfCntr_DisplayArg);
+            ValidateRequiredString(metadata, Activity_ResourceText.TopNProcessMemory_IP_SampleInterval_Label, SampleInterval_DisplayArg);
+            ValidateRequiredString(metadata, Activity_ResourceText.TopNProcessMemory_IP_MaxSample_Label, MaxSample_DisplayArg);
+            // Unlike the processor time step, Count is checked here as a required number.
+            ValidateRequiredNumber(metadata, Activity_ResourceText.TopNProcessMemory_IP_Count_Label, TopCount_DisplayArg);
+        }
+
+        protected override void Execute(NativeActivityContext context)
+        {
+            List<ScriptArgument> Args = new List<ScriptArgument>();
+            m_dicRunParameters.Clear();
+
+            Args.Add(new ScriptArgument("Computer", Computer_ItemProp, typeof(string), this.Computer.Get(context), Computer.Direction.ToString(), true));
+            AddLinkedOjbect("Computer", this.Computer_Item.Get(context));
+            // Load dynamic counter
+            string fileName = Pdh.LookupCounterNameByIndex(230);
+            string processName = Pdh.LookupCounterNameByIndex(180);
+            // Builds a wildcard path over all process instances, shaped like "\Process(*)\Working
+            // Set", in the local language of the machine.
+            PerfCntr.Set(context, string.Format(@"\{0}(*)\{1}", fileName, processName));
+            Args.Add(new ScriptArgument("PerfCntr", PerfCntr_ItemProp, typeof(string), this.PerfCntr.Get(context), PerfCntr.Direction.ToString(), true));
+            AddLinkedOjbect("PerfCntr", this.PerfCntr_Item.Get(context));
+            Args.Add(new ScriptArgument("SampleInterval", SampleInterval_ItemProp, typeof(string), this.SampleInterval.Get(context), SampleInterval.Direction.ToString(), true));
+            AddLinkedOjbect("SampleInterval", this.SampleInterval_Item.Get(context));
+            Args.Add(new ScriptArgument("MaxSample", MaxSample_ItemProp, typeof(string), this.MaxSample.Get(context), MaxSample.Direction.ToString(), true));
+            AddLinkedOjbect("MaxSample", this.MaxSample_Item.Get(context));
+            Args.Add(new ScriptArgument("Count", TopCount_ItemProp, typeof(double), this.TopCount.Get(context), TopCount.Direction.ToString(), true));
+            // As in the processor time step, the number itself is linked under "Count" instead of
+            // TopCount_Item.
+            AddLinkedOjbect("Count", this.TopCount.Get(context));
+            Args.Add(new ScriptArgument("Counter", typeof(IEnumerable<object>), context, Counter));
+            Args.Add(new ScriptArgument("Result", typeof(int), context, Result));
+            ExecuteDebug(Args);
+        }
+    }
+}

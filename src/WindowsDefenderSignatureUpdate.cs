@@ -1,0 +1,43 @@
+using System.Activities;
+using System.Collections.Generic;
+
+namespace PolicyExecutor
+{
+    /// <summary>
+    /// Used to update the Windows Defender signatures
+    /// </summary>
+    public sealed class WindowsDefenderSignatureUpdate : ScriptActivity
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="WindowsDefenderSignatureUpdate"/> class.
+        /// </summary>
+        public WindowsDefenderSignatureUpdate()
+        {
+            this.DisplayName = GVCommon.Activity_ResourceText.WindowsDefenderSignatureUpdate_DisplayName;
+        }
+
+        /// <summary>
+        /// <see cref="M:System.Activities.CodeActivity.CacheMetadata(CodeActivityMetadata)"/>
+        /// </summary>
+        /// <param name="metadata"></param>
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            // There is nothing to validate beyond the base class checks.
+            base.CacheMetadata(metadata);
+        }
+
+        /// <summary>
+        /// <see cref="M:System.Activities.NativeActivity`1.Execute(NativeActivityContext)"/>
+        /// </summary>
+        /// <param name="context"></param>
+        protected override void Execute(NativeActivityContext context)
+        {
+            // m_dicRunParameters is not cleared here, and Result is the only argument.
+            List<ScriptArgument> argList = new List<ScriptArgument>();
+
+            argList.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
+
+            ExecuteDebug(argList);
+        }
+    }
+}
