@@ -1,4 +1,3 @@
-using DP.SharpSSH.Utils;
 using PolicyExecutor;
 using System;
 using System.Activities;

@@ -11,12 +11,10 @@ using ZetaLongPaths;
 using Microsoft.VisualBasic.FileIO;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
-using CloudSAAS.Shared.Model.Credentials;
 using log4net;
 using System.Activities.Validation;
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
-using System.Activities.Presentation.PropertyEditing;
 
 namespace PolicyExecutor
 {

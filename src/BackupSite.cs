@@ -6,7 +6,6 @@ using System.Windows.Markup;
 using System.Management.Automation;
 using System.Transactions;
 using Newtonsoft.Json;
-using GVCommon.Localization;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
 using System.Xml;

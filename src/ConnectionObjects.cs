@@ -7,8 +7,6 @@ using System.Security.Cryptography.X509Certificates;
 using GVCommon;
 using System.Security.Principal;
 
-using GVCommon.DB.BLL;
-using GVCommon.DB.Models;
 
 namespace PolicyExecutor
 {

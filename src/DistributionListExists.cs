@@ -12,5 +12,10 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
         }
+
+        // A placeholder has no script to run.
+        protected override void Execute(NativeActivityContext context)
+        {
+        }
     }
 }

@@ -7,10 +7,8 @@ using System.Windows;
 using System.Management.Automation;
 
 using DataProvider;
-using DataProvider.ScriptBLL;
 using log4net;
 using System.Security.Cryptography.X509Certificates;
-using DataProvider.Activity;
 
 using System.Activities;
 using System.ComponentModel;

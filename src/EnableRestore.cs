@@ -1,11 +1,7 @@
 using System;
 using System.Activities;
-using shared = CloudSAAS.Shared.PolicyExecutionCommon;
 using GVCommon;
-using CloudSAAS.Shared.Activity;
 using System.Activities.Validation;
-using System.Activities.Hosting;
-using System.Activities.Presentation.Metadata;
 
 namespace PolicyExecutor
 {

@@ -23,7 +23,7 @@ namespace PolicyExecutor
                     // The default path changes with the date, so each day's logs go in a new
                     // folder; e.g. "...\logs\2024-3-05" with the month unpadded and the day
                     // padded.
-                    return Path.GetTempPath() + PrileFenConfiguration.ClientType.ToString() + "\\AutomationManager\\logs\\" + DateTime.Now.ToString("yyyy-M-dd");
+                    return Path.Combine(Path.GetTempPath(), PrileFenConfiguration.ClientType.ToString(), "AutomationManager", "logs", DateTime.Now.ToString("yyyy-M-dd"));
                 }
                 else
                 {
@@ -92,14 +92,14 @@ namespace PolicyExecutor
 				{
 					Directory.CreateDirectory(Path);
 				}
-				File.WriteAllText(Path + "\\" + FileName, FileContent);
+				File.WriteAllText(System.IO.Path.Combine(Path, FileName), FileContent);
             }
             catch (IOException ex)
             {
                 // Rethrowing with "throw ex" resets the stack trace to this method.
                 throw ex;
             }
-			return Path + "\\" + FileName;
+			return System.IO.Path.Combine(Path, FileName);
         }
 
         /// <summary>

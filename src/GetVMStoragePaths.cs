@@ -1,8 +1,6 @@
 using System;
 using System.Activities;
 using System.Collections.Generic;
-using CYLAREX.PolicyEngineModel.EntityModel;
-using CYLAREX.PolicyEngineModel.EntityModel.SystemModel;
 using GVCommon;
 using System.Activities.Presentation;
 

@@ -8,8 +8,6 @@ using System.Management.Automation;
 using System.Activities;
 using System.Activities.Expressions;
 using System.Activities.Presentation;
-using System.Activities.Presentation.PropertyEditing;
-using System.Activities.Presentation.ViewState;
 
 namespace PolicyExecutor {
     /// <summary>

@@ -2,7 +2,6 @@ using System.Activities;
 using System.Activities.Expressions;
 using System.Collections.Generic;
 using GVCommon;
-using PolicyUtil;
 
 namespace PolicyExecutor
 {

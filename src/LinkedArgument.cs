@@ -2,7 +2,6 @@ using System;
 using System.Activities;
 using GVCommon;
 using System.Management.Automation;
-using PolicyExecutor.Interfaces;
 using PolicyExecutor;
 
 namespace PolicyExecutor

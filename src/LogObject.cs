@@ -68,7 +68,7 @@ namespace PolicyExecutor
             try
             {
                 // Throws if LogScript is null, and the error is rethrown with a prefixed message.
-                LogScript = LogScript.Replace(ID_LOGFILE, LogDirectory + "\\" + Name);
+                LogScript = LogScript.Replace(ID_LOGFILE, Path.Combine(LogDirectory, Name));
                 LogScript = LogScript.Replace(ID_ACTIVITYTYPE, ActivityType);
                 LogScript = LogScript.Replace(ID_LOGPOLICYNAME, PolicyName);
                 LogScript = LogScript.Replace(ID_SCHEDULEID, ScheduleId);

@@ -6,6 +6,7 @@ namespace PolicyExecutor
 {
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
+    using static WTSUtil;
     /// <summary>
     /// Logs off every session on the local machine through the Terminal Services API.
     /// </summary>

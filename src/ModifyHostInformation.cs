@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Management.Automation;
 using GVCommon;
-using Shared.Model;
 using log4net;
 
 
@@ -18,11 +17,9 @@ using DataProvider.Core;
 using log4net;
 using System.Management.Automation;
 
-using Shared.Model;
 
 
 using DataProvider.Core;
-using Shared.Model;
 using log4net;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Activities;
 using System.Activities.Expressions;
 using System.Collections.Generic;
-using PolicyExecutor.Interfaces;
 using GVCommon;
 
 namespace PolicyExecutor

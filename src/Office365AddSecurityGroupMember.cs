@@ -3,7 +3,6 @@ using System.Activities;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GVCommon;
-using ExecutionEngineEnums = GVCommon.GVEnums;
 
 namespace PolicyExecutor
 { 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 
 using GVCommon;
-using ExecutionEngineEnums = GVCommon.GVEnums;
 
 namespace PolicyExecutor
 {

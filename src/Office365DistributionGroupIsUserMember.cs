@@ -1,7 +1,6 @@
 using System;
 using System.Activities;
 using System.Collections.Generic;
-using ExecutionEngine;
 using GVCommon;
 
 namespace PolicyExecutor

@@ -1,5 +1,4 @@
 using System.Activities;
-using GVCommon.Common;
 
 namespace PolicyExecutor
 {

@@ -3,7 +3,6 @@ using System.Activities;
 using System.ComponentModel;
 using System.Collections.Generic;
 using GVCommon;
-using ExecutionEngineEnums = GVCommon.GVEnums;
 
 namespace PolicyExecutor
 {

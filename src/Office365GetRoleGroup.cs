@@ -1,6 +1,5 @@
 using System;
 using System.Activities;
-using GVCommon.Common;
 
 namespace PolicyExecutor
 {

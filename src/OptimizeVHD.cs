@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Management.Automation;
 using GVCommon;
-using Shared.Model;
 using log4net;
 
 #endregion

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Cloud.Model;
 using System.Xml.Linq;
-using Cloud.Model.EventDataObjects;
 using System.Xml.Xsl;
-using Cloud.Data.Core.AbstractAccessLayer;
-using Cloud.Data.Core.EntityObjects;
 
 using PolicyExecutionEngine.PolicyExecutor;
 using PolicyExecutionEngine.PolicyExecutor.Script;
-using Cloud.Data.Core.Logging;
 using log4net;
 
 

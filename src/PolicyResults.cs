@@ -10,9 +10,6 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 using System.IO;
 using log4net;
-using Cloud.Data.Core.Logging;
-using Cloud.Data.Core.AbstractAccessLayer;
-using Cloud.Data.Core.EntityObjects;
 
 namespace PolicyExecutor
 {

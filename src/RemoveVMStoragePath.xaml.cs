@@ -7,7 +7,6 @@ using System.ComponentModel;
 using GVCommon;
 using System.Management.Automation.Runspaces;
 using log4net;
-using GVCommon.ExecutionEngine;
 
 namespace PolicyExecutor
 {

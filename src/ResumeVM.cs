@@ -1,6 +1,5 @@
 using System.Activities;
 using System.Collections.Generic;
-using Lib;
 using GVCommon;
 
 namespace PolicyExecutor

@@ -71,7 +71,7 @@ namespace PolicyExecutor
                 {
                     // A missing cache file is expected; other read failures fall to the outer
                     // catch and become a validation error.
-                    PolicyXaml = FileUtils.ReadFile(FileUtils.LogPath + "\\" + this.RunPolicyId + ".amp");
+                    PolicyXaml = FileUtils.ReadFile(System.IO.Path.Combine(FileUtils.LogPath, this.RunPolicyId + ".amp"));
                 }
                 catch (FileNotFoundException)
                 {
@@ -228,7 +228,7 @@ namespace PolicyExecutor
         private object getIterationValue(InArg arg, NativeActivityContext context)
         {
             object myObj = arg.Item.Get(context);
-            return Utility.Utils.ReflectionUtil.GetPropertyValue(myObj, arg.ItemProp);
+            return ReflectionUtil.GetPropertyValue(myObj, arg.ItemProp);
         }
 
         /// <summary>
@@ -437,7 +437,7 @@ namespace PolicyExecutor
             try
             {
                 //first delete temp file of policy xaml if exists.  If exists and policy not be updated, cached policy would be used.   
-                deleteTempFile(FileUtils.LogPath + "\\" + this.RunPolicyId + ".amp");
+                deleteTempFile(System.IO.Path.Combine(FileUtils.LogPath, this.RunPolicyId + ".amp"));
 
                 XDocument doc = XDocument.Parse(PolicyXaml);
                 Dictionary<string, object> workflowArgs = new Dictionary<string, object>();

@@ -13,7 +13,6 @@ using System.Activities.Expressions;
 using Microsoft.VisualBasic.Activities;
 using PolicyExecutor;
 using System.DirectoryServices.ActiveDirectory;
-using Path = Utility.Utils.Path;
 using System.Runtime.InteropServices;
 
 namespace PolicyExecutor

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Management;
 using System.Data.SqlClient;
-using System.Runtime.Remoting.Contexts;
 
 namespace PolicyExecutor
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Management;
-using System.Runtime.Remoting.Contexts;
 
 namespace PolicyExecutor
 {

@@ -17,7 +17,7 @@ using System.IO;
 using log4net;
 using GVCommon;
 using PolicyExecutionEngine;
-using PolicyExecutorExceptions;
+using static PolicyExecutor.PolicyExecutorExceptions;
 
 namespace PolicyExecutor
 {
@@ -878,7 +878,7 @@ namespace PolicyExecutor
             try
             {
                 m_scriptEvents.OnDisplayMessage("BLACK",
-                        string.Format("Running as Execute: {0}", WindowsIdentity.GetCurrent().Name));
+                        string.Format("Running as Execute: {0}", OperatingSystem.IsWindows() ? WindowsIdentity.GetCurrent().Name : Environment.UserName));
                 ExecuteImpl(m_runspace, strScript);
 
                 // A script that returns its values through an "OutPut_64" argument delivers them

@@ -38,7 +38,7 @@ namespace PolicyExecutor
         public List<ScriptArgumentMember>       Members { get; set; }
         public object                           Result { get; set; }
         public System.Activities.Argument       Arg { get; set; }
-        public System.Activities.NativeActivityContext context { get; set; }
+        public System.Activities.ActivityContext context { get; set; }
         public bool                             ShowValue = true;
         public bool                             Hidden { get; set; }
         public List<String>                     OutputElements { get; set; }
@@ -50,7 +50,7 @@ namespace PolicyExecutor
         }
 
         //Normal Val
-        public ScriptArgument(string strName, string strLinkedPropertyName, System.Type tType, object objValue, string strDirection, bool bIsRequired)
+        public ScriptArgument(string strName, string strLinkedPropertyName, System.Type tType, object objValue, string strDirection, bool bIsRequired = false)
         {
             Name = strName;
             type = tType;
@@ -163,7 +163,7 @@ namespace PolicyExecutor
         /// Direction comes from the bound argument, so it always matches what the workflow
         /// declares.
         /// </summary>
-        public ScriptArgument(string strName, System.Type tType, NativeActivityContext cntxt, Argument arg, bool bIsRequired)
+        public ScriptArgument(string strName, System.Type tType, ActivityContext cntxt, Argument arg, bool bIsRequired = false)
         {
             Name = strName;
             type = tType;

@@ -6,7 +6,6 @@ namespace PolicyExecutor
     using System.Collections;
     using System.Data;
     using System.Xml;
-    using GVPolicyAssemblyLoader;
     using System.Runtime.InteropServices;
     using System.IO.Compression;
     using System.Globalization;

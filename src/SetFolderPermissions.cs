@@ -135,26 +135,26 @@ namespace PolicyExecutor
             // Run parameters are shared activity state, so they are cleared before linked objects
             // are added again.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "ResourcePath", Label = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), direction = ResourcePath.Direction.ToString(), Required = true });
+            al.Add(new ScriptArgument() { Name = "ResourcePath", Label = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), Direction = ResourcePath.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("ResourcePath", ResourcePath_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "User", Label = User_ItemProp, type = typeof(string), Value = User.Get(context), direction = User.Direction.ToString(), Required = true });
+            al.Add(new ScriptArgument() { Name = "User", Label = User_ItemProp, type = typeof(string), Value = User.Get(context), Direction = User.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("User", User_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "Domain", Label = Domain_ItemProp, type = typeof(string), Value = Domain.Get(context), direction = Domain.Direction.ToString(), Required = true });
+            al.Add(new ScriptArgument() { Name = "Domain", Label = Domain_ItemProp, type = typeof(string), Value = Domain.Get(context), Direction = Domain.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("Domain", Domain_Item.Get(context));
 
             // The rights carry no linked object and no label, unlike path, user and domain, so
             // they bind only by direct value.
-            al.Add(new ScriptArgument() { Name = "FullControl", type = typeof(string), Value = FullControl.Get(context), direction = FullControl.Direction.ToString(), Required = true, multiLine = false });
-            al.Add(new ScriptArgument() { Name = "Read", type = typeof(string), Value = Read.Get(context), direction = Read.Direction.ToString(), Required = true, multiLine = false });
-            al.Add(new ScriptArgument() { Name = "Write", type = typeof(string), Value = Write.Get(context), direction = Write.Direction.ToString(), Required = true, multiLine = false });
-            al.Add(new ScriptArgument() { Name = "Modify", type = typeof(string), Value = Modify.Get(context), direction = Modify.Direction.ToString(), Required = true, multiLine = false });
-            al.Add(new ScriptArgument() { Name = "ExecutePriv", type = typeof(string), Value = ExecutePriv.Get(context), direction = ExecutePriv.Direction.ToString(), Required = true, multiLine = false });
+            al.Add(new ScriptArgument() { Name = "FullControl", type = typeof(string), Value = FullControl.Get(context), Direction = FullControl.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Read", type = typeof(string), Value = Read.Get(context), Direction = Read.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Write", type = typeof(string), Value = Write.Get(context), Direction = Write.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Modify", type = typeof(string), Value = Modify.Get(context), Direction = Modify.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "ExecutePriv", type = typeof(string), Value = ExecutePriv.Get(context), Direction = ExecutePriv.Direction.ToString(), IsRequired = true });
             // AssemblyName comes from the base activity and is passed along with the rights.
-            al.Add(new ScriptArgument() { Name = "AssemblyName", type = typeof(string), Value = AssemblyName.Get(context), direction = AssemblyName.Direction.ToString(), Required = true, multiLine = false });
+            al.Add(new ScriptArgument() { Name = "AssemblyName", type = typeof(string), Value = AssemblyName.Get(context), Direction = AssemblyName.Direction.ToString(), IsRequired = true });
 
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, outputArgument = Result, multiLine = false });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
             ExecuteDebug(al);
         }
     }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Activities;
-using Lib;
 
 namespace PolicyExecutor
 {

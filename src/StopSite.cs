@@ -1,7 +1,6 @@
 using System;
 using System.Activities;
 using System.Collections.Generic;
-using PolicyExecutor.Interfaces;
 using GVCommon;
 using System.Xml;
 

@@ -135,7 +135,7 @@ namespace PolicyExecutor
 
             // No runspace type and XML output: the runner deserialises script output as XML into
             // the out arguments above.
-            Execute64bit(scriptParameters, PowerShellLibrary.ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
+            Execute64bit(scriptParameters, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
         }
     }
 }

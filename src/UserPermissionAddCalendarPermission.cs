@@ -151,7 +151,7 @@ namespace PolicyExecutor
             scriptParameters.Add(new ScriptArgument("Results_x64", typeof(IEnumerable<object>), context, Results_x64, false));
             scriptParameters.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
             // Runs out of process in 64-bit mode and reads XML output back into the out arguments.
-            Execute64bit(scriptParameters, PowerShellLibrary.ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
+            Execute64bit(scriptParameters, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
         }
     }
 }

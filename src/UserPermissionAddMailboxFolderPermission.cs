@@ -148,7 +148,7 @@ namespace PolicyExecutor
             scriptParameters.Add(new ScriptArgument("Results_x64", typeof(IEnumerable<object>), context, Results_x64, false));
             scriptParameters.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
             // Output is read back as XML from the 64-bit process.
-            Execute64bit(scriptParameters, PowerShellLibrary.ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
+            Execute64bit(scriptParameters, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
         }
     }
 }

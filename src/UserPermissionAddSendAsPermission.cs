@@ -120,7 +120,7 @@ namespace PolicyExecutor
             scriptParameters.Add(new ScriptArgument("Results_x64", typeof(IEnumerable<object>), context, Results_x64, false));
             scriptParameters.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
             // Runs in the 64-bit process and reads output back as XML.
-            Execute64bit(scriptParameters, PowerShellLibrary.ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
+            Execute64bit(scriptParameters, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
         }
     }
 }

@@ -162,7 +162,7 @@ namespace PolicyExecutor
             scriptParameters.Add(new ScriptArgument("Results_x64", typeof(IEnumerable<object>), context, Results_x64, false));
             scriptParameters.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
             // Runs the script in the 64-bit process and reads XML output into the arguments above.
-            Execute64bit(scriptParameters, PowerShellLibrary.ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
+            Execute64bit(scriptParameters, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
         }
     }
 }

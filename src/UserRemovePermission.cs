@@ -30,7 +30,7 @@ namespace PolicyExecutor
         /// The password for this user
         /// Type: encrypted System.String
         /// </summary>
-        public InArgument<global::Password> SOffice365AdminPassword { get; set; }
+        public InArgument<global::PolicyExecutor.Password> SOffice365AdminPassword { get; set; }
         public string SOffice365AdminPassword_DisplayArg { get; set; }
         public InArgument<object> SOffice365AdminPassword_Item { get; set; }
         public string SOffice365AdminPassword_ItemProp { get; set; }
@@ -116,7 +116,7 @@ namespace PolicyExecutor
             AddLinkedOjbect ("SOffice365AdminUsername", SOffice365AdminUsername_Item.Get (context));
             // The password is decrypted only at the moment it is handed to the script, and the
             // extra false flag marks this argument differently from the plain-text ones.
-            lScriptArguments.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(global::Password), EncryptUtil.Decrypt(SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(), true, false));
+            lScriptArguments.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(global::PolicyExecutor.Password), EncryptUtil.Decrypt(SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(), true, false));
             AddLinkedOjbect ("SOffice365AdminPassword", SOffice365AdminPassword_Item.Get (context));
             // PermissionType has no linked-object form, so it uses the shorter constructor without
             // an item property.

@@ -25,7 +25,7 @@ namespace PolicyExecutor
         /// The password for this user
         /// Type: encrypted System.String
         /// </summary>
-        public InArgument<global::Password> SOffice365AdminPassword { get; set; }
+        public InArgument<global::PolicyExecutor.Password> SOffice365AdminPassword { get; set; }
         public string SOffice365AdminPassword_DisplayArg { get; set; }
         public InArgument<object> SOffice365AdminPassword_Item { get; set; }
         public string SOffice365AdminPassword_ItemProp { get; set; }
@@ -97,7 +97,7 @@ namespace PolicyExecutor
             AddLinkedOjbect ("SOffice365AdminUsername", SOffice365AdminUsername_Item.Get (context));
             // The stored password is encrypted; it is decrypted only here, when the script
             // argument is built.
-            lScriptArguments.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(global::Password), EncryptUtil.Decrypt(SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(), true, false));
+            lScriptArguments.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(global::PolicyExecutor.Password), EncryptUtil.Decrypt(SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(), true, false));
             AddLinkedOjbect ("SOffice365AdminPassword", SOffice365AdminPassword_Item.Get (context));
             lScriptArguments.Add(new ScriptArgument("EmailAddress", EmailAddress_ItemProp, typeof(System.String), EmailAddress.Get(context), EmailAddress.Direction.ToString(), true));
             AddLinkedOjbect ("EmailAddress", EmailAddress_Item.Get (context));

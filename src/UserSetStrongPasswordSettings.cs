@@ -22,7 +22,7 @@ namespace PolicyExecutor
         /// The password for this user
         /// Type: encrypted System.String
         /// </summary>
-        public InArgument<global::Password> SOffice365AdminPassword { get; set; }
+        public InArgument<global::PolicyExecutor.Password> SOffice365AdminPassword { get; set; }
         public string SOffice365AdminPassword_DisplayArg { get; set; }
         public InArgument<object> SOffice365AdminPassword_Item { get; set; }
         public string SOffice365AdminPassword_ItemProp { get; set; }
@@ -99,7 +99,7 @@ namespace PolicyExecutor
 
             lScriptArguments.Add(new ScriptArgument("SOffice365AdminUsername", SOffice365AdminUsername_ItemProp, typeof(System.String), SOffice365AdminUsername.Get(context), SOffice365AdminUsername.Direction.ToString(), true));
             AddLinkedOjbect ("SOffice365AdminUsername", SOffice365AdminUsername_Item.Get (context));
-            lScriptArguments.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(global::Password), EncryptUtil.Decrypt(SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(), true, false));
+            lScriptArguments.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(global::PolicyExecutor.Password), EncryptUtil.Decrypt(SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(), true, false));
             AddLinkedOjbect ("SOffice365AdminPassword", SOffice365AdminPassword_Item.Get (context));
             lScriptArguments.Add(new ScriptArgument("SingleUserOrAll", typeof(System.String), SingleUserOrAll.Get(context), SingleUserOrAll.Direction.ToString(), true));
             // The script receives this value as "StrongPasswordTrueFalse", not as the property

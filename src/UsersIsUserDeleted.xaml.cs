@@ -9,7 +9,6 @@ using GVCommon;
 using System.Management.Automation.Runspaces;
 using log4net;
 using System.Security;
-using GVCommon.ExecutionEngine;
 
 namespace PolicyExecutor
 {

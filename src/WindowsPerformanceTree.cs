@@ -390,7 +390,7 @@ namespace PolicyExecutor
             AddLinkedOjbect("PerformanceRules", xmlString);
 
             argList.Add(new ScriptArgument("GVEvents", typeof(IEnumerable<dynamic>), context, GVEvents,
-                resultsFormatter: new ResultsFormatterDic(new string[] { "Name", "Severity", "Source", "Category", "Date", "FoundValue", "LessThanValue", "GreaterThanValue", "Perfmon" }, "GVAlert")
+                false, new ResultsFormatterDic(new string[] { "Name", "Severity", "Source", "Category", "Date", "FoundValue", "LessThanValue", "GreaterThanValue", "Perfmon" }, "GVAlert")
                 ));
             argList.Add(new ScriptArgument("Events", typeof(IEnumerable<dynamic>), context, Events));
 

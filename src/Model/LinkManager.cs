@@ -12,7 +12,7 @@ namespace PolicyExecutor.Model
     /// Stores links between editor activities as tuples of (LinkedToMoniker, LinkedMoniker,
     /// LinkedType, LinkedProperty); the set drops exact duplicates.
     /// </summary>
-    [DataContract]
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/PolicyExecutor")]
     public class LinkManager
     {
         [DataMember]

@@ -37,7 +37,7 @@ namespace PolicyExecutionEngine
         /// <summary>
         /// Writes the results of a single script element.
         /// </summary>
-        void OutputObjectResults(PolicyExecutor.ScriptElement se);
+        void OutputObjectResults(global::PolicyExecutor.ScriptElement se);
         /// <summary>
         /// Clears out the results list.
         /// </summary>

@@ -114,6 +114,9 @@ namespace PolicyExecutionEngine
 		[DllImport("advapi32.dll", CharSet = CharSet.Auto, SetLastError = true)]
 		static extern bool RevertToSelf();
 
+		[DllImport("advapi32.dll", SetLastError = true)]
+		static extern bool ImpersonateLoggedOnUser(IntPtr hToken);
+
 		[DllImport("kernel32.dll", CharSet = CharSet.Auto)]
 		[return: MarshalAs(UnmanagedType.Bool)]
 		static extern bool CloseHandle(IntPtr handle);
@@ -166,7 +169,7 @@ namespace PolicyExecutionEngine
 
 
         #region Private variables
-        private WindowsImpersonationContext impersonationContext;
+        private WindowsIdentity impersonationContext;
         #endregion
 
         #region Public methods
@@ -213,7 +216,7 @@ namespace PolicyExecutionEngine
         {
             if (impersonationContext != null)
             {
-                impersonationContext.Undo();
+                RevertToSelf();
             }
         }
 
@@ -285,7 +288,7 @@ namespace PolicyExecutionEngine
                         // closed in finally after this, so the identity must not rely on them.
                         tempWindowsIdentity = new WindowsIdentity(tokenDuplicate);
 
-                        impersonationContext = tempWindowsIdentity.Impersonate();
+                        impersonationContext = ImpersonateLoggedOnUser(tokenDuplicate) ? tempWindowsIdentity : throw new Win32Exception(Marshal.GetLastWin32Error());
 
                         // Profile and cache failures are reported only after Impersonate
                         // succeeded, so these warnings leave impersonation active.

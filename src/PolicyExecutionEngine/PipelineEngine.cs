@@ -6,7 +6,7 @@ namespace PolicyExecutionEngine
     using System.Reflection;
     using System.Management.Automation;
     using System.Management.Automation.Runspaces;
-    using PolicyExecutor;
+    using global::PolicyExecutor;
     using System.Management.Automation.Host;
     using PolicyExecutionEngine.ExtensionMethods;
     /// <summary>
@@ -109,7 +109,7 @@ namespace PolicyExecutionEngine
             try
             {
                 //Create the runspace configuration
-                RunspaceConfiguration rsConfig = InitializeRunspace(rsType);
+                InitialSessionState rsConfig = InitializeRunspace(rsType);
 
                 interactiveRSpace = RunspaceFactory.CreateRunspace(host, rsConfig);
                 interactiveRSpace.Open();
@@ -540,7 +540,7 @@ namespace PolicyExecutionEngine
             r = null;
         }
 
-        private static RunspaceConfiguration InitializeRunspace(ExecutionEngineEnums.RunspaceType rsType)
+        private static InitialSessionState InitializeRunspace(ExecutionEngineEnums.RunspaceType rsType)
         {
 
             switch (rsType)
@@ -553,7 +553,7 @@ namespace PolicyExecutionEngine
                 case ExecutionEngineEnums.RunspaceType.rtNone:
                 default:
                 {
-                    return RunspaceConfiguration.Create();
+                    return InitialSessionState.CreateDefault();
                 }
             }
         }
@@ -563,21 +563,21 @@ namespace PolicyExecutionEngine
         /// text says "not installed" and not "already added". If both fail through the out
         /// parameter, a plain configuration without Exchange is returned.
         /// </summary>
-        private static RunspaceConfiguration InitializeExchangeRunspace()
+        private static InitialSessionState InitializeExchangeRunspace()
         {
-            RunspaceConfiguration rsConfig = RunspaceConfiguration.Create();
+            InitialSessionState rsConfig = InitialSessionState.CreateDefault();
 
             PSSnapInException e;
             try
             {
-                rsConfig.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.Admin", out e);
+                e = null; rsConfig.ImportPSModule("Microsoft.Exchange.Management.PowerShell.Admin");
                 if (null != e && !e.Message.Contains("because it is already added") && e.Message.Contains("not installed"))
                 {
                     //We failed to load 2007 Exchange Admin snapin, try E2010
-                    rsConfig.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.E2010", out e);
+                    e = null; rsConfig.ImportPSModule("Microsoft.Exchange.Management.PowerShell.E2010");
                     if (null != e)
                     {
-                        return (RunspaceConfiguration.Create());
+                        return (InitialSessionState.CreateDefault());
                     }
                 }
             }
@@ -588,7 +588,7 @@ namespace PolicyExecutionEngine
                     try
                     {
                         //We failed to load 2007 Exchange Admin snapin, try E2010
-                        rsConfig.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.E2010", out e);
+                        e = null; rsConfig.ImportPSModule("Microsoft.Exchange.Management.PowerShell.E2010");
                     }
                     catch (Exception exc_2)
                     {

@@ -171,7 +171,7 @@ namespace PolicyExecutionEngine.ResultsCache
         /// that produced results to save are appended to handlersWithResults so the caller can save
         /// them later with SaveLatestResults.
         /// </summary>
-        public static void ProcessResults(XElement latestResults, ref List<BaseCacheHandler> handlersWithResults, ref string result, PolicyExecutor.Policy policy)
+        public static void ProcessResults(XElement latestResults, ref List<BaseCacheHandler> handlersWithResults, ref string result, global::PolicyExecutor.Policy policy)
         {
             logger.Info("ProcessResults");
             try

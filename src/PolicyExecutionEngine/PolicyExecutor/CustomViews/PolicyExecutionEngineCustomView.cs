@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using System.Activities.Presentation.PropertyEditing;
 using System.Reflection;
 using log4net;
 using System.CodeDom.Compiler;

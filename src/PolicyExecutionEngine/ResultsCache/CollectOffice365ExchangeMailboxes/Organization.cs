@@ -25,7 +25,7 @@ namespace PolicyExecutionEngine.ResultsCache.CollectOffice365ExchangeMailboxes
                 var workflowId = this.LatestResults.XPathSelectElement(XPathExpression).GetAttributeValue("Guid", true);
                 // Path is "<cache folder>\<task id>-<workflow id>", for example
                 // "...\5889a58a-...-<guid>", since Guid formats lowercase with hyphens.
-                return string.Format(@"{0}\{1}-{2}", this.Cache.GetFolderPath(), this.TaskId, workflowId);
+                return string.Format(@"{0}\{1}-{2}", Cache.GetFolderPath(), this.TaskId, workflowId);
             }
             catch (Exception exception)
             {
