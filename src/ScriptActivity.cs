@@ -824,6 +824,9 @@ namespace PolicyExecutor
                 }
 
                 m_resultsHandler.OutputObjectResults(m_ScriptObject);
+                // The policy's output parameters linked to this step ("<Moniker>.<Argument>") take its values.
+                foreach (ScriptArgument sa in outArgs.Where(a => m_policy.LinkedOutputParms.ContainsKey(Moniker + "." + a.Name)))
+                    m_policy.LinkedOutputParms[Moniker + "." + sa.Name].ForEach(p => p.Result = sa.Result);
                 m_policyResults.Add(new ResultObject(m_ScriptObject, IgnoreErrors, m_resultsHandler.ResultString.ToString()));
                 m_scriptEvents.OnDisplayMessage("BLACK", m_resultsHandler.ResultString.ToString());
                 // Run appends to the log, while RunNoPipe overwrites it.

@@ -4,7 +4,7 @@ try {
     Log(2, $msg)
     $%id%Result%id% = 0
 } catch {
-    $msg = "Could not copy $%id%FileName%id% to $%id%CopyName%id%: " + $_.Exception.Message
+    $msg = "Could not copy $%id%FileName%id% to " + $%id%CopyName%id% + ": " + $_.Exception.Message
     Log(3, $msg)
     $%id%Result%id% = 1
 }

@@ -5,7 +5,7 @@ try {
     Log(2, $msg)
     $%id%Result%id% = 0
 } catch {
-    $msg = "Could not create folder $%id%Folder%id%: " + $_.Exception.Message
+    $msg = "Could not create folder " + $%id%Folder%id% + ": " + $_.Exception.Message
     Log(3, $msg)
     $%id%Result%id% = 1
 }

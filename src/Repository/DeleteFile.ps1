@@ -15,7 +15,7 @@ try {
     Log(2, $msg)
     $%id%Result%id% = 0
 } catch {
-    $msg = "Could not delete $%id%FileName%id%: " + $_.Exception.Message
+    $msg = "Could not delete " + $%id%FileName%id% + ": " + $_.Exception.Message
     Log(3, $msg)
     $%id%Result%id% = 1
 }

@@ -2,6 +2,7 @@
 // Expressions used as argument values: Literal<T>, VB names (no VB compiler), variables, delegate arguments, lambdas.
 using System.Activities.Expressions;
 using System.Globalization;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
 using Portable.Xaml.Markup;
@@ -61,12 +62,20 @@ namespace Microsoft.VisualBasic.Activities
                 ?? throw new InvalidOperationException("'" + text.Trim() + "' is not a variable or argument visible from activity '" + context.Instance.Activity.DisplayName + "'.");
         }
 
-        /// <summary>As VB's implicit conversion for simple values: null gives default, IConvertible values are converted.</summary>
+        /// <summary>
+        /// As VB converts a simple value: null gives default, a conversion operator of either type is used
+        /// (e.g. Password to string), IConvertible values are converted.
+        /// </summary>
         internal static object Convert(object value, Type type)
         {
             if (value == null) return Location.DefaultOf(type);
             if (type.IsInstanceOfType(value)) return value;
             var target = Nullable.GetUnderlyingType(type) ?? type;
+            var source = value.GetType();
+            var op = source.GetMethods().Concat(target.GetMethods()).FirstOrDefault(m =>
+                m.IsStatic && (m.Name == "op_Implicit" || m.Name == "op_Explicit") && m.ReturnType == target
+                && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsAssignableFrom(source));
+            if (op != null) return op.Invoke(null, new[] { value });
             if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(target))
                 return System.Convert.ChangeType(value, target, CultureInfo.CurrentCulture);
             return value;
