@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Security;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PolicyExecutionEngine.Tests
+{
+    /// <summary>
+    /// Runs policy files through the start program, as the README's run command does, and writes
+    /// small policies around a few activity elements.
+    /// </summary>
+    public static class PolicyRunner
+    {
+        public const string Activities = "http://schemas.microsoft.com/netfx/2009/xaml/activities";
+
+        public static string TempFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "pee-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>Runs PolicyHost with these arguments; returns its exit code and what it printed.</summary>
+        public static (int Exit, string Output) Run(params string[] args)
+        {
+            TextWriter stdout = Console.Out, stderr = Console.Error;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            Console.SetError(output);
+            try
+            {
+                int exit = PolicyHost.Program.Main(args);
+                return (exit, output.ToString());
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+                Console.SetError(stderr);
+            }
+        }
+
+        /// <summary>
+        /// Writes a policy whose root holds these variables and activities (XAML, prefix p for the
+        /// engine's activities) and these start parameters (name, value), and returns its path.
+        /// </summary>
+        public static string Write(string folder, string variables, string activities, params (string Name, string Value)[] parameters)
+        {
+            string data = "<xml><Parameters>";
+            foreach (var p in parameters)
+                data += string.Format("<Parameter ParameterName=\"{0}\" Label=\"{0}\" ParameterType=\"string\" Value=\"{1}\" />", p.Name, SecurityElement.Escape(p.Value));
+            data += "</Parameters><GlobalVariables /><OutputParameters /></xml>";
+            string amp = "<Policy ID=\"" + Guid.NewGuid() + "\" Name=\"Test\" Version=\"1.6.0.0\">"
+                + "<Object Data=\"" + SecurityElement.Escape(data) + "\" />"
+                + "<LinkManager xmlns=\"http://schemas.datacontract.org/2004/07/PolicyExecutor\"><hashset /></LinkManager>"
+                + "<Activity x:Class=\"Test\" xmlns=\"" + Activities + "\" xmlns:p=\"clr-namespace:PolicyExecutor;assembly=PolicyExecutionEngine\""
+                + " xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" xmlns:s=\"clr-namespace:System;assembly=mscorlib\""
+                + " xmlns:scg=\"clr-namespace:System.Collections.Generic;assembly=mscorlib\">"
+                + "<x:Members><x:Property Name=\"PolicyGUID\" Type=\"InArgument(x:String)\" /></x:Members>"
+                + "<p:PolicySequence><p:PolicySequence.Variables>" + variables + "</p:PolicySequence.Variables>"
+                + "<p:PolicySequence.Activities>" + activities + "</p:PolicySequence.Activities></p:PolicySequence></Activity></Policy>";
+            string path = Path.Combine(folder, "policy.amp");
+            File.WriteAllText(path, amp);
+            return path;
+        }
+    }
+}
