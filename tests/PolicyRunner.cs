@@ -15,6 +15,18 @@ namespace PolicyExecutionEngine.Tests
     {
         public const string Activities = "http://schemas.microsoft.com/netfx/2009/xaml/activities";
 
+        /// <summary>The checkout's root (the folder holding stubs/).</summary>
+        public static readonly string RepoRoot;
+
+        static PolicyRunner()
+        {
+            // As in the README's run command: the stand-in modules come first on PSModulePath.
+            RepoRoot = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(RepoRoot, "stubs")))
+                RepoRoot = Path.GetDirectoryName(RepoRoot.TrimEnd(Path.DirectorySeparatorChar));
+            Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(RepoRoot, "stubs", "modules") + Path.PathSeparator + Environment.GetEnvironmentVariable("PSModulePath"));
+        }
+
         public static string TempFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "pee-tests", Guid.NewGuid().ToString("N"));

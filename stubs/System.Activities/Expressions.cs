@@ -43,7 +43,6 @@ namespace Microsoft.VisualBasic.Activities
     public sealed class VisualBasicReference<TResult> : Activity
     {
         public VisualBasicReference() { }
-        public VisualBasicReference(string expressionText) { ExpressionText = expressionText; }
 
         public string ExpressionText { get; set; }
 

@@ -192,7 +192,7 @@ namespace System.Activities.XamlIntegration
             if (isOut)
             {
                 if (!isName) throw new XamlException("OutArgument text must be a [name] expression: '" + text + "'.");
-                return new OutArgument<T> { Expression = new VisualBasicReference<T>(text.Substring(1, text.Length - 2)) };
+                return new OutArgument<T> { Expression = new VisualBasicReference<T> { ExpressionText = text.Substring(1, text.Length - 2) } };
             }
             Activity<T> expression = isName
                 ? new VisualBasicValue<T>(text.Substring(1, text.Length - 2))
