@@ -557,11 +557,11 @@ namespace PolicyExecutor
                 fileIndex++;
                 if (fileIndex == 1)
                 {
-                    archiveName = string.Format("{0}\\{1}{2}.zip", outputPath, name, additionalData);
+                    archiveName = Path.Combine(outputPath, string.Format("{0}{1}.zip", name, additionalData));
                 }
                 else
                 {
-                    archiveName = string.Format("{0}\\{1}{2}({3}).zip", outputPath, name, additionalData, fileIndex);
+                    archiveName = Path.Combine(outputPath, string.Format("{0}{1}({2}).zip", name, additionalData, fileIndex));
                 }
             } while (File.Exists(archiveName));
 

@@ -892,6 +892,9 @@ namespace PolicyExecutor
                     try
                     {
                         var outputResult = m_runspace.SessionStateProxy.GetVariable("_" + strUnique + "_OutPut_64");
+                        // A child run that gives nothing back did not reach its end: the step failed.
+                        if (outputResult == null || outputResult == System.Management.Automation.Internal.AutomationNull.Value)
+                            outArgs.Find(a => a.Name == "Result")?.SetResult(1);
 
                         if (outputResult != null)
                         {
@@ -1229,6 +1232,9 @@ namespace PolicyExecutor
                     try
                     {
                         var outputResult = m_runspace.SessionStateProxy.GetVariable("_" + strUnique + "_OutPut_64");
+                        // A child run that gives nothing back did not reach its end: the step failed.
+                        if (outputResult == null || outputResult == System.Management.Automation.Internal.AutomationNull.Value)
+                            outArgs.Find(a => a.Name == "Result")?.SetResult(1);
 
                         if (outputResult != null)
                         {

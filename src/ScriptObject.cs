@@ -568,7 +568,7 @@ namespace PolicyExecutor
                                @" $assem = '" + System.Reflection.Assembly.GetExecutingAssembly().FullName + "'" + Environment.NewLine +
                                @" [System.Reflection.Assembly]::Load($assem) | out-null " + Environment.NewLine + Environment.NewLine +
                                @" $redir = [PolicyExecutor.Redirection]::DisableRedirection() " + Environment.NewLine + Environment.NewLine +
-                             @"$%id%OutPut_64%id% = C:\Windows\system32\windowspowershell\v1.0\powershell.exe -executionPolicy ByPass -NonInteractive -OutputFormat "
+                             @"$%id%OutPut_64%id% = " + (System.Configuration.ConfigurationManager.AppSettings["PowerShell64Path"] ?? @"C:\Windows\system32\windowspowershell\v1.0\powershell.exe") + @" -executionPolicy ByPass -NonInteractive -OutputFormat "
                                 + strOutputType + @" -Command { " + Environment.NewLine;
             this.Script = this.Script.Insert(0, bootstrap);
 

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Security;
 using Xunit;
 
@@ -20,10 +22,9 @@ namespace PolicyExecutionEngine.Tests
 
         static PolicyRunner()
         {
-            // As in the README's run command: the stand-in modules come first on PSModulePath.
-            RepoRoot = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(RepoRoot, "stubs")))
-                RepoRoot = Path.GetDirectoryName(RepoRoot.TrimEnd(Path.DirectorySeparatorChar));
+            // As in the README's run command: pwsh from .tools on PATH, the stand-in modules first on PSModulePath.
+            RepoRoot = typeof(PolicyRunner).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(RepoRoot, ".tools") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(RepoRoot, "stubs", "modules") + Path.PathSeparator + Environment.GetEnvironmentVariable("PSModulePath"));
         }
 

@@ -40,10 +40,10 @@ namespace PolicyExecutor.Utils
             }
         }
 
-        /// <summary>True when the system is 64-bit Windows.</summary>
+        /// <summary>True when the system is 64-bit, so a 64-bit PowerShell can be started on it.</summary>
         public static bool IsWin64BitOS(OperatingSystem os)
         {
-            return os.Platform == PlatformID.Win32NT && Environment.Is64BitOperatingSystem;
+            return Environment.Is64BitOperatingSystem;
         }
     }
 }
