@@ -57,7 +57,7 @@ namespace PolicyHost
 
         private static string Format(object value)
         {
-            if (value is PSObject)
+            if (value is PSObject && !(((PSObject)value).BaseObject is PSCustomObject))
                 value = ((PSObject)value).BaseObject;
             if (value is IEnumerable && !(value is string))
                 return string.Join(", ", ((IEnumerable)value).Cast<object>().Select(v => Format(v)));

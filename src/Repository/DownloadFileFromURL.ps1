@@ -1,0 +1,21 @@
+# Downloads RemoteFileURL to SaveAsFileName; an existing local file is replaced only with
+# OverwriteExistingFile.
+$part = $null
+try {
+    $target = $%id%SaveAsFileName%id%
+    if ((Test-Path -LiteralPath $target) -and $%id%OverwriteExistingFile%id% -ne 'True') {
+        throw ($target + ' already exists')
+    }
+    # Downloaded beside the target first, so a failed download leaves an existing file as it was.
+    $part = $target + '.' + [guid]::NewGuid().ToString('N') + '.part'
+    Invoke-WebRequest -Uri $%id%RemoteFileURL%id% -OutFile $part -UseBasicParsing -ErrorAction Stop
+    Move-Item -LiteralPath $part -Destination $target -Force -ErrorAction Stop
+    $msg = 'Downloaded ' + $%id%RemoteFileURL%id% + ' to ' + $target
+    Log(2, $msg)
+    $%id%Result%id% = 0
+} catch {
+    if ($part -and (Test-Path -LiteralPath $part)) { Remove-Item -LiteralPath $part -Force }
+    $msg = 'Could not download ' + $%id%RemoteFileURL%id% + ': ' + $_.Exception.Message
+    Log(3, $msg)
+    $%id%Result%id% = 1
+}
