@@ -55,12 +55,12 @@ namespace PolicyExecutor
             List<ScriptArgument> al = new List<ScriptArgument>();
             // Clears linked objects carried over from a previous run.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "Subnet", Label = Subnet_ItemProp, type = typeof(string), Value = Subnet.Get(context), Direction = Subnet.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Subnet", LinkedPropertyName = Subnet_ItemProp, type = typeof(string), Value = Subnet.Get(context), Direction = Subnet.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("Subnet", Subnet_Item.Get(context));
 
             // Sent as a nullable double with Required true, so an unset priority reaches the
             // script as null rather than being rejected here.
-            al.Add(new ScriptArgument() { Name = "Priority", Label = Priority_ItemProp, type = typeof(double?), Value = Priority.Get(context), Direction = Priority.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Priority", LinkedPropertyName = Priority_ItemProp, type = typeof(double?), Value = Priority.Get(context), Direction = Priority.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("Priority", Priority_Item.Get(context));
 
             al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });

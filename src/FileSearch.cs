@@ -81,6 +81,7 @@ namespace PolicyExecutor
         protected override void Execute(NativeActivityContext context)
         {
             List<ScriptArgument> arguments = new List<ScriptArgument>();
+            m_dicRunParameters.Clear();
 
             arguments.Add(new ScriptArgument("Folder", Folder_ItemProp, typeof(String), Folder.Get(context), Folder.Direction.ToString(), true));
             AddLinkedOjbect("Folder", Folder_Item.Get(context));

@@ -76,8 +76,8 @@ namespace PolicyExecutor
         protected override void Execute(NativeActivityContext context)
         {
             List<ScriptArgument> arguments = new List<ScriptArgument>();
+            m_dicRunParameters.Clear();
             arguments.Add(new ScriptArgument("Folder", Folder_ItemProp, typeof(String), Folder.Get(context), Folder.Direction.ToString(), true));
-            AddLinkedOjbect("Folder", Folder_Item.Get(context));
             AddLinkedOjbect("Folder", Folder_Item.Get(context));
             arguments.Add(new ScriptArgument("Filter", typeof(String), Filter.Get(context), Filter.Direction.ToString(), true));
             AddLinkedOjbect("Filter", Filter_Item.Get(context));

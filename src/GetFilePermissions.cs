@@ -55,15 +55,15 @@ namespace PolicyExecutor
             // The run parameters are shared state on the activity, so they are cleared first to
             // keep linked objects from an earlier run out of this one.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "ResourcePath", Label = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), Direction = ResourcePath.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "ResourcePath", LinkedPropertyName = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), Direction = ResourcePath.Direction.ToString(), IsRequired = true });
             // The linked object is registered under the same name as the script argument just
             // added, so the two must stay spelled alike.
             AddLinkedOjbect("ResourcePath", ResourcePath_Item.Get(context));
             al.Add(new ScriptArgument() { Name = "AssemblyName", type = typeof(string), Value = AssemblyName.Get(context), Direction = AssemblyName.Direction.ToString(), IsRequired = true });
             // Output arguments carry the context and target instead of a value, so the script's
             // result can be written back after execution.
-            al.Add(new ScriptArgument() { Name = "ResourceAclList", type = typeof(IEnumerable<object>), context = context, Arg = ResourceAclList });
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
+            al.Add(new ScriptArgument() { Name = "ResourceAclList", type = typeof(IEnumerable<object>), context = context, Arg = ResourceAclList, Direction = ResourceAclList.Direction.ToString() });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result, Direction = Result.Direction.ToString() });
             ExecuteDebug(al);
         }
     }

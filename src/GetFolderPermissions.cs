@@ -53,15 +53,15 @@ namespace PolicyExecutor
             // Cleared before building the argument list so linked objects from a previous
             // execution do not leak into this run.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "ResourcePath", Label = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), Direction = ResourcePath.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "ResourcePath", LinkedPropertyName = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), Direction = ResourcePath.Direction.ToString(), IsRequired = true });
             // The key "ResourcePath" must match the Name of the script argument added above for
             // the link to resolve.
             AddLinkedOjbect("ResourcePath", ResourcePath_Item.Get(context));
             al.Add(new ScriptArgument() { Name = "AssemblyName", type = typeof(string), Value = AssemblyName.Get(context), Direction = AssemblyName.Direction.ToString(), IsRequired = true });
             // Output slot; the script fills it through the stored context and argument rather than
             // a value set here.
-            al.Add(new ScriptArgument() { Name = "ResourceAclList", type = typeof(IEnumerable<object>), context = context, Arg = ResourceAclList });
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
+            al.Add(new ScriptArgument() { Name = "ResourceAclList", type = typeof(IEnumerable<object>), context = context, Arg = ResourceAclList, Direction = ResourceAclList.Direction.ToString() });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result, Direction = Result.Direction.ToString() });
             ExecuteDebug(al);
         }
     }

@@ -71,18 +71,18 @@ namespace PolicyExecutor
             List<ScriptArgument> al = new List<ScriptArgument>();
             // Clears linked objects left from any previous run before new ones are registered.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "FileName", Label = FileName_ItemProp, type = typeof(string), Value = FileName.Get(context), Direction = FileName.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "FileName", LinkedPropertyName = FileName_ItemProp, type = typeof(string), Value = FileName.Get(context), Direction = FileName.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("FileName", FileName_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "Destination", Label = Destination_ItemProp, type = typeof(string), Value = Destination.Get(context), Direction = Destination.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Destination", LinkedPropertyName = Destination_ItemProp, type = typeof(string), Value = Destination.Get(context), Direction = Destination.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("Destination", Destination_Item.Get(context));
 
             // Passed with Required false, so the script may receive it unset and rely on its own
             // default.
-            al.Add(new ScriptArgument() { Name = "Overwrite", Label = Overwrite_ItemProp, type = typeof(bool), Value = Overwrite.Get(context), Direction = Overwrite.Direction.ToString(), IsRequired = false });
+            al.Add(new ScriptArgument() { Name = "Overwrite", LinkedPropertyName = Overwrite_ItemProp, type = typeof(bool), Value = Overwrite.Get(context), Direction = Overwrite.Direction.ToString(), IsRequired = false });
             AddLinkedOjbect("Overwrite", Overwriten_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result, Direction = Result.Direction.ToString() });
             ExecuteDebug(al);
         }
     }

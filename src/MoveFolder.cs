@@ -59,14 +59,14 @@ namespace PolicyExecutor
             List<ScriptArgument> al = new List<ScriptArgument>();
             // Linked objects from an earlier execution are dropped before this run's are added.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "Folder", Label = Folder_ItemProp, type = typeof(string), Value = Folder.Get(context), Direction = Folder.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Folder", LinkedPropertyName = Folder_ItemProp, type = typeof(string), Value = Folder.Get(context), Direction = Folder.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("Folder", Folder_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "NewLocation", Label = NewLocation_ItemProp, type = typeof(string), Value = NewLocation.Get(context), Direction = NewLocation.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "NewLocation", LinkedPropertyName = NewLocation_ItemProp, type = typeof(string), Value = NewLocation.Get(context), Direction = NewLocation.Direction.ToString(), IsRequired = true });
             // Registered under "NewLocation" so it pairs with the argument of that name.
             AddLinkedOjbect("NewLocation", NewLocationn_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result, Direction = Result.Direction.ToString() });
             ExecuteDebug(al);
         }
     }

@@ -56,16 +56,16 @@ namespace PolicyExecutor
             List<ScriptArgument> al = new List<ScriptArgument>();
             // Clears linked objects carried over from a previous run.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "FileName", Label = FileName_ItemProp, type = typeof(string), Value = FileName.Get(context), Direction = FileName.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "FileName", LinkedPropertyName = FileName_ItemProp, type = typeof(string), Value = FileName.Get(context), Direction = FileName.Direction.ToString(), IsRequired = true });
             // Link keys must equal the script argument names for the pairing to work.
             AddLinkedOjbect("FileName", FileName_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "NewName", Label = NewName_ItemProp, type = typeof(string), Value = NewName.Get(context), Direction = NewName.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "NewName", LinkedPropertyName = NewName_ItemProp, type = typeof(string), Value = NewName.Get(context), Direction = NewName.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("NewName", NewName_Item.Get(context));
 
             // Result has no input value; it is written back through the context after the script
             // runs.
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result, Direction = Result.Direction.ToString() });
             ExecuteDebug(al);
         }
     }

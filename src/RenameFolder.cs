@@ -56,15 +56,15 @@ namespace PolicyExecutor
             List<ScriptArgument> al = new List<ScriptArgument>();
             // Clears linked objects carried over from a previous run.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "Folder", Label = Folder_ItemProp, type = typeof(string), Value = Folder.Get(context), Direction = Folder.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Folder", LinkedPropertyName = Folder_ItemProp, type = typeof(string), Value = Folder.Get(context), Direction = Folder.Direction.ToString(), IsRequired = true });
             // Link keys must equal the script argument names for the pairing to work.
             AddLinkedOjbect("Folder", Folder_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "NewName", Label = NewName_ItemProp, type = typeof(string), Value = NewName.Get(context), Direction = NewName.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "NewName", LinkedPropertyName = NewName_ItemProp, type = typeof(string), Value = NewName.Get(context), Direction = NewName.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("NewName", NewName_Item.Get(context));
 
             // Result is filled after the script runs through the stored context.
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result, Direction = Result.Direction.ToString() });
             ExecuteDebug(al);
         }
     }

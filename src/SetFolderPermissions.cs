@@ -135,13 +135,13 @@ namespace PolicyExecutor
             // Run parameters are shared activity state, so they are cleared before linked objects
             // are added again.
             m_dicRunParameters.Clear();
-            al.Add(new ScriptArgument() { Name = "ResourcePath", Label = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), Direction = ResourcePath.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "ResourcePath", LinkedPropertyName = ResourcePath_ItemProp, type = typeof(string), Value = ResourcePath.Get(context), Direction = ResourcePath.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("ResourcePath", ResourcePath_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "User", Label = User_ItemProp, type = typeof(string), Value = User.Get(context), Direction = User.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "User", LinkedPropertyName = User_ItemProp, type = typeof(string), Value = User.Get(context), Direction = User.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("User", User_Item.Get(context));
 
-            al.Add(new ScriptArgument() { Name = "Domain", Label = Domain_ItemProp, type = typeof(string), Value = Domain.Get(context), Direction = Domain.Direction.ToString(), IsRequired = true });
+            al.Add(new ScriptArgument() { Name = "Domain", LinkedPropertyName = Domain_ItemProp, type = typeof(string), Value = Domain.Get(context), Direction = Domain.Direction.ToString(), IsRequired = true });
             AddLinkedOjbect("Domain", Domain_Item.Get(context));
 
             // The rights carry no linked object and no label, unlike path, user and domain, so
@@ -154,7 +154,7 @@ namespace PolicyExecutor
             // AssemblyName comes from the base activity and is passed along with the rights.
             al.Add(new ScriptArgument() { Name = "AssemblyName", type = typeof(string), Value = AssemblyName.Get(context), Direction = AssemblyName.Direction.ToString(), IsRequired = true });
 
-            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result });
+            al.Add(new ScriptArgument() { Name = "Result", type = typeof(int), context = context, Arg = Result, Direction = Result.Direction.ToString() });
             ExecuteDebug(al);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the ZetaLongPaths library (not served here), written for this project: only the members FindFilesHelper calls, handing on to System.IO.
+// Stand-in for the ZetaLongPaths library (not served here), written for this project: only the members FindFilesHelper and the catalogue scripts use (FullName, Length, CreationTime, LastWriteTime, ToString as the full name), handing on to System.IO.
 using System;
 using System.IO;
 
@@ -46,6 +46,16 @@ namespace ZetaLongPaths
         public DateTime CreationTime
         {
             get { return info.CreationTime; }
+        }
+
+        public DateTime LastWriteTime
+        {
+            get { return info.LastWriteTime; }
+        }
+
+        public override string ToString()
+        {
+            return info.FullName;
         }
     }
 
