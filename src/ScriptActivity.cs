@@ -1021,7 +1021,8 @@ namespace PolicyExecutor
 
                 this.currentPowerShell.Runspace = rspc;
 
-                // Add the script:
+                // Add the script, in place of what an earlier run of this activity left:
+                currentPowerShell.Commands.Clear();
                 currentPowerShell.AddScript(strScript);
                 // The script's output goes to out-default, so it is written to the host rather
                 // than returned from Invoke; out values are read afterwards from session

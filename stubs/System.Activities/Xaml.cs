@@ -39,6 +39,9 @@ namespace System.Activities.XamlIntegration
             var root = Copy(xmlReader, prefixes);
             foreach (var p in prefixes)
                 if (root.GetNamespaceOfPrefix(p.Key) == null) root.Add(new XAttribute(XNamespace.Xmlns + p.Key, p.Value));
+            // Declarations made on inner elements move to the root: the object writer takes them only before an object.
+            foreach (var a in root.Descendants().Attributes().Where(a => a.IsNamespaceDeclaration).ToList())
+                if (root.Attribute(a.Name) == null || root.Attribute(a.Name).Value == a.Value) { root.SetAttributeValue(a.Name, a.Value); a.Remove(); }
             RemoveIgnorable(root);
 
             var schema = new ActivitySchemaContext();
