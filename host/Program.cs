@@ -1,10 +1,6 @@
 using System;
-using System.Activities;
-using System.Activities.XamlIntegration;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Management.Automation.Runspaces;
 using System.Xml.Linq;
 using PolicyExecutor;
 
@@ -19,8 +15,6 @@ namespace PolicyHost
     /// </summary>
     public static class Program
     {
-        private static readonly string[] RuntimeArguments = { "PSHost", "ResHandler", "ScriptEvents", "Policy", "Runspace" };
-
         public static int Main(string[] args)
         {
             if (args.Length < 1)
@@ -61,27 +55,13 @@ namespace PolicyHost
             InteractiveProxy.ResultsHandler = resultsHandler;
             InteractiveProxy.PolicyResultsHandler = policyResults;
 
-            using (Runspace runspace = RunspaceFactory.CreateRunspace(host))
+            try
             {
-                runspace.Open();
-                XNamespace ns = "http://schemas.microsoft.com/netfx/2009/xaml/activities";
-                var doc = XDocument.Parse(policy.Amp);
-                var workflow = (DynamicActivity)ActivityXamlServices.Load(doc.Root.Element(ns + "Activity").CreateReader());
-                foreach (string name in RuntimeArguments)
-                    workflow.Properties.Add(new DynamicActivityProperty { Name = name, Type = typeof(InArgument<object>) });
-                var inputs = new Dictionary<string, object>
-                {
-                    { "PolicyGUID", policyId }, { "PSHost", host }, { "ResHandler", resultsHandler },
-                    { "ScriptEvents", scriptEvents }, { "Policy", policy }, { "Runspace", runspace }
-                };
-                try
-                {
-                    new WorkflowInvoker(workflow).Invoke(inputs);
-                }
-                finally
-                {
-                    InteractiveProxy.OnResultsReady -= WriteMessage;
-                }
+                ExecutePolicy.Run(policy, host, scriptEvents, resultsHandler);
+            }
+            finally
+            {
+                InteractiveProxy.OnResultsReady -= WriteMessage;
             }
             policy.EndTime = DateTime.Now;
 

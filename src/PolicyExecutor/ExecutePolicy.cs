@@ -26,8 +26,15 @@ namespace PolicyExecutor
 
             string startParameters = parameters.Count == 0 ? null : new XElement("xml", new XElement("Parameters",
                 parameters.Select(p => new XElement("Parameter", new XAttribute("ParameterName", p.Name), new XAttribute("Value", p.Value ?? string.Empty))))).ToString();
-            var policy = new Policy(policyId, startParameters, amp, Guid.NewGuid().ToString(), null);
+            Run(new Policy(policyId, startParameters, amp, Guid.NewGuid().ToString(), null), host, scriptEvents, resultsHandler);
+        }
 
+        /// <summary>
+        /// Loads the policy's workflow (its &lt;Activity&gt; element) and runs it to its end in a
+        /// runspace of its own, handing it the runtime as RunPolicy does.
+        /// </summary>
+        public static void Run(Policy policy, PSHost host, IScriptEvents scriptEvents, IResultsHandler resultsHandler)
+        {
             using (Runspace runspace = RunspaceFactory.CreateRunspace(host))
             {
                 runspace.Open();

@@ -17,7 +17,6 @@ namespace PolicyExecutor
     public sealed class PolicySequence : NativeActivity
     {
         private readonly Variable<int> lastIndexHint = new Variable<int> { Name = "LastIndexHint" };
-        private CompletionCallback onChildCompleted;
 
         public PolicySequence()
         {
@@ -54,7 +53,7 @@ namespace PolicyExecutor
             {
                 lastIndexHint.Set(context, nextIndex);
                 initializeActivity(context, Activities[nextIndex], false);
-                context.ScheduleActivity(Activities[nextIndex], onChildCompleted ?? (onChildCompleted = OnChildCompleted));
+                context.ScheduleActivity(Activities[nextIndex], OnChildCompleted);
             }
         }
 
