@@ -481,12 +481,14 @@ namespace PolicyExecutor
                 AppendCurrentDate = ((arguments[16].Value != null) && Convert.ToBoolean(arguments[16].Value))
             };
 
-            if (arguments[7].Value != null)
+            // The dates filter only when EnableDateFilters is on; unset dates are DateTime.MinValue.
+            bool dateFilters = (this.EnableDateFilters != null) && (this.EnableDateFilters.Expression.ToString() == "True");
+            if (dateFilters && arguments[7].Value != null)
             {
                 settings.StartDate = Convert.ToDateTime(arguments[7].Value);
             }
 
-            if (arguments[8].Value != null)
+            if (dateFilters && arguments[8].Value != null)
             {
                 // The end date is pushed to 23:59:59 so files from the whole last day are
                 // included, e.g. 5 Mar becomes 5 Mar 23:59:59.

@@ -94,7 +94,7 @@ namespace PolicyExecutor
             // Recurse is declared here as a String even though the input is a bool.
             arguments.Add(new ScriptArgument("Recurse", typeof(String), Recurse.Get(context), Recurse.Direction.ToString(), true));
             arguments.Add(new ScriptArgument("Count", Count_ItemProp, typeof(double), Count.Get(context), Count.Direction.ToString(), true));
-            AddLinkedOjbect("Count", Count.Get(context));
+            AddLinkedOjbect("Count", Count_Item.Get(context));
             arguments.Add(new ScriptArgument("AssemblyName", typeof(String), AssemblyName.Get(context), AssemblyName.Direction.ToString(), true, false));
             // FileList receives the script's selected entries through the context.
             arguments.Add(new ScriptArgument("FileList", typeof(IEnumerable<Object>), context, FileList));

@@ -92,7 +92,7 @@ namespace PolicyExecutor
             // Recurse is declared as a String for the script.
             arguments.Add(new ScriptArgument("Recurse", typeof(String), Recurse.Get(context), Recurse.Direction.ToString(), true));
             arguments.Add(new ScriptArgument("Count", Count_ItemProp, typeof(double), Count.Get(context), Count.Direction.ToString(), true));
-            AddLinkedOjbect("Count", Count.Get(context));
+            AddLinkedOjbect("Count", Count_Item.Get(context));
             arguments.Add(new ScriptArgument("AssemblyName", typeof(String), AssemblyName.Get(context), AssemblyName.Direction.ToString(), true, false));
             // The newest entries come back through FileList via the context.
             arguments.Add(new ScriptArgument("FileList", typeof(IEnumerable<object>), context, FileList));

@@ -69,11 +69,11 @@ namespace PolicyExecutor
             {
                 try
                 {
-                    // A missing cache file is expected; other read failures fall to the outer
+                    // A missing cache file or folder is expected; other read failures fall to the outer
                     // catch and become a validation error.
                     PolicyXaml = FileUtils.ReadFile(System.IO.Path.Combine(FileUtils.LogPath, this.RunPolicyId + ".amp"));
                 }
-                catch (FileNotFoundException)
+                catch (Exception e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
                 {
                     //do nothing, PolicyXaml will be null after exception.  We will download from DB.
                 }
@@ -485,10 +485,8 @@ namespace PolicyExecutor
                 //Define the workflow invoker
                 WorkflowInvoker invoker = new WorkflowInvoker(workflow);
 
-                //Execute the activity async
-                invoker.InvokeAsync(workflowArgs, m_userState);
-                // Close runs right after InvokeAsync returns, while the child workflow may still
-                // be running with the references it was given.
+                //Execute the activity; it shares the parent's runspace, so the parent waits for it
+                invoker.Invoke(workflowArgs);
                 Close();
 
                 //Get the policy guid and add to the start object

@@ -166,7 +166,7 @@ namespace PolicyExecutor
                 int result = 0;
                 // The script is wrapped in "& { }" inside a quoted -Command, so double quotes in
                 // the script text end the command argument early.
-                ApplicationLoader.StartProcessAsUser_ForRunScript(
+                bool started = ApplicationLoader.StartProcessAsUser_ForRunScript(
                     "c:\\WINDOWS\\system32\\windowspowershell\\v1.0\\powershell.exe -WindowStyle Hidden -NonInteractive -Command \" & { " + strScript + " } \" ", m_policy.UserName, m_policy.Domain, m_policy.Password,
                     out procInfo, out result); 
 
@@ -176,9 +176,9 @@ namespace PolicyExecutor
                 {
                     if (0 == string.Compare("Result", sa.Name))
                     {
-                        // Result is set to 0 once the process is started, without waiting for the
-                        // script's own outcome.
-                        sa.SetResult(0); 
+                        // Result is 0 once the process is started (1 when it could not start),
+                        // without waiting for the script's own outcome.
+                        sa.SetResult(started ? 0 : 1); 
                     }
                     if (0 == string.Compare("ProcessID", sa.Name))
                     {

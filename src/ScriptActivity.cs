@@ -197,8 +197,8 @@ namespace PolicyExecutor
         {
             if (argument != null)
             {
-                if (argument.Expression.GetType().Equals(typeof(VisualBasicValue<double>)) ||
-                    argument.Expression.GetType().Equals(typeof(VisualBasicValue<int>)))
+                if (argument.Expression != null && (argument.Expression.GetType().Equals(typeof(VisualBasicValue<double>)) ||
+                    argument.Expression.GetType().Equals(typeof(VisualBasicValue<int>))))
                 {
                     return;
                 }
@@ -244,8 +244,8 @@ namespace PolicyExecutor
         {
             if (argument != null)
             {
-                if (argument.Expression.GetType().Equals(typeof(VisualBasicValue<double>)) ||
-                    argument.Expression.GetType().Equals(typeof(VisualBasicValue<int>)))
+                if (argument.Expression != null && (argument.Expression.GetType().Equals(typeof(VisualBasicValue<double>)) ||
+                    argument.Expression.GetType().Equals(typeof(VisualBasicValue<int>))))
                 {
                     return;
                 }

@@ -159,7 +159,7 @@ namespace PolicyExecutor
                 {
                     if (string.Compare("In", a.Direction, true) == 0)
                     {
-                        if (!string.IsNullOrEmpty(a.LinkedPropertyName) && string.IsNullOrEmpty((string)a.Value))
+                        if (!string.IsNullOrEmpty(a.LinkedPropertyName) && string.IsNullOrEmpty(a.Value as string))
                         {
                             this.Script = this.Script.Replace("$%id%" + a.Name + "%id%", "$_" + strUniqueId + '_' + a.Name + '.' + a.LinkedPropertyName);
                         }
@@ -245,7 +245,7 @@ namespace PolicyExecutor
                 {
                     if (string.Compare("In", a.Direction, true) == 0)
                     {
-                        if (!string.IsNullOrEmpty(a.LinkedPropertyName) && string.IsNullOrEmpty((string)a.Value))
+                        if (!string.IsNullOrEmpty(a.LinkedPropertyName) && string.IsNullOrEmpty(a.Value as string))
                         {
                             this.Script = this.Script.Replace("$%id%" + a.Name + "%id%", "$_" + strUniqueId + '_' + a.Name + '.' + a.LinkedPropertyName);
                             continue;

@@ -50,5 +50,19 @@ namespace PolicyExecutionEngine.Tests
             Assert.Contains("boom from the child", output);
             Assert.Contains("Run Script = Failed", output);
         }
+
+        [Fact]
+        public void ScriptAsAPolicyUserThatCouldNotStartIsAFailedStep()
+        {
+            // The policy user's process is started through the Windows logon; here (or with a
+            // refused logon) it does not start.
+            string folder = PolicyRunner.TempFolder();
+            string amp = PolicyRunner.Write(folder, Variables, RunScript("$%id%Greeting%id% = 'ran'"));
+
+            var (exit, output) = PolicyRunner.Run(amp, "", "nobody", "wrong", "NOWHERE");
+
+            Assert.Equal(1, exit);
+            Assert.Contains("Run Script = Failed", output);
+        }
     }
 }

@@ -105,7 +105,7 @@ namespace PolicyExecutionEngine.Tests
             File("src/a.txt"); File("src/sub/b.txt"); File("src/sub/deep/c.txt");
             string outDir = Path.Combine(dir, "out");
             Directory.CreateDirectory(outDir);
-            string output = Run("<p:Backup TypeName=\"Backup\" FolderFilters=\"" + Path.Combine(dir, "src") + "\" IncludeFilesCreatedBetweenDates=\"False\" BackupName=\"bk\" BackupName_DisplayArg=\"bk\""
+            string output = Run("<p:Backup TypeName=\"Backup\" FolderFilters=\"" + Path.Combine(dir, "src") + "\" BackupName=\"bk\" BackupName_DisplayArg=\"bk\""
                 + " OutputDirectory=\"" + outDir + "\" OutputDirectory_DisplayArg=\"x\" AppendCurrentDate=\"False\" />");
             string zip = Path.Combine(outDir, "bk.zip");
             Assert.Contains("Backup = Success", output);

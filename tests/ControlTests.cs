@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Concurrent;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml.Linq;
 using GVCommon;
 using PolicyExecutor;
@@ -81,63 +79,57 @@ namespace PolicyExecutionEngine.Tests
             }
         }
 
-        [Fact]
-        public void AssignmentValueIsSeenByALaterStep()
+        [Theory]
+        [InlineData("x:String", "string", "hello world", "hello world")]
+        [InlineData("x:Double", "number", "12", "12")]
+        public void AssignmentValueIsSeenByALaterStep(string type, string variableType, string value, string seen)
         {
-            string amp = PolicyRunner.Write(PolicyRunner.TempFolder(), "<Variable x:TypeArguments=\"x:String\" Name=\"Greeting\" Default=\"none\" />",
-                "<p:Assignment TypeName=\"Assignment\" VariableName=\"Greeting\" VariableName_DisplayArg=\"Variables.Greeting\" VariableType=\"string\" Value_DisplayArg=\"hello world\" />"
+            string amp = PolicyRunner.Write(PolicyRunner.TempFolder(), "<Variable x:TypeArguments=\"" + type + "\" Name=\"Greeting\" />",
+                "<p:Assignment TypeName=\"Assignment\" VariableName=\"Greeting\" VariableName_DisplayArg=\"Variables.Greeting\" VariableType=\"" + variableType + "\" Value_DisplayArg=\"" + value + "\" />"
                 + Say("greeting {0}", "Input0=\"[Greeting]\""));
 
             var (exit, output) = PolicyRunner.Run(amp);
 
-            Assert.Equal(0, exit);
-            Assert.Contains("FormattedString: greeting hello world", output);
+            Assert.True(exit == 0, output);
+            Assert.Contains("FormattedString: greeting " + seen, output);
         }
 
         [Fact]
         public void RunPolicyRunsTheLinkedPolicyFromTheServerWithTheParametersGiven()
         {
-            // The linked policy, as the server sends it: it shows its Marker parameter (an IfObject
-            // logs what it compares) and runs nothing more, for it shares the parent's runspace.
-            string linked = PolicyRunner.Write(PolicyRunner.TempFolder(), "<Variable x:TypeArguments=\"x:String\" Name=\"Marker\" Default=\"unset\" />",
-                "<p:IfObject TypeName=\"IfObject\" Type=\"string\" VariableString=\"[Marker]\" VariableString_DisplayArg=\"[Marker]\" Condition=\"equals\" ValueString=\"never\" ValueString_DisplayArg=\"never\">"
-                + Branch("IfObject", "IfOption", "If", Say("then")) + "</p:IfObject>", ("Marker", "unset"));
+            // The linked policy, as the server sends it: a script step creates the file its Target
+            // parameter names; the parent passes Target and goes on with a step of its own.
+            string folder = PolicyRunner.TempFolder(), target = Path.Combine(folder, "from-parent.txt");
+            string linked = PolicyRunner.Write(PolicyRunner.TempFolder(), "<Variable x:TypeArguments=\"x:String\" Name=\"Target\" Default=\"unset\" />",
+                "<p:CreateFile TypeName=\"CreateFile\" FileName=\"[Target]\" FileName_DisplayArg=\"[Target]\" Overwrite=\"True\" />", ("Target", "unset"));
             string id = PolicyId(linked);
             string server = Path.GetFullPath(ConfigurationManager.AppSettings["TransportFolder"], AppContext.BaseDirectory);
             Directory.CreateDirectory(server);
             File.Copy(linked, Path.Combine(server, id + ".amp"), true);
-            string marker = "from-parent-" + Guid.NewGuid().ToString("N");
-            string amp = PolicyRunner.Write(PolicyRunner.TempFolder(), "",
+            // A fresh machine has no dated cache folder yet.
+            if (Directory.Exists(FileUtils.LogPath))
+                Directory.Delete(FileUtils.LogPath, true);
+            string amp = PolicyRunner.Write(folder, "",
                 "<p:RunPolicy TypeName=\"RunPolicy\" RunPolicyId=\"" + id + "\" RunPolicyName=\"Linked\"><p:RunPolicy.InArgs><scg:Dictionary x:TypeArguments=\"x:String, p:InArg\">"
-                + "<p:InArg x:Key=\"Marker\" Name=\"Marker\" ArgType=\"string\" DisplayArg=\"" + marker + "\">"
-                + "<p:InArg.Arg><InArgument x:TypeArguments=\"x:String\">" + marker + "</InArgument></p:InArg.Arg>"
+                + "<p:InArg x:Key=\"Target\" Name=\"Target\" ArgType=\"string\" DisplayArg=\"" + target + "\">"
+                + "<p:InArg.Arg><InArgument x:TypeArguments=\"x:String\">" + target + "</InArgument></p:InArg.Arg>"
                 + "<p:InArg.Item><InArgument x:TypeArguments=\"x:Object\" /></p:InArg.Item></p:InArg></scg:Dictionary></p:RunPolicy.InArgs>"
-                + "<p:RunPolicy.OutArgs><scg:Dictionary x:TypeArguments=\"x:String, p:OutArg\" /></p:RunPolicy.OutArgs></p:RunPolicy>");
-            var messages = new ConcurrentQueue<string>();
-            InteractiveProxy.ResultsReadyDelegate collect = (color, text) => messages.Enqueue(text);
-            InteractiveProxy.OnResultsReady += collect;
-            try
-            {
-                var (exit, output) = PolicyRunner.Run(amp);
+                + "<p:RunPolicy.OutArgs><scg:Dictionary x:TypeArguments=\"x:String, p:OutArg\" /></p:RunPolicy.OutArgs></p:RunPolicy>"
+                + Say("after"));
 
-                Assert.Equal(0, exit);
-                // RunPolicy starts the linked policy without waiting for it.
-                var watch = Stopwatch.StartNew();
-                while (!messages.Any(m => m.Contains(marker + " - EQUALS - never")) && watch.Elapsed < TimeSpan.FromSeconds(30))
-                    Thread.Sleep(50);
-                Assert.Contains(messages, m => m.Contains(marker + " - EQUALS - never"));
-            }
-            finally
-            {
-                InteractiveProxy.OnResultsReady -= collect;
-            }
+            var (exit, output) = PolicyRunner.Run(amp);
+
+            Assert.True(exit == 0, output);
+            Assert.True(File.Exists(target), output);
+            Assert.Contains("Create File = Success", output);
+            Assert.Contains("FormattedString: after", output);
         }
 
         [Fact]
         public void CustomViewMapsWorkflowVariablesIntoItsObject()
         {
             string amp = PolicyRunner.Write(PolicyRunner.TempFolder(),
-                "<Variable x:TypeArguments=\"x:String\" Name=\"Size\" Default=\"42\" /><Variable x:TypeArguments=\"x:String\" Name=\"Owner\" Default=\"alice\" />",
+                "<Variable x:TypeArguments=\"x:Double\" Name=\"Size\" Default=\"42\" /><Variable x:TypeArguments=\"x:String\" Name=\"Owner\" Default=\"alice\" />",
                 "<c:CustomViewActivity xmlns:c=\"clr-namespace:PolicyExecutionEngine.PolicyExecutor.CustomViews;assembly=PolicyExecutionEngine\" DisplayName=\"Disk View\" CustomObjectId=\"ab12\">"
                 + "<c:CustomViewActivity.ArgumentMappings>"
                 + "<c:ArgumentMapping Id=\"00000000-0000-0000-0000-000000000001\" DisplayName=\"Disk Size\" SourceOutputParameter=\"Size\" SourceOutputParameterDisplayName=\"Size\" SourceDataType=\"Number\" />"
@@ -240,6 +232,17 @@ namespace PolicyExecutionEngine.Tests
             Assert.Equal(1, exit);
             Assert.Contains("Math = Failed", output);
             Assert.Contains("Cannot divide by zero.", output);
+        }
+
+        [Theory]
+        [InlineData("<p:Math TypeName=\"Math\" Number0_DisplayArg=\"12,x\" Number1=\"2\" Number1_DisplayArg=\"2\" Operation=\"add\" />", "Math: Value for a required argument 'Number0' must be a number")]
+        [InlineData("<p:DateArithmetic TypeName=\"DateArithmetic\" Date0=\"01/31/2020 10:00:00\" Date0_DisplayArg=\"01/31/2020 10:00:00\" Days=\"True\" Date1_Number_DisplayArg=\"three\" Operation=\"add\" Output=\"Date\" />", "must be a number")]
+        public void NumberThatIsNotOneRefusesThePolicyWithItsReason(string activity, string reason)
+        {
+            var (exit, output) = PolicyRunner.Run(PolicyRunner.Write(PolicyRunner.TempFolder(), "", activity));
+
+            Assert.Equal(2, exit);
+            Assert.Contains(reason, output);
         }
     }
 }

@@ -277,6 +277,25 @@ namespace PolicyExecutionEngine.Tests
         }
 
         [Fact]
+        public void FindTopNFilesBySizeTakesItsCountFromALoopItem()
+        {
+            // Count is linked to the Length of each token ("ab": 2), not given as a number.
+            string folder = PolicyRunner.TempFolder();
+            string big = File(folder, "big.dat", new string('x', 30)), mid = File(folder, "mid.dat", new string('x', 20));
+            File(folder, "small.dat", "x");
+
+            var (exit, output) = Run(folder,
+                "<p:SplitString TypeName=\"SplitString\"" + Args("StringToSplit", "ab", "Separator", ",") + " Tokens=\"[Tokens]\" />" +
+                "<p:ForEachLoop TypeName=\"ForEachLoop\" CollectionName=\"[Tokens]\" CollectionDisplayName=\"Tokens\" ItemValue=\"[Item]\"><p:ForEachLoop.Each><p:ForEachSequence><p:ForEachSequence.Activities>" +
+                "<p:FindTopNFilesBySize TypeName=\"FindTopNFilesBySize\"" + Args("Folder", folder, "Filter", "*.dat") + " Count_DisplayArg=\"Item.Length\" Count_Item=\"[Item]\" Count_ItemProp=\"Length\" Recurse=\"False\" />" +
+                "</p:ForEachSequence.Activities></p:ForEachSequence></p:ForEachLoop.Each></p:ForEachLoop>",
+                "<Variable x:TypeArguments=\"scg:IEnumerable(x:Object)\" Name=\"Tokens\" /><Variable x:TypeArguments=\"x:Object\" Name=\"Item\" />");
+
+            Assert.True(exit == 0, output);
+            Assert.Contains("FileList: " + big + ", " + mid + "\n", output);
+        }
+
+        [Fact]
         public void FolderSizeAddsUpTheFilesBelowTheFolder()
         {
             string folder = PolicyRunner.TempFolder();

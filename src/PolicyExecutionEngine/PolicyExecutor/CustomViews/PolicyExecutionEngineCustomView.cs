@@ -75,9 +75,8 @@ namespace PolicyExecutionEngine.PolicyExecutor.CustomViews
                     {
                         System.ComponentModel.PropertyDescriptor pdLab =
                             context.DataContext.GetProperties().Find(arg.SourceOutputParameter, true);
-                        // The direct cast assumes the variable holds a string; any other type
-                        // throws InvalidCastException.
-                        arg.SourceOutputParameterValue = (string)pdLab.GetValue(context.DataContext);
+                        // A variable of another type (a number, a date) is taken as its text.
+                        arg.SourceOutputParameterValue = Convert.ToString(pdLab.GetValue(context.DataContext));
                     }
 
                     // A value that does not parse as a date is cleared to empty rather than
