@@ -42,7 +42,7 @@ namespace PolicyExecutor
 
             // The default printer is a per-user setting, so under the system account the script is
             // handed to the logged-on user's context as "CLU"; otherwise it runs directly.
-            if (RunningAsSystem()) { ExecuteAsLoggedOnUser(Arguments, "CLU"); }
+            if (ApplicationLoader.IsRunningAsSystem()) { ExecuteAsLoggedOnUser(Arguments, "CLU"); }
             else { ExecuteDebug(Arguments); }
         }
     }

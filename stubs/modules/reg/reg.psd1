@@ -4,7 +4,7 @@
     RootModule        = 'reg.psm1'
     ModuleVersion     = '1.0.0'
     GUID              = '9c4a1e37-5d2b-4f08-a6e1-3f7b2c9d8e54'
-    Description       = 'Stand-in for reg.exe (query, export, import) over registry files.'
+    Description       = 'Stand-in for reg.exe (query, export, import, delete) over registry files.'
     FunctionsToExport = @('reg')
     CmdletsToExport   = @()
     AliasesToExport   = @()

@@ -1,5 +1,5 @@
-# Stand-in for reg.exe: "reg query", "reg export" and "reg import", with the options the catalogue
-# scripts use. Like the program, it writes its results and errors as text and sets $LASTEXITCODE
+# Stand-in for reg.exe: "reg query", "reg export", "reg import" and "reg delete", with the options
+# the catalogue scripts use. Like the program, it writes its results and errors as text and sets $LASTEXITCODE
 # (0 on success, 1 on failure).
 # State: one JSON file per hive in <state>/registry/<HIVE>.json under $env:PEE_STANDIN_STATE
 # (default: pee-standin in the system temp folder), e.g. registry/HKEY_LOCAL_MACHINE.json:
@@ -276,6 +276,23 @@ function Invoke-RegImport([string[]]$Words) {
     0
 }
 
+# reg delete <key> /f: deletes the key with its values and every key below it.
+function Invoke-RegDelete([string[]]$Words) {
+    $key = Split-RegistryPath $Words[0]
+    if (-not $key -or $key.Path -eq '') { 'ERROR: Invalid key name.'; return 1 }
+    foreach ($w in $Words | Select-Object -Skip 1) {
+        if ($w -ne '/f') { "ERROR: Invalid syntax. The option $w is not supported by this stand-in of reg."; return 1 }
+    }
+    $map = Read-Hive $key.Hive
+    if (-not (Test-Key $map $key.Path)) { $script:NotFound; return 1 }
+    foreach ($k in @($map.Keys)) {
+        if ($k -eq $key.Path -or $k.StartsWith($key.Path + '\', [StringComparison]::OrdinalIgnoreCase)) { $map.Remove($k) }
+    }
+    Save-Hive $key.Hive $map
+    'The operation completed successfully.'
+    0
+}
+
 function reg {
     $words = @($args | ForEach-Object { [string]$_ })
     $command = if ($words.Count) { $words[0].ToLowerInvariant() } else { '' }
@@ -284,6 +301,7 @@ function reg {
         'query' { Invoke-RegQuery $rest; break }
         'export' { Invoke-RegExport $rest; break }
         'import' { Invoke-RegImport $rest; break }
+        'delete' { Invoke-RegDelete $rest; break }
         default { "ERROR: The operation $command is not supported by this stand-in of reg."; 1 }
     })
     $global:LASTEXITCODE = $output[-1]
