@@ -40,18 +40,27 @@ namespace PolicyHost
         {
             string policyId = XDocument.Parse(amp).Root.Attribute("ID").Value;
             var policy = new Policy(policyId, startParameters, amp, Guid.NewGuid().ToString(), null) { UserName = user, Password = password, Domain = domain, StartTime = DateTime.Now };
+            return Run(policy, startParameters, out _);
+        }
+
+        /// <summary>
+        /// Runs a Policy built by the caller (its start parameters already applied) and prints its
+        /// results; policyResults holds each step's result. Returns the exit code.
+        /// </summary>
+        public static int Run(Policy policy, string startParameters, out PolicyResults policyResults)
+        {
             var outputParameters = new Policy(policy.Amp);
             policy.LinkedOutputParms = outputParameters.LinkedOutputParms;
             policy.ValueOutputParms = outputParameters.ValueOutputParms;
 
             var host = new AgentHost();
-            InteractiveProxy.Initialize(policy.Amp, user, password, domain, host);
+            InteractiveProxy.Initialize(policy.Amp, policy.UserName, policy.Password, policy.Domain, host);
             if (startParameters != null)
-                InteractiveProxy.StartObjParameters.SetParameters(policyId, startParameters);
+                InteractiveProxy.StartObjParameters.SetParameters(policy.PolicyID, startParameters);
             InteractiveProxy.OnResultsReady += WriteMessage;
             var scriptEvents = new ScriptEvents();
             var resultsHandler = new ResultsHandler { Policy = policy };
-            var policyResults = new PolicyResults();
+            policyResults = new PolicyResults();
             InteractiveProxy.ResultsHandler = resultsHandler;
             InteractiveProxy.PolicyResultsHandler = policyResults;
 

@@ -458,8 +458,8 @@ namespace PolicyExecutionEngine
                 currentPowerShell.Commands.Clear();
                 currentPowerShell.Commands.AddCommand(myCommand);
 
-                // Make sure we only capture Error and Warning messages to display to the user
-                currentPowerShell.Commands.Commands[0].MergeMyResults(PipelineResultTypes.Error, PipelineResultTypes.Warning);
+                // Merge the error stream into the output stream (PowerShell merges only into Output)
+                currentPowerShell.Commands.Commands[0].MergeMyResults(PipelineResultTypes.Error, PipelineResultTypes.Output);
 
                 currentPowerShell.Invoke();
             }
@@ -492,8 +492,8 @@ namespace PolicyExecutionEngine
                 currentPowerShell.AddScript(strScript);
                 currentPowerShell.AddCommand("out-default");
 
-                // Make sure we only capture Error and Warning messages to display to the user
-                currentPowerShell.Commands.Commands[0].MergeMyResults(PipelineResultTypes.Error, PipelineResultTypes.Warning);
+                // Merge the error stream into the output stream (PowerShell merges only into Output)
+                currentPowerShell.Commands.Commands[0].MergeMyResults(PipelineResultTypes.Error, PipelineResultTypes.Output);
                 
                 currentPowerShell.Invoke();
             }
