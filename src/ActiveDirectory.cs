@@ -505,7 +505,7 @@ namespace PolicyExecutor
         /// <summary>
         /// [Forest GC Array] - Contains Global Catalog Servers information
         /// </summary>
-        public OutArgument<System.Array> ForestGCArray
+        public OutArgument<IEnumerable<Object>> ForestGCArray
         { get; set; }
 
         /// <summary>
@@ -535,7 +535,7 @@ namespace PolicyExecutor
             // is passed on.
             m_dicRunParameters.Clear();
 
-            lstArg.Add(new ScriptArgument("ForestGCArray", typeof(System.Array), context, ForestGCArray, false));
+            lstArg.Add(new ScriptArgument("ForestGCArray", typeof(IEnumerable<Object>), context, ForestGCArray, false));
             // The row count is returned as a separate output alongside the array.
             lstArg.Add(new ScriptArgument("ForestGCArrayRowCount", typeof(Int32), context, ForestGCArrayRowCount, false));
           
@@ -955,14 +955,13 @@ namespace PolicyExecutor
 
             m_dicRunParameters.Clear();
 
-            // The script argument is named "User", while its linked object is keyed "UserDN"; the
-            // runner sees both names.
+            // The script argument is named "User", and its linked object is keyed the same.
             lstArg.Add(new ScriptArgument("User", UserDN_ItemProp, typeof(string), UserDN.Get(context), UserDN.Direction.ToString(), true));
-            AddLinkedOjbect("UserDN", UserDN_Item.Get(context));
+            AddLinkedOjbect("User", UserDN_Item.Get(context));
 
-            // The script argument is named "Group", while its linked object is keyed "GroupDN".
+            // The script argument is named "Group", and its linked object is keyed the same.
             lstArg.Add(new ScriptArgument("Group", GroupDN_ItemProp, typeof(string), GroupDN.Get(context), GroupDN.Direction.ToString(), true));
-            AddLinkedOjbect("GroupDN", GroupDN_Item.Get(context));        
+            AddLinkedOjbect("Group", GroupDN_Item.Get(context));        
 
             // Domain is added after User and Group, so its order in the list differs from the
             // other activities.

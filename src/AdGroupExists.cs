@@ -82,8 +82,7 @@ namespace PolicyExecutor
             AddLinkedOjbect("Domain", Domain_Item.Get(context));
             // OrgUnit is passed as not required (false), so an empty value is allowed.
             args.Add(new ScriptArgument("OrgUnit", OrgUnit_ItemProp, typeof(string), OrgUnit.Get(context), OrgUnit.Direction.ToString(), false));
-            // The OrgUnit link uses Domain_Item, not OrgUnit_Item.
-            AddLinkedOjbect("OrgUnit", Domain_Item.Get(context));
+            AddLinkedOjbect("OrgUnit", OrgUnit_Item.Get(context));
             // AssemblyName comes from the base class and is passed with two flags, unlike the
             // other inputs.
             args.Add(new ScriptArgument("AssemblyName", typeof(string), AssemblyName.Get(context), AssemblyName.Direction.ToString(), true, false));

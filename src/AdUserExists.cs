@@ -81,8 +81,7 @@ namespace PolicyExecutor
             AddLinkedOjbect("Domain", Domain_Item.Get(context));
             // OrgUnit is optional and passed with the required flag false.
             args.Add(new ScriptArgument("OrgUnit", OrgUnit_ItemProp, typeof(string), OrgUnit.Get(context), OrgUnit.Direction.ToString(), false));
-            // The OrgUnit link uses Domain_Item, not OrgUnit_Item.
-            AddLinkedOjbect("OrgUnit", Domain_Item.Get(context));
+            AddLinkedOjbect("OrgUnit", OrgUnit_Item.Get(context));
             // AssemblyName is inherited from the base class and passed alongside the inputs.
             args.Add(new ScriptArgument("AssemblyName", typeof(string), AssemblyName.Get(context), AssemblyName.Direction.ToString(), true, false));
             args.Add(new ScriptArgument("Result", typeof(int), context, Result, false));

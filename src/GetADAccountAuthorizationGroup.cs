@@ -48,9 +48,8 @@ namespace PolicyExecutor
 
             
             arguments.Add(new ScriptArgument("User", UserDN_ItemProp, typeof(string), UserDN.Get(context), UserDN.Direction.ToString(), true));
-            // The value goes to the script as "User", but the linked item is keyed "UserDN"; the
-            // two keys differ.
-            AddLinkedOjbect("UserDN", UserDN_Item.Get(context));
+            // The value goes to the script as "User", and its linked item is keyed the same.
+            AddLinkedOjbect("User", UserDN_Item.Get(context));
 
             // The domain DN has its spaces normalised before it reaches the script.
             arguments.Add(new ScriptArgument("Domain", Domain_ItemProp, typeof(string), ActiveDirectoryUtil.CleanDNSpaces(Domain.Get(context)), Domain.Direction.ToString(), true));

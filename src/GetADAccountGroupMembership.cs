@@ -47,9 +47,8 @@ namespace PolicyExecutor
 
             
             arguments.Add(new ScriptArgument("User", UserDN_ItemProp, typeof(string), UserDN.Get(context), UserDN.Direction.ToString(), true));
-            // The linked item is keyed "UserDN", while the value itself goes to the script as
-            // "User".
-            AddLinkedOjbect("UserDN", UserDN_Item.Get(context));
+            // The linked item is keyed "User", as the value itself goes to the script.
+            AddLinkedOjbect("User", UserDN_Item.Get(context));
 
             // Spaces in the domain DN are normalised here, but not in the user DN.
             arguments.Add(new ScriptArgument("Domain", Domain_ItemProp, typeof(string), ActiveDirectoryUtil.CleanDNSpaces(Domain.Get(context)), Domain.Direction.ToString(), true));

@@ -50,9 +50,9 @@ namespace PolicyExecutor
             AddLinkedOjbect("Computer" ,Computer_Item.Get(context));
             scriptArguments.Add( new ScriptArgument("ComputerUser", ComputerUser_ItemProp, typeof(String), ComputerUser.Get(context), ComputerUser.Direction.ToString(),true));
             AddLinkedOjbect("ComputerUser" ,ComputerUser_Item.Get(context));
-            // The password is passed as given, without EncryptUtil.Decrypt, unlike the secret keys
-            // in the bucket steps; the extra false flag is set only on the Password arguments.
-            scriptArguments.Add( new ScriptArgument("ComputerPassword", ComputerPassword_ItemProp, typeof(Password), ComputerPassword.Get(context), ComputerPassword.Direction.ToString(),true,false));
+            // The password is decrypted with EncryptUtil.Decrypt, as in JoinDomain; the extra false
+            // flag is set only on the Password arguments.
+            scriptArguments.Add( new ScriptArgument("ComputerPassword", ComputerPassword_ItemProp, typeof(Password), EncryptUtil.Decrypt(ComputerPassword.Get(context)), ComputerPassword.Direction.ToString(),true,false));
             AddLinkedOjbect("ComputerPassword" ,ComputerPassword_Item.Get(context));
 
             // Result is registered last and is written back into the workflow context after the

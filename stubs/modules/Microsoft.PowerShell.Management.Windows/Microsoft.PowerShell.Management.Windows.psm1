@@ -1,8 +1,10 @@
-# Stand-in for the Windows service and classic event log cmdlets of Microsoft.PowerShell.Management.
+# Stand-in for the Windows service, classic event log and domain membership cmdlets of
+# Microsoft.PowerShell.Management.
 # State: files under the folder named by $env:PEE_STANDIN_STATE (default: pee-standin in the
 # system temp folder), so that what one call changes the next one sees:
 #   services/<Name>.json   one file per service (Services.ps1 describes it)
 #   eventlogs/<Log>.json   one file per classic event log (EventLog.ps1 describes it)
+#   computer/membership.json  this computer's domain or workgroup (Computer.ps1 describes it)
 # This stand-in holds one machine: the local computer. Any other ComputerName fails as an
 # unreachable computer does.
 
@@ -21,3 +23,4 @@ function Test-LocalComputer([string]$ComputerName) {
 
 . (Join-Path $PSScriptRoot 'Services.ps1')
 . (Join-Path $PSScriptRoot 'EventLog.ps1')
+. (Join-Path $PSScriptRoot 'Computer.ps1')
