@@ -36,7 +36,8 @@ namespace PolicyExecutionEngine.Tests
         public void PolicyXamlLoadsIntoADynamicActivityWithTheAttributeValuesGiven()
         {
             string amp = PolicyRunner.Write(PolicyRunner.TempFolder(),
-                "<Variable x:TypeArguments=\"x:String\" Name=\"Greeting\" Default=\"hello\" /><Variable x:TypeArguments=\"scg:IEnumerable(x:Object)\" Name=\"Tokens\" />",
+                "<Variable x:TypeArguments=\"x:String\" Name=\"Greeting\" Default=\"hello\" /><Variable x:TypeArguments=\"scg:IEnumerable(x:Object)\" Name=\"Tokens\" />"
+                + Password("One") + Password("Two"),
                 "<p:Wait TypeName=\"Wait\" DisplayName=\"Pause\" WaitTime=\"2.5\" WaitTime_DisplayArg=\"2.5\" />"
                 + "<p:SplitString TypeName=\"SplitString\" StringToSplit=\"[Greeting]\" StringToSplit_DisplayArg=\"[Greeting]\" Separator=\"l\" Separator_DisplayArg=\"l\" Tokens=\"[Tokens]\" />");
             XNamespace ns = PolicyRunner.Activities;
@@ -47,6 +48,8 @@ namespace PolicyExecutionEngine.Tests
             Assert.Contains(workflow.Properties, p => p.Name == "PolicyGUID" && p.Type == typeof(InArgument<string>));
             var root = Assert.IsType<PolicySequence>(workflow.Implementation());
             Assert.Equal("hello", Assert.IsType<Literal<string>>(Assert.IsType<Variable<string>>(root.Variables[0]).Default).Value);
+            // Each password variable keeps its own value (structs given as a Literal's content).
+            Assert.Equal(new[] { "One", "Two" }, root.Variables.Skip(2).Select(v => Assert.IsType<Literal<Password>>(((Variable<Password>)v).Default).Value.PasswordValue));
             var wait = Assert.IsType<Wait>(root.Activities[0]);
             Assert.Equal("Pause", wait.DisplayName);
             Assert.Equal(2.5, Assert.IsType<Literal<double>>(wait.WaitTime.Expression).Value);
@@ -55,6 +58,9 @@ namespace PolicyExecutionEngine.Tests
             Assert.Equal("l", Assert.IsType<Literal<string>>(split.Separator.Expression).Value);
             Assert.Equal("Tokens", Assert.IsType<VisualBasicReference<IEnumerable<object>>>(split.Tokens.Expression).ExpressionText);
         }
+
+        private static string Password(string value) =>
+            "<Variable x:TypeArguments=\"p:Password\" Name=\"P" + value + "\"><Variable.Default><Literal x:TypeArguments=\"p:Password\"><p:Password PasswordValue=\"" + value + "\" /></Literal></Variable.Default></Variable>";
 
         [Fact]
         public void NestingPastTheLimitRefusesThePolicy()

@@ -153,6 +153,12 @@ namespace System.Activities.XamlIntegration
 
         public override XamlType GetXamlType(Type type)
         {
+            if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.Assembly != typeof(object).Assembly)
+            {
+                if (!argumentTypes.TryGetValue(type, out var structType))
+                    argumentTypes[type] = structType = new StructXamlType(type, this);
+                return structType;
+            }
             if (!type.IsGenericType) return base.GetXamlType(type);
             var definition = type.GetGenericTypeDefinition();
             if (definition != typeof(InArgument<>) && definition != typeof(OutArgument<>) && definition != typeof(Activity<>))
@@ -167,6 +173,35 @@ namespace System.Activities.XamlIntegration
             var name = new AssemblyName(assemblyName).Name;
             if (name == "mscorlib" || name == "System.Private.CoreLib") return typeof(object).Assembly;
             return AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name) ?? base.OnAssemblyResolve(assemblyName);
+        }
+
+        /// <summary>
+        /// A struct of the policy (p:Password) whose properties are set by reflection on the boxed
+        /// instance: Portable.Xaml's own setter keeps only the first such struct's values.
+        /// </summary>
+        sealed class StructXamlType : XamlType
+        {
+            public StructXamlType(Type type, XamlSchemaContext schema) : base(type, schema) { }
+
+            protected override XamlMember LookupMember(string name, bool skipReadOnlyCheck)
+            {
+                var property = UnderlyingType.GetProperty(name);
+                return property == null ? base.LookupMember(name, skipReadOnlyCheck) : new StructMember(property, SchemaContext);
+            }
+        }
+
+        sealed class StructMember : XamlMember
+        {
+            public StructMember(PropertyInfo property, XamlSchemaContext schema) : base(property, schema) { }
+
+            protected override XamlMemberInvoker LookupInvoker() => new StructSetter(this);
+        }
+
+        sealed class StructSetter : XamlMemberInvoker
+        {
+            readonly XamlMember member;
+            public StructSetter(XamlMember member) : base(member) { this.member = member; }
+            public override void SetValue(object instance, object value) => ((PropertyInfo)member.UnderlyingMember).SetValue(instance, value);
         }
 
         sealed class ArgumentXamlType : XamlType
