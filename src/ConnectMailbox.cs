@@ -61,8 +61,8 @@ namespace PolicyExecutor
             AddLinkedOjbect("Database", Database_Item.Get(context));
             lstArgs.Add(new ScriptArgument("User", User_ItemProp, typeof(System.String), User.Get(context), User.Direction.ToString(), true));
             AddLinkedOjbect("User", User_Item.Get(context));
-            // OutPut_64 takes the text output, because the runner is asked for OutputType.Text
-            // below.
+            // OutPut_64 takes the output, which the runner is asked for as XML below so that
+            // Result comes back.
             lstArgs.Add(new ScriptArgument("OutPut_64", typeof(System.String), context, OutPut_64, false));
             lstArgs.Add(new ScriptArgument("Result", typeof(System.Int32), context, Result, false));
             // Results_x64 is added after Result. The runner binds outputs by name, but the list
@@ -70,7 +70,7 @@ namespace PolicyExecutor
             lstArgs.Add(new ScriptArgument("Results_x64", typeof(IEnumerable<object>), context, Results_x64, false));
             // Runs the script in a 64-bit process with no runspace type chosen, unlike the
             // event-log activities, which use ExecuteDebug.
-            Execute64bit(lstArgs, ExecutionEngineEnums.RunspaceType.rtNone, ScriptActivity.OutputType.Text);
+            Execute64bit(lstArgs, ExecutionEngineEnums.RunspaceType.rtNone, ScriptActivity.OutputType.Xml);
         }
     }
 }

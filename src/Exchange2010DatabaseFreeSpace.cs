@@ -95,8 +95,8 @@ namespace PolicyExecutor
             // method.
             if (PolicyExecutor.Utils.OSDetection.Is64BitProc(Process.GetCurrentProcess()))
             {
-                // Unlike the other activities, this one asks for text output rather than XML.
-                Execute64bit(args, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Text);
+                // XML output, as text output would bring back neither FreeSpace nor Result.
+                Execute64bit(args, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);
             }
         }
     }

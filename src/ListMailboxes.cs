@@ -40,6 +40,10 @@ namespace PolicyExecutor
             lstArgs.Add(new ScriptArgument("Result", typeof(int), context, this.Result, false));
 
             lstArgs.Add(new ScriptArgument("Results_x64", typeof(System.Collections.Generic.IEnumerable<object>), context, Results_x64, false));
+            lstArgs.Add(new ScriptArgument { Name = "PolicyName", Value = m_policy.PolicyName });
+            lstArgs.Add(new ScriptArgument { Name = "PolicyId", Value = m_policy.PolicyID });
+            lstArgs.Add(new ScriptArgument { Name = "ScriptActivityType", Value = this.GetType().ToString() });
+            lstArgs.Add(new ScriptArgument { Name = "ScheduleId", Value = m_policy.PolicyScheduleId });
 
             // Unlike the other mail activities this one runs through Execute64bitBuildArgs, still
             // without a runspace and with XML output.

@@ -453,10 +453,10 @@ namespace PolicyExecutor {
             lstArguments.Add(new ScriptArgument("ForwardToName", typeof(string), context, ForwardToName, false));
             lstArguments.Add(new ScriptArgument("DeliverandForward", typeof(string), context, DeliverandForward, false));
             lstArguments.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
-            // This activity asks for Text output rather than Xml, so its outputs come back as
-            // strings. That matches every output here being typed as string.
+            // Xml output, as text output would bring back none of the outputs, which are all
+            // typed as string.
             Execute64bit(lstArguments, ExecutionEngineEnums.RunspaceType.rtNone
-                , OutputType.Text
+                , OutputType.Xml
                 );
         }
     }
@@ -536,8 +536,7 @@ namespace PolicyExecutor {
 
         protected override void CacheMetadata(NativeActivityMetadata metadata) {
             base.CacheMetadata(metadata);
-            // Email is required. The size is reported as a string, because the output type is
-            // Text.
+            // Email is required. The size is reported as a string.
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetMailboxSize_IP_Email_Label, Email_DisplayArg);
         }
 
@@ -553,10 +552,9 @@ namespace PolicyExecutor {
             lstArguments.Add(new ScriptArgument("OutPut_64", typeof(string), context, OutPut_64, false));
             lstArguments.Add(new ScriptArgument("MailboxSize", typeof(string), context, MailboxSize, false));
             lstArguments.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
-            // Text output is used here too, and MailboxSize is typed as string to match. Switching
-            // to Xml would change what the string holds.
+            // Xml output, as text output would bring back neither MailboxSize nor Result.
             Execute64bit(lstArguments, ExecutionEngineEnums.RunspaceType.rtNone
-                , OutputType.Text
+                , OutputType.Xml
                 );
         }
     }

@@ -300,6 +300,9 @@ namespace PolicyExecutor
             else if (Arg.ArgumentType == typeof(IEnumerable<object>))
             {
                 //hnndle correctly when Value is a single Pscustoem and not a Collection
+                // A list handed back by the child PowerShell comes as a PSObject around an ArrayList: its items are the list.
+                if (Value is PSObject && ((PSObject)Value).BaseObject is ArrayList)
+                    Value = ((ArrayList)((PSObject)Value).BaseObject).ToArray();
                 if (Value is IEnumerable<object>)
                 {
                     // Lists of PSObjects already match, so they are stored as they are.

@@ -38,8 +38,9 @@ namespace PolicyExecutor
                     foreach (var attribute in ScriptObj.ServerTaskAttributes)
                         task.SetAttributeValue(attribute.Key, attribute.Value);
                 string outputs = string.Empty;
+                // An output the step did not set (its formatter has no value to write) is left out.
                 foreach (ScriptArgument sa in ScriptObj.Arguments)
-                    if (sa.GetFormatter() != null && (string.Compare("Out", sa.Direction, true) == 0 || string.Compare("InOut", sa.Direction, true) == 0))
+                    if (sa.GetFormatter() != null && sa.Result != null && (string.Compare("Out", sa.Direction, true) == 0 || string.Compare("InOut", sa.Direction, true) == 0))
                         outputs += sa.GetFormatter().ToXml();
                 task.Add(XElement.Parse("<outputArgs>" + outputs + "</outputArgs>"));
                 return task.ToString(SaveOptions.DisableFormatting);
