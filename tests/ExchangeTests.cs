@@ -49,7 +49,7 @@ namespace PolicyExecutionEngine.Tests
                 { "Name": "DB1", "Server": "{{Server}}", "EdbFilePath": {{db1}}, "AvailableNewMailboxSpace": 314572800,
                   "IssueWarningQuota": 1073741824, "ProhibitSendQuota": 2147483648 }
                 """);
-            Write(folder, "exchange/databases/DB2.json", """{ "Name": "DB2", "Server": "EX2", "EdbFilePath": "/nonexistent/DB2.edb" }""");
+            Write(folder, "exchange/databases/DB2.json", $$"""{ "Name": "DB2", "Server": "EX2", "EdbFilePath": {{JsonSerializer.Serialize(Path.Combine(folder, "DB2.edb"))}} }""");
             Write(folder, "exchange/mailboxes/jsmith.json", $$"""
                 { "Name": "John Smith", "Alias": "jsmith", "FirstName": "John", "LastName": "Smith", "Guid": "{{SmithGuid}}",
                   "EmailAddresses": [ "SMTP:jsmith@contoso.com", "smtp:john.smith@contoso.com", "X500:/o=Contoso/cn=jsmith" ],

@@ -2,7 +2,9 @@
 # ESE in the Application log (701, a full pass completed, or 703, a resumed pass completed) that
 # names the database's file. Runs in the child PowerShell and hands back one table of outputs.
 try {
-    Import-Module Microsoft.Exchange.Management.PowerShell.E2010 -ErrorAction Stop
+    # Exchange 2007's snap-in, or where it is not there Exchange 2010's, as PipelineEngine tries them.
+    Import-Module Microsoft.Exchange.Management.PowerShell.Admin -ErrorAction SilentlyContinue
+    if (-not (Get-Module Microsoft.Exchange.Management.PowerShell.Admin)) { Import-Module Microsoft.Exchange.Management.PowerShell.E2010 -ErrorAction Stop }
     $file = [string](Get-MailboxDatabase -Identity $%id%Database%id% -ErrorAction Stop).EdbFilePath
     $done = @(Get-EventLog -LogName Application -Source ESE -ErrorAction Stop | Where-Object {
         ($_.EventID -eq 701 -or $_.EventID -eq 703) -and $_.Message.IndexOf($file, [StringComparison]::OrdinalIgnoreCase) -ge 0 })

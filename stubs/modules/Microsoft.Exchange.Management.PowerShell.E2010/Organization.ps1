@@ -114,7 +114,7 @@ function Mount-Database {
     if (-not $record) { return }
     # Mounting a database whose EDB file is not there starts a new, empty one.
     if ($record.EdbFilePath -and -not (Test-Path -LiteralPath $record.EdbFilePath)) {
-        New-Item -ItemType File -Path $record.EdbFilePath -Force | Out-Null
+        New-Item -ItemType File -Path $record.EdbFilePath -ErrorAction Stop | Out-Null
     }
     $record.Mounted = $true
     Save-StandInRecord $record 'databases' $record.Name
