@@ -1,0 +1,18 @@
+# Disables the integration service ServiceName of the virtual machine VMName, or all its integration
+# services when DisableAllServices is True (Disable-VMIntegrationService).
+try {
+    $name = $%id%VMName%id%
+    if ($%id%DisableAllServices%id% -eq 'True') {
+        $services = @((Get-VMIntegrationService -VMName $name -ErrorAction Stop).Name)
+    } else {
+        $services = @($%id%ServiceName%id%)
+    }
+    Disable-VMIntegrationService -VMName $name -Name $services -ErrorAction Stop
+    $msg = "Disabled the integration services " + ($services -join ', ') + " of the virtual machine $name"
+    Log(2, $msg)
+    $%id%Result%id% = 0
+} catch {
+    $msg = "Could not disable the integration service of the virtual machine " + $%id%VMName%id% + ": " + $_.Exception.Message
+    Log(3, $msg)
+    $%id%Result%id% = 1
+}
