@@ -68,10 +68,12 @@ namespace PolicyExecutionEngine.Tests
         /// "file|text" check: the file (a * matches any names; JSON compacted) holds text, does not
         /// when text starts with !, is gone when text is empty; "|text": the output holds text.
         /// </summary>
-        private static void RunSteps(string steps, params string[] checks)
+        private static void RunSteps(string steps, params string[] checks) => RunPolicy("", steps, checks);
+
+        private static void RunPolicy(string variables, string steps, params string[] checks)
         {
             string folder = Seed();
-            var (exit, output) = PolicyRunner.Run(PolicyRunner.Write(folder, "", Fill(steps, folder)));
+            var (exit, output) = PolicyRunner.Run(PolicyRunner.Write(folder, variables, Fill(steps, folder)));
 
             Assert.True(exit == 0, output);
             foreach (string check in checks.Select(c => Fill(c, folder)))
@@ -230,6 +232,16 @@ namespace PolicyExecutionEngine.Tests
                 "out/life01/Virtual Machines/*.vmcx|\"Name\":\"life01\",\"Path\":\"%F%/vms/life01\",\"State\":\"Off\"",
                 "out/life01/Virtual Machines/*.vmcx|\"Name\":\"Fresh\"", "out/life01/Virtual Machines/*.vmcx|\"Notes\":\"changed\"",
                 H + "vms/*.json|!\"life01\"");
+        }
+
+        /// <summary>A flag the host reports (migration is enabled) goes on to the next step: ExportAll exports every VM.</summary>
+        [Fact]
+        public void AHostFlagGoesOnToTheNextStep()
+        {
+            RunPolicy("<Variable x:TypeArguments=\"x:Boolean\" Name=\"Mig\" />",
+                "<p:GetHostInformation TypeName=\"GetHostInformation\" VirtualMachineMigrationEnabled=\"[Mig]\" />"
+                + VM("ExportVM", "db01", "ExportAll=\"[Mig]\" ExportPath=\"%F%/out\" ExportPath_DisplayArg=\"out\""),
+                "out/app01/Virtual Machines/" + App + ".vmcx|\"Name\":\"app01\"", "out/web01/Virtual Hard Disks/web01.vhdx|web01 disk");
         }
 
         [Fact]

@@ -38,6 +38,11 @@
 # Config holds the VM's settings when the snapshot was taken (the fields of $HVConfigFields).
 # A part that needs more (disk details, replication) adds its own fields to these records: every
 # cmdlet keeps the fields it does not know. A virtual disk file is made by New-HVDiskFile.
+# Helpers for the cmdlet files: Get-HVHost/Save-HVHost (host settings), Get-HVRecords/
+# Save-HVRecord (records of one kind of a host), Get-HVVMs/Find-HVVM/Save-HVVM, Find-HVSwitch,
+# Find-HVResourcePool, Assert-HVVMState, Assert-HVSlotFree, Add-HVSnapshot, New-HVDiskFile,
+# Move-HVDiskFiles, New-HVObject (what a cmdlet returns) and the ConvertTo-HV*Object functions.
+# Errors are thrown with the wording of the real cmdlets where it is known.
 
 $script:HVConfigFields = 'Notes', 'AutomaticStartAction', 'AutomaticStopAction', 'AutomaticStartDelay', 'Processor',
     'Memory', 'Bios', 'ScsiControllers', 'DvdDrives', 'HardDrives', 'NetworkAdapters', 'ComPorts', 'IntegrationServices'
@@ -82,7 +87,7 @@ function Merge-HVDefaults($Record, $Defaults) {
     $Record
 }
 
-# The host's settings, this machine's processors and memory for the local host.
+# The host's settings; for the local host, this machine's processors, memory and SR-IOV support.
 function Get-HVHost([string]$ComputerName) {
     $folder = Resolve-HVHost $ComputerName
     $file = Join-Path $folder 'host.json'
@@ -118,12 +123,15 @@ function Get-HVHost([string]$ComputerName) {
     if ($local) {
         $record.LogicalProcessorCount = [Environment]::ProcessorCount
         $record.MemoryCapacity = [GC]::GetGCMemoryInfo().TotalAvailableMemoryBytes
+        $sriov = @(Get-ChildItem -Path '/sys/class/net/*/device/sriov_totalvfs' -ErrorAction SilentlyContinue | Where-Object { [int](Get-Content -LiteralPath $_.FullName) -gt 0 })
+        $record.IovSupport = $sriov.Count -gt 0
+        $record.IovSupportReasons = @($record.IovSupportReasons | Where-Object { -not $sriov.Count })
     }
     $record
 }
 
 function Save-HVHost($HostRecord) {
-    $exclude = if ($HostRecord.Name -eq [Environment]::MachineName) { 'StateFile', 'LogicalProcessorCount', 'MemoryCapacity' } else { 'StateFile' }
+    $exclude = if ($HostRecord.Name -eq [Environment]::MachineName) { 'StateFile', 'LogicalProcessorCount', 'MemoryCapacity', 'IovSupport', 'IovSupportReasons' } else { 'StateFile' }
     $HostRecord | Select-Object -Property * -ExcludeProperty $exclude | ConvertTo-Json -Depth 5 | Set-Content -LiteralPath $HostRecord.StateFile
 }
 
