@@ -13,9 +13,8 @@ function Set-HVProcessorCount($VM, [long]$Count) {
     $VM.Processor.Count = $Count
 }
 
-function Set-HVMemory($VM, $Startup, $Minimum, $Maximum) {
+function Set-HVMemory($VM, $Minimum, $Maximum) {
     $memory = $VM.Memory
-    if ($null -ne $Startup) { $memory.Startup = [long]$Startup }
     if ($null -ne $Minimum) { $memory.Minimum = [long]$Minimum }
     if ($null -ne $Maximum) { $memory.Maximum = [long]$Maximum }
     if ($memory.Minimum -gt $memory.Maximum) {
@@ -50,11 +49,9 @@ function Set-VMProcessor {
 
 function Set-VMMemory {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string]$ComputerName, [long]$StartupBytes,
-        [long]$MinimumBytes, [long]$MaximumBytes, [bool]$DynamicMemoryEnabled)
+    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string]$ComputerName, [long]$MinimumBytes, [long]$MaximumBytes)
     foreach ($vm in Find-HVVM $VMName $ComputerName) {
-        if ($PSBoundParameters.ContainsKey('DynamicMemoryEnabled')) { Assert-HVVMState $vm 'Off'; $vm.Memory.DynamicMemoryEnabled = $DynamicMemoryEnabled }
-        Set-HVMemory $vm $PSBoundParameters['StartupBytes'] $PSBoundParameters['MinimumBytes'] $PSBoundParameters['MaximumBytes']
+        Set-HVMemory $vm $PSBoundParameters['MinimumBytes'] $PSBoundParameters['MaximumBytes']
         Save-HVVM $vm
     }
 }
@@ -87,9 +84,9 @@ function Set-VMBios {
 
 function Get-VMScsiController {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string]$ComputerName, [Nullable[int]]$ControllerNumber)
+    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string]$ComputerName)
     foreach ($vm in Find-HVVM $VMName $ComputerName) {
-        foreach ($controller in $vm.ScsiControllers | Where-Object { $null -eq $ControllerNumber -or $_.ControllerNumber -eq $ControllerNumber }) {
+        foreach ($controller in $vm.ScsiControllers) {
             New-HVObject 'VMScsiController' ([ordered]@{ Name = 'SCSI Controller'; VMName = $vm.Name; VMId = $vm.Id; ComputerName = $vm.ComputerName
                 ControllerNumber = $controller.ControllerNumber
                 Drives = @($vm.HardDrives | Where-Object { $_.ControllerType -eq 'SCSI' -and $_.ControllerNumber -eq $controller.ControllerNumber } |
@@ -183,9 +180,9 @@ function ConvertTo-HVAdapterObject($VM, $Nic) {
 
 function Get-VMNetworkAdapter {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string]$Name = '*', [string]$ComputerName)
+    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string]$ComputerName)
     foreach ($vm in Find-HVVM $VMName $ComputerName) {
-        $vm.NetworkAdapters | Where-Object { $_.Name -like $Name } | ForEach-Object { ConvertTo-HVAdapterObject $vm $_ }
+        $vm.NetworkAdapters | ForEach-Object { ConvertTo-HVAdapterObject $vm $_ }
     }
 }
 
@@ -203,9 +200,9 @@ function Add-VMNetworkAdapter {
 
 function Get-VMIntegrationService {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string[]]$Name = '*', [string]$ComputerName)
+    param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [string]$ComputerName)
     foreach ($vm in Find-HVVM $VMName $ComputerName) {
-        foreach ($service in $vm.IntegrationServices | Where-Object { $s = $_; $Name | Where-Object { $s.Name -like $_ } }) {
+        foreach ($service in $vm.IntegrationServices) {
             New-HVObject 'VMIntegrationComponent' ([ordered]@{ Name = $service.Name; VMName = $vm.Name; VMId = $vm.Id; Enabled = [bool]$service.Enabled
                 PrimaryStatusDescription = if ($service.Enabled -and $vm.State -eq 'Running') { 'OK' } else { '' } }) 'VMName', 'Name', 'Enabled'
         }

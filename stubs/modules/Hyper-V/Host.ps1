@@ -34,12 +34,11 @@ function Set-VMHost {
         [bool]$UseAnyNetworkForMigration,
         [string]$VirtualHardDiskPath,
         [ValidateSet('CredSSP', 'Kerberos')][string]$VirtualMachineMigrationAuthenticationType,
-        [string]$VirtualMachinePath,
-        [switch]$Passthru
+        [string]$VirtualMachinePath
     )
     $record = Get-HVHost $ComputerName
     foreach ($key in @($PSBoundParameters.Keys)) {
-        if ($key -in 'ComputerName', 'Passthru' -or [System.Management.Automation.Cmdlet]::CommonParameters -contains $key) { continue }
+        if ($key -eq 'ComputerName' -or [System.Management.Automation.Cmdlet]::CommonParameters -contains $key) { continue }
         $value = $PSBoundParameters[$key]
         if ($key -like '*Path' -and -not (Test-Path -LiteralPath $value -PathType Container)) { throw "The system cannot find the path specified: '$value'." }
         if ($key -like 'FibreChannel*' -or $key -like 'MacAddress*') { $value = $value.ToUpperInvariant() }
@@ -47,5 +46,4 @@ function Set-VMHost {
         $record | Add-Member -NotePropertyName $key -NotePropertyValue $value -Force
     }
     Save-HVHost $record
-    if ($Passthru) { ConvertTo-HVHostObject (Get-HVHost $ComputerName) }
 }

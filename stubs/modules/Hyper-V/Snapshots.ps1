@@ -22,12 +22,11 @@ function Find-HVSnapshot($VM, [string]$Name = '*') {
 
 function Checkpoint-VM {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true, Position = 0)][string[]]$Name, [string]$SnapshotName, [string]$ComputerName, [switch]$Passthru)
+    param([Parameter(Mandatory = $true, Position = 0)][string[]]$Name, [string]$SnapshotName, [string]$ComputerName)
     foreach ($vm in Find-HVVM $Name $ComputerName) {
         $title = if ($SnapshotName) { $SnapshotName } else { $vm.Name + ' - (' + (Get-Date).ToString('M/d/yyyy - h:mm:ss tt') + ')' }
-        $snapshot = Add-HVSnapshot $vm $title
+        Add-HVSnapshot $vm $title | Out-Null
         Save-HVVM $vm
-        if ($Passthru) { ConvertTo-HVSnapshotObject $vm $snapshot }
     }
 }
 
@@ -39,21 +38,16 @@ function Get-VMSnapshot {
     }
 }
 
-# Removes the snapshot (and with IncludeAllChildSnapshots its subtree); its children then hang
-# from its parent.
+# Removes the snapshot; its children then hang from its parent.
 function Remove-VMSnapshot {
     [CmdletBinding()]
     param([Parameter(Mandatory = $true, Position = 0)][string[]]$VMName, [Parameter(Mandatory = $true)][string]$Name,
-        [switch]$IncludeAllChildSnapshots, [string]$ComputerName)
+        [string]$ComputerName)
     foreach ($vm in Find-HVVM $VMName $ComputerName) {
         foreach ($snapshot in Find-HVSnapshot $vm $Name) {
-            $gone = @($snapshot.Id)
-            if ($IncludeAllChildSnapshots) {
-                do { $more = @($vm.Snapshots | Where-Object { $gone -contains $_.ParentSnapshotId -and $gone -notcontains $_.Id }).Id; $gone += $more } while ($more)
-            }
-            $vm.Snapshots = @($vm.Snapshots | Where-Object { $gone -notcontains $_.Id })
+            $vm.Snapshots = @($vm.Snapshots | Where-Object { $_.Id -ne $snapshot.Id })
             foreach ($child in $vm.Snapshots | Where-Object { $_.ParentSnapshotId -eq $snapshot.Id }) { $child.ParentSnapshotId = $snapshot.ParentSnapshotId }
-            if ($gone -contains $vm.ParentSnapshotId) { $vm.ParentSnapshotId = $snapshot.ParentSnapshotId }
+            if ($vm.ParentSnapshotId -eq $snapshot.Id) { $vm.ParentSnapshotId = $snapshot.ParentSnapshotId }
         }
         Save-HVVM $vm
     }

@@ -55,13 +55,13 @@ function Set-VM {
         [ValidateSet('Nothing', 'StartIfRunning', 'Start')][string]$AutomaticStartAction,
         [ValidateSet('TurnOff', 'Save', 'ShutDown')][string]$AutomaticStopAction,
         [ValidateRange(0, 2147483647)][int]$AutomaticStartDelay,
-        [switch]$DynamicMemory, [switch]$StaticMemory, [long]$MemoryStartupBytes, [long]$MemoryMinimumBytes, [long]$MemoryMaximumBytes,
-        [string]$Notes, [long]$ProcessorCount, [string]$SnapshotFileLocation, [string]$SmartPagingFilePath, [switch]$Passthru
+        [switch]$DynamicMemory, [switch]$StaticMemory, [long]$MemoryMinimumBytes, [long]$MemoryMaximumBytes,
+        [string]$Notes, [long]$ProcessorCount, [string]$SnapshotFileLocation, [string]$SmartPagingFilePath
     )
     foreach ($vm in Find-HVVM $Name $ComputerName) {
         if ($PSBoundParameters.ContainsKey('ProcessorCount')) { Set-HVProcessorCount $vm $ProcessorCount }
         if ($DynamicMemory -or $StaticMemory) { Assert-HVVMState $vm 'Off'; $vm.Memory.DynamicMemoryEnabled = $DynamicMemory.IsPresent }
-        Set-HVMemory $vm $PSBoundParameters['MemoryStartupBytes'] $PSBoundParameters['MemoryMinimumBytes'] $PSBoundParameters['MemoryMaximumBytes']
+        Set-HVMemory $vm $PSBoundParameters['MemoryMinimumBytes'] $PSBoundParameters['MemoryMaximumBytes']
         foreach ($key in 'AutomaticStartAction', 'AutomaticStopAction', 'AutomaticStartDelay', 'Notes', 'SnapshotFileLocation', 'SmartPagingFilePath') {
             if (-not $PSBoundParameters.ContainsKey($key)) { continue }
             if ($key -like '*Path' -or $key -like '*Location') {
@@ -71,7 +71,6 @@ function Set-VM {
         }
         if ($NewVMName) { $vm.Name = $NewVMName }
         Save-HVVM $vm
-        if ($Passthru) { ConvertTo-HVVMObject $vm }
     }
 }
 
@@ -114,10 +113,8 @@ function Start-VM {
 
 function Stop-VM {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true, Position = 0)][string[]]$Name, [string]$ComputerName, [switch]$Force, [switch]$TurnOff, [switch]$Save)
+    param([Parameter(Mandatory = $true, Position = 0)][string[]]$Name, [string]$ComputerName, [switch]$Force)
     foreach ($vm in Find-HVVM $Name $ComputerName) {
-        if ($Save) { Set-HVVMState $vm 'Running', 'Paused' 'Saved'; continue }
-        if ($TurnOff) { Set-HVVMState $vm 'Running', 'Paused', 'Saved' 'Off'; continue }
         if ($vm.State -eq 'Running' -and -not ($vm.IntegrationServices | Where-Object { $_.Name -eq 'Shutdown' -and $_.Enabled })) {
             throw "The virtual machine '$($vm.Name)' cannot be shut down: its Shutdown integration service is not enabled."
         }
@@ -175,7 +172,7 @@ function Export-VM {
 function Import-VM {
     [CmdletBinding()]
     param(
-        [Parameter(Mandatory = $true, Position = 0)][string]$Path, [switch]$Register, [switch]$Copy, [switch]$GenerateNewId,
+        [Parameter(Mandatory = $true, Position = 0)][string]$Path, [switch]$Copy, [switch]$GenerateNewId,
         [string]$VhdDestinationPath, [string]$VirtualMachinePath, [string]$SnapshotFilePath, [string]$SmartPagingFilePath,
         [string]$VhdSourcePath, [string]$ComputerName
     )

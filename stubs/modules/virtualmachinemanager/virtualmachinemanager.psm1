@@ -23,18 +23,16 @@ function Get-SCRecord($Object) {
 
 function Get-SCVirtualMachine {
     [CmdletBinding()]
-    param([Parameter(Position = 0)][string]$Name = '*', [string]$VMHost)
-    $hosts = if ($VMHost) { @($VMHost) } else { Get-HVHostNames }
-    foreach ($h in $hosts) { Get-HVVMs $h | Where-Object { $_.Name -like $Name } | ForEach-Object { ConvertTo-SCVMObject $_ } }
+    param([Parameter(Position = 0)][string]$Name = '*')
+    foreach ($h in Get-HVHostNames) { Get-HVVMs $h | Where-Object { $_.Name -like $Name } | ForEach-Object { ConvertTo-SCVMObject $_ } }
 }
 
 function New-SCVMCheckpoint {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true)]$VM, [string]$Name, [string]$Description)
+    param([Parameter(Mandatory = $true)]$VM, [string]$Name)
     $record = Get-SCRecord $VM
     if (-not $Name) { $Name = $record.Name + ' - ' + (Get-Date).ToString('M/d/yyyy h:mm:ss tt') }
     $snapshot = Add-HVSnapshot $record $Name
-    if ($Description) { $snapshot.Notes = $Description }
     Save-HVVM $record
     New-HVObject 'VMCheckpoint' ([ordered]@{ Name = $Name; Description = $snapshot.Notes; CheckpointID = $snapshot.Id; VM = $VM
         VMId = $record.Id; VMHost = $record.ComputerName; AddedTime = $snapshot.CreationTime }) 'Name' 'Microsoft.SystemCenter.VirtualMachineManager'
@@ -50,8 +48,8 @@ function Get-SCLibraryFolder {
 
 function Get-SCISO {
     [CmdletBinding()]
-    param([string]$Name = '*')
-    foreach ($file in Get-ChildItem -LiteralPath (Get-SCLibraryFolder) -Filter '*.iso' -File -Recurse | Where-Object { $_.Name -like $Name }) {
+    param()
+    foreach ($file in Get-ChildItem -LiteralPath (Get-SCLibraryFolder) -Filter '*.iso' -File -Recurse) {
         New-HVObject 'ISO' ([ordered]@{ Name = $file.Name; SharePath = $file.FullName; Size = $file.Length
             LibraryServer = [Environment]::MachineName }) 'Name' 'Microsoft.SystemCenter.VirtualMachineManager'
     }
@@ -92,13 +90,10 @@ function New-SCVirtualDVDDrive {
 
 function Set-SCVirtualDVDDrive {
     [CmdletBinding()]
-    param([Parameter(Mandatory = $true)]$VirtualDVDDrive, $ISO, [switch]$NoMedia)
+    param([Parameter(Mandatory = $true)]$VirtualDVDDrive, [Parameter(Mandatory = $true)]$ISO)
     $record, $drive = Find-SCDvdDrive $VirtualDVDDrive
-    if ($ISO) {
-        if (-not (Test-Path -LiteralPath $ISO.SharePath -PathType Leaf)) { throw "The ISO image '$($ISO.SharePath)' is not in the library." }
-        $drive.Path = $ISO.SharePath
-    }
-    if ($NoMedia) { $drive.Path = '' }
+    if (-not (Test-Path -LiteralPath $ISO.SharePath -PathType Leaf)) { throw "The ISO image '$($ISO.SharePath)' is not in the library." }
+    $drive.Path = $ISO.SharePath
     Save-HVVM $record
     ConvertTo-SCDvdObject $record $drive
 }
