@@ -1,5 +1,6 @@
 # Stand-in for the Windows part of the module Microsoft.PowerShell.Management: the service cmdlets
-# and the classic event log cmdlets, which PowerShell 7 on Linux does not have. The name carries
+# and the classic event log cmdlets (and the System Restore cmdlets, SystemRestore.ps1), which
+# PowerShell 7 on Linux does not have. The name carries
 # ".Windows" because Microsoft.PowerShell.Management itself is loaded in every runspace here; a
 # script's plain call of one of these cmdlets finds no such command and PowerShell then imports
 # the first module on PSModulePath that exports it: this one (stubs/modules comes first).
@@ -11,7 +12,8 @@
     Description       = 'Stand-in for the Windows service and event log cmdlets of Microsoft.PowerShell.Management, over files.'
     FunctionsToExport = @(
         'Get-Service', 'Start-Service', 'Stop-Service', 'Restart-Service', 'Set-Service',
-        'Get-EventLog', 'New-EventLog', 'Write-EventLog', 'Clear-EventLog', 'Limit-EventLog', 'Remove-EventLog'
+        'Get-EventLog', 'New-EventLog', 'Write-EventLog', 'Clear-EventLog', 'Limit-EventLog', 'Remove-EventLog',
+        'Checkpoint-Computer', 'Enable-ComputerRestore', 'Disable-ComputerRestore', 'Restore-Computer'
     )
     CmdletsToExport   = @()
     AliasesToExport   = @()

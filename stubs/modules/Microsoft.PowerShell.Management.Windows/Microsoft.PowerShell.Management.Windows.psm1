@@ -3,6 +3,7 @@
 # system temp folder), so that what one call changes the next one sees:
 #   services/<Name>.json   one file per service (Services.ps1 describes it)
 #   eventlogs/<Log>.json   one file per classic event log (EventLog.ps1 describes it)
+#   restore.json           System Restore: drives, restore points, restores (SystemRestore.ps1)
 # This stand-in holds one machine: the local computer. Any other ComputerName fails as an
 # unreachable computer does.
 
@@ -21,3 +22,4 @@ function Test-LocalComputer([string]$ComputerName) {
 
 . (Join-Path $PSScriptRoot 'Services.ps1')
 . (Join-Path $PSScriptRoot 'EventLog.ps1')
+. (Join-Path $PSScriptRoot 'SystemRestore.ps1')
