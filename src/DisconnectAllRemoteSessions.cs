@@ -35,10 +35,12 @@ namespace PolicyExecutor
 
             // Out:
             arguments.Add(new ScriptArgument("Result", typeof(int), context, Result));
+            // The child's output comes back through OutPut_64.
+            arguments.Add(new ScriptArgument { Name = "OutPut_64" });
 
-			// Requests text output and no runspace type; the mailbox activities request XML output
-			// instead.
-			Execute64bit(arguments, ExecutionEngineEnums.RunspaceType.rtNone, ScriptActivity.OutputType.Text);
+			// Requests XML output, so that the child's Hashtable (with Result) comes back, and no
+			// runspace type.
+			Execute64bit(arguments, ExecutionEngineEnums.RunspaceType.rtNone, ScriptActivity.OutputType.Xml);
 
         }
     }
