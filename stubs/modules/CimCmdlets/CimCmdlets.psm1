@@ -23,8 +23,7 @@ function Get-CimInstance {
     param(
         [Parameter(Position = 0, Mandatory = $true)] [string]$ClassName,
         [string]$Filter,
-        [Alias('CN', 'ServerName')] [string[]]$ComputerName = '.',
-        [string]$Namespace = 'root/cimv2'
+        [string[]]$ComputerName = '.'
     )
     foreach ($computer in $ComputerName) {
         if (-not ([string]::IsNullOrEmpty($computer) -or @('.', 'localhost', '127.0.0.1', '::1', [Environment]::MachineName) -contains $computer)) {
@@ -34,7 +33,7 @@ function Get-CimInstance {
             continue
         }
         $reader = "Get-$ClassName"
-        if (($Namespace -replace '\\', '/') -ne 'root/cimv2' -or -not (Get-Command $reader -CommandType Function -ErrorAction SilentlyContinue)) {
+        if (-not (Get-Command $reader -CommandType Function -ErrorAction SilentlyContinue)) {
             $PSCmdlet.WriteError([System.Management.Automation.ErrorRecord]::new(
                 [System.InvalidOperationException]::new('Invalid class '), 'HRESULT 0x80041010,Microsoft.Management.Infrastructure.CimCmdlets.GetCimInstanceCommand',
                 [System.Management.Automation.ErrorCategory]::MetadataError, $ClassName))

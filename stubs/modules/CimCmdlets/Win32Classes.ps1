@@ -35,7 +35,7 @@ function Read-CpuInfo {
 function Get-Win32_BaseBoard {
     [PSCustomObject]@{
         Manufacturer = Read-Dmi 'board_vendor'; Product = Read-Dmi 'board_name'; SerialNumber = Read-Dmi 'board_serial'
-        Version = Read-Dmi 'board_version'; Tag = Read-Dmi 'board_asset_tag'; Name = $null; Status = $null
+        Version = Read-Dmi 'board_version'; Name = $null; Status = $null
     }
 }
 
@@ -60,7 +60,6 @@ function Get-Win32_BIOS {
 function Get-Win32_SystemEnclosure {
     [PSCustomObject]@{
         Manufacturer = Read-Dmi 'chassis_vendor'; SerialNumber = Read-Dmi 'chassis_serial'; SMBIOSAssetTag = Read-Dmi 'chassis_asset_tag'
-        Version = Read-Dmi 'chassis_version'; ChassisTypes = @(Read-Dmi 'chassis_type' | Where-Object { $_ } | ForEach-Object { [uint16]$_ })
         Model = $null; LockPresent = $null; HeatGeneration = $null; PoweredOn = $null; Tag = $null; SecurityStatus = $null
     }
 }
@@ -74,7 +73,6 @@ function Get-Win32_ComputerSystem {
         Manufacturer = Read-Dmi 'sys_vendor'; Model = Read-Dmi 'product_name'
         TotalPhysicalMemory = Get-MemInfoBytes 'MemTotal'
         NumberOfProcessors = [uint32]@($cpus | ForEach-Object { $_['physical id'] } | Sort-Object -Unique).Count
-        NumberOfLogicalProcessors = [uint32]$cpus.Count
         SystemType = switch ($arch) { 'X64' { 'x64-based PC' } 'X86' { 'X86-based PC' } 'Arm64' { 'ARM64-based PC' } default { $null } }
         PrimaryOwnerName = $null; Description = $null; Status = $null
     }
@@ -143,7 +141,7 @@ function Get-Win32_Battery {
         $status = Read-SysFile "$path/status"
         $energy = Read-SysFile "$path/energy_now"; $power = Read-SysFile "$path/power_now"
         [PSCustomObject]@{
-            DeviceID = $supply.Name; Name = Read-SysFile "$path/model_name"
+            Name = Read-SysFile "$path/model_name"
             EstimatedChargeRemaining = $(if ($c = Read-SysFile "$path/capacity") { [uint16]$c })
             EstimatedRunTime = $(if ($status -eq 'Discharging' -and $energy -and [long]$power -gt 0) { [uint32]([long]$energy * 60 / [long]$power) })
             BatteryStatus = switch ($status) { 'Discharging' { [uint16]1 } 'Full' { [uint16]3 } 'Charging' { [uint16]6 } 'Not charging' { [uint16]2 } default { $null } }
@@ -153,7 +151,6 @@ function Get-Win32_Battery {
 }
 
 function Get-Win32_DesktopMonitor {
-    $index = 0
     foreach ($output in Get-ChildItem -Path '/sys/class/drm' -Filter 'card*-*' -ErrorAction SilentlyContinue) {
         if ((Read-SysFile "$($output.FullName)/status") -ne 'connected') { continue }
         $manufacturer = $null; $model = $null
@@ -171,7 +168,7 @@ function Get-Win32_DesktopMonitor {
         } catch { }
         $mode = @(Get-Content -LiteralPath "$($output.FullName)/modes" -ErrorAction SilentlyContinue)[0]
         [PSCustomObject]@{
-            DeviceID = 'DesktopMonitor' + (++$index); Name = $output.Name; MonitorManufacturer = $manufacturer; MonitorType = $model
+            MonitorManufacturer = $manufacturer; MonitorType = $model
             ScreenWidth = $(if ($mode -match '^(\d+)x(\d+)') { [uint32]$Matches[1] }); ScreenHeight = $(if ($mode -match '^(\d+)x(\d+)') { [uint32]$Matches[2] })
             PixelsPerXLogicalInch = $null; PixelsPerYLogicalInch = $null; Status = $null
         }

@@ -9,8 +9,9 @@
 
 function Read-RestoreState {
     $file = Join-Path (Get-StandInFolder '') 'restore.json'
-    $state = if (Test-Path -LiteralPath $file) { Get-Content -LiteralPath $file -Raw | ConvertFrom-Json -AsHashtable } else { @{} }
-    foreach ($list in 'Drives', 'RestorePoints', 'Restores') { $state[$list] = @($state[$list] | Where-Object { $_ }) }
+    $stored = if (Test-Path -LiteralPath $file) { Get-Content -LiteralPath $file -Raw | ConvertFrom-Json }
+    $state = [ordered]@{}
+    foreach ($list in 'Drives', 'RestorePoints', 'Restores') { $state[$list] = @($stored.$list | Where-Object { $_ }) }
     $state
 }
 
@@ -60,7 +61,7 @@ function Checkpoint-Computer {
 
 function Restore-Computer {
     [CmdletBinding()]
-    param([Parameter(Position = 0, Mandatory = $true)] [Alias('SequenceNumber', 'SN', 'RP')] [int]$RestorePoint)
+    param([Parameter(Position = 0, Mandatory = $true)] [int]$RestorePoint)
     $state = Read-RestoreState
     if (-not ($state.RestorePoints | Where-Object { [int]$_.SequenceNumber -eq $RestorePoint })) {
         throw "The restore point $RestorePoint does not exist on this computer."

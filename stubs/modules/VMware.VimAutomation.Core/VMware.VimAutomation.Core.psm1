@@ -21,7 +21,7 @@ function Connect-VIServer {
     param(
         [Parameter(Position = 0, Mandatory = $true)] [string[]]$Server,
         [int]$Port, [ValidateSet('http', 'https')] [string]$Protocol,
-        [string]$User, [string]$Password, [switch]$Force
+        [string]$User, [string]$Password
     )
     foreach ($name in $Server) {
         $record = Read-VIServer $name
@@ -42,7 +42,7 @@ function Connect-VIServer {
 
 function Disconnect-VIServer {
     [CmdletBinding(SupportsShouldProcess = $true, ConfirmImpact = 'High')]
-    param([Parameter(Position = 0)] [object[]]$Server, [switch]$Force)
+    param([Parameter(Position = 0)] [object[]]$Server)
     $names = @(if ($Server) { $Server | ForEach-Object { if ($_.Name) { $_.Name } else { [string]$_ } } } else { $global:DefaultVIServer.Name })
     if ($PSCmdlet.ShouldProcess(($names -join ', '), 'Disconnect')) {
         $global:DefaultVIServers = @(@($global:DefaultVIServers) | Where-Object { $_ -and $names -notcontains $_.Name })

@@ -1,6 +1,6 @@
-# Stand-in for powercfg.exe, the Windows power scheme tool: /list, /getactivescheme and
-# /setactive over the schemes file under $env:PEE_STANDIN_STATE (see the .psm1). There is no
-# powercfg.exe on Linux, so a script's call of it finds this module's function.
+# Stand-in for powercfg.exe, the Windows power scheme tool: /list and /setactive over the schemes
+# file under $env:PEE_STANDIN_STATE (see the .psm1). There is no powercfg.exe on Linux, so a
+# script's call of it finds this module's function.
 @{
     RootModule        = 'powercfg.psm1'
     ModuleVersion     = '1.0.0'

@@ -1,5 +1,5 @@
-# Stand-in for powercfg.exe: /list (/l), /getactivescheme and /setactive (/s) <scheme GUID>. Like the
-# tool it writes text and sets $LASTEXITCODE (0 on success, 1 on failure).
+# Stand-in for powercfg.exe: /list (/l) and /setactive (/s) <scheme GUID>. Like the tool it writes
+# text and sets $LASTEXITCODE (0 on success, 1 on failure).
 # State: <state>/power/plans.json under $env:PEE_STANDIN_STATE (default: pee-standin in the system
 # temp folder), the power schemes of the machine:
 #   [ { "Guid": "381b4222-f694-41f0-9685-ff5bb260df2e", "Name": "Balanced", "Active": true } ]
@@ -16,11 +16,6 @@ function powercfg.exe {
             'Existing Power Schemes (* Active)'
             '-----------------------------------'
             foreach ($p in $plans) { & $line $p }
-            return
-        }
-        { $_ -in '/getactivescheme', '-getactivescheme' } {
-            $active = $plans | Where-Object { $_.Active } | Select-Object -First 1
-            if ($active) { & $line $active } else { $global:LASTEXITCODE = 1; 'The power scheme, subgroup or setting specified does not exist.' }
             return
         }
         { $_ -in '/setactive', '/s', '-setactive', '-s' } {

@@ -1,6 +1,6 @@
-# Stand-in for quser.exe: "quser.exe [user | session name | session id] [/server:name]". Like the tool
-# it writes a table of the sessions (or "No User exists for ...") as text and sets $LASTEXITCODE
-# (0, or 1 when no session matches). This stand-in holds one machine: the local computer.
+# Stand-in for quser.exe: "quser.exe [/server:name]". Like the tool it writes a table of the
+# sessions (or "No User exists for *") as text and sets $LASTEXITCODE (0, or 1 when there is no
+# session). This stand-in holds one machine: the local computer.
 # State: <state>/sessions.json under $env:PEE_STANDIN_STATE (default: pee-standin in the system
 # temp folder), shared with the tsdiscon stand-in:
 #   [ { "Id": 2, "UserName": "jdoe", "SessionName": "rdp-tcp#1", "State": "Active",
@@ -11,16 +11,14 @@ function quser.exe {
     $sessionsFile = Join-Path $(if ($env:PEE_STANDIN_STATE) { $env:PEE_STANDIN_STATE } else { Join-Path ([System.IO.Path]::GetTempPath()) 'pee-standin' }) 'sessions.json'
     $words = @(foreach ($a in $args) { @($a) -join "," })
     $server = $words | Where-Object { $_ -like '/server:*' } | ForEach-Object { $_.Substring(8) } | Select-Object -First 1
-    $which = $words | Where-Object { $_ -notlike '/*' } | Select-Object -First 1
     if ($server -and @('.', 'localhost', '127.0.0.1', [Environment]::MachineName) -notcontains $server) {
         $global:LASTEXITCODE = 1
         return "Error 0x000006BA enumerating sessionnames`nError [1722]:The RPC server is unavailable."
     }
     $sessions = @(if (Test-Path -LiteralPath $sessionsFile) { Get-Content -LiteralPath $sessionsFile -Raw | ConvertFrom-Json })
-    if ($which) { $sessions = @($sessions | Where-Object { $_.UserName -eq $which -or $_.SessionName -eq $which -or [string]$_.Id -eq $which }) }
     if ($sessions.Count -eq 0) {
         $global:LASTEXITCODE = 1
-        return 'No User exists for ' + $(if ($which) { $which } else { '*' })
+        return 'No User exists for *'
     }
     ' USERNAME              SESSIONNAME        ID  STATE   IDLE TIME  LOGON TIME'
     foreach ($s in $sessions | Sort-Object { [int]$_.Id }) {
