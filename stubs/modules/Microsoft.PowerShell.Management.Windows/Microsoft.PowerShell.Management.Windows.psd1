@@ -1,6 +1,6 @@
 # Stand-in for the Windows part of the module Microsoft.PowerShell.Management: the service cmdlets,
-# the classic event log cmdlets and the domain membership cmdlets, which PowerShell 7 on Linux
-# does not have. The name carries
+# the classic event log cmdlets, the domain membership cmdlets and the System Restore cmdlets, which
+# PowerShell 7 on Linux does not have. The name carries
 # ".Windows" because Microsoft.PowerShell.Management itself is loaded in every runspace here; a
 # script's plain call of one of these cmdlets finds no such command and PowerShell then imports
 # the first module on PSModulePath that exports it: this one (stubs/modules comes first).
@@ -13,7 +13,8 @@
     FunctionsToExport = @(
         'Get-Service', 'Start-Service', 'Stop-Service', 'Restart-Service', 'Set-Service',
         'Get-EventLog', 'New-EventLog', 'Write-EventLog', 'Clear-EventLog', 'Limit-EventLog', 'Remove-EventLog',
-        'Add-Computer', 'Remove-Computer'
+        'Add-Computer', 'Remove-Computer',
+        'Checkpoint-Computer', 'Enable-ComputerRestore', 'Disable-ComputerRestore', 'Restore-Computer'
     )
     CmdletsToExport   = @()
     AliasesToExport   = @()
