@@ -1,14 +1,15 @@
 # Connects to Database on the SQL Server Server (Invoke-Sqlcmd of the SqlServer module) and
 # checks that the connection answers. The connection is built as the inputs say: Server is
 # computer or computer\instance, this computer when it is empty and IsLocal is True; through the
-# named pipe Pipe when one is given ('.' or '\\.' for this computer, a full \\computer\pipe\...
-# path, or a computer whose pipe of the instance is taken), otherwise through Protocol (tcp, np,
-# lpc, rpc) when one is given. With SqlAuthentication and a User, the SQL Server login User signs
-# in with Password; otherwise Windows authentication signs in as the account the agent runs as.
+# named pipe Pipe when one is given (a full \\computer\pipe\... path, or else the instance's own
+# pipe on the computer Pipe names, '.' or '\\.' for this one), otherwise through Protocol (tcp,
+# np, lpc, rpc) when one is given. With SqlAuthentication and a User, the SQL Server login User
+# signs in with Password; otherwise Windows authentication signs in as the account the agent runs
+# as.
 try {
     $server = [string]$%id%Server%id%
     if ($server -eq '' -and $%id%IsLocal%id% -eq 'True') { $server = '.' }
-    $computer, $instance = $server.Split('\', 2)
+    $instance = $server.Split('\', 2)[1]
     $pipe = [string]$%id%Pipe%id%
     $protocol = [string]$%id%Protocol%id%
     if ($pipe -ne '') {

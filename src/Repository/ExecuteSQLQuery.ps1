@@ -6,7 +6,7 @@
 try {
     $server = [string]$%id%Server%id%
     if ($server -eq '' -and $%id%IsLocal%id% -eq 'True') { $server = '.' }
-    $computer, $instance = $server.Split('\', 2)
+    $instance = $server.Split('\', 2)[1]
     $pipe = [string]$%id%Pipe%id%
     $protocol = [string]$%id%Protocol%id%
     if ($pipe -ne '') {
