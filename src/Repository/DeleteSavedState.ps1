@@ -1,5 +1,6 @@
 # Deletes the saved state of the saved virtual machine VMName (Remove-VMSavedState); the VM is then off.
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     Remove-VMSavedState -VMName $name -ErrorAction Stop
     $state = (Get-VM -Name $name -ErrorAction Stop).State

@@ -2,6 +2,7 @@
 # is True, to the folder ExportPath (Export-VM): each into <ExportPath>/<VM name>, its
 # configuration and its virtual hard disks.
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $path = $%id%ExportPath%id%
     if ($%id%ExportAll%id% -eq 'True') {
         $names = @((Get-VM -ErrorAction Stop).Name)

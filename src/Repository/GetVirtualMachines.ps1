@@ -1,6 +1,7 @@
 # Lists the virtual machines of the Hyper-V host Computer with their states (Get-VM), one line
 # each in the step's output and the policy log.
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $computer = $%id%Computer%id%
     $vms = @(Get-VM -ComputerName $computer -ErrorAction Stop)
     foreach ($vm in $vms) {

@@ -1,5 +1,6 @@
 # Pauses the running virtual machine VMName (Suspend-VM).
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     Suspend-VM -Name $name -ErrorAction Stop
     $state = (Get-VM -Name $name -ErrorAction Stop).State

@@ -1,5 +1,6 @@
 # Restarts the running virtual machine VMName (Restart-VM).
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     Restart-VM -Name $name -Force -ErrorAction Stop
     $state = (Get-VM -Name $name -ErrorAction Stop).State

@@ -2,6 +2,7 @@
 # settings become those kept in the snapshot; it is then off, or saved when the snapshot was taken
 # while it ran.
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     $snapshot = $%id%SnapshotName%id%
     Restore-VMSnapshot -VMName $name -Name $snapshot -Confirm:$false -ErrorAction Stop

@@ -1,5 +1,6 @@
 # Resumes the paused virtual machine VMName (Resume-VM).
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     Resume-VM -Name $name -ErrorAction Stop
     $state = (Get-VM -Name $name -ErrorAction Stop).State

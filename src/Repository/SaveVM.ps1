@@ -1,5 +1,6 @@
 # Saves the state of the running or paused virtual machine VMName (Save-VM); the VM is then saved.
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     Save-VM -Name $name -ErrorAction Stop
     $state = (Get-VM -Name $name -ErrorAction Stop).State

@@ -1,5 +1,6 @@
 # Shuts down the running virtual machine VMName through its Shutdown integration service (Stop-VM).
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     Stop-VM -Name $name -Force -ErrorAction Stop
     $state = (Get-VM -Name $name -ErrorAction Stop).State

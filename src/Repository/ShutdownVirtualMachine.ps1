@@ -1,6 +1,7 @@
 # Shuts down every running virtual machine of the Hyper-V host Computer through its Shutdown
 # integration service (Stop-VM).
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $computer = $%id%Computer%id%
     $vms = @(Get-VM -ComputerName $computer -ErrorAction Stop | Where-Object { $_.State -eq 'Running' })
     foreach ($vm in $vms) {

@@ -3,6 +3,7 @@
 # then Start-VM), and disconnects.
 $server = $null
 try {
+    Import-Module VMware.VimAutomation.Core -ErrorAction Stop
     $connect = @{ Server = $%id%VMServer%id%; User = $%id%UserName%id%; Password = $%id%Password%id%; ErrorAction = 'Stop' }
     if (-not [string]::IsNullOrEmpty($%id%VMServerPort%id%)) { $connect.Port = [int]$%id%VMServerPort%id% }
     if (-not [string]::IsNullOrEmpty($%id%VMServerProtocol%id%)) { $connect.Protocol = $%id%VMServerProtocol%id% }

@@ -1,5 +1,6 @@
 # Starts the virtual machine VMName of this Hyper-V host (Start-VM): an off or saved VM runs.
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $name = $%id%VMName%id%
     Start-VM -Name $name -ErrorAction Stop
     $state = (Get-VM -Name $name -ErrorAction Stop).State

@@ -1,5 +1,6 @@
 # Starts every virtual machine of the Hyper-V host Computer that is off or saved (Start-VM).
 try {
+    Import-Module Hyper-V -ErrorAction Stop
     $computer = $%id%Computer%id%
     $vms = @(Get-VM -ComputerName $computer -ErrorAction Stop | Where-Object { $_.State -eq 'Off' -or $_.State -eq 'Saved' })
     foreach ($vm in $vms) {
