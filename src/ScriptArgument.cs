@@ -300,6 +300,8 @@ namespace PolicyExecutor
             else if (Arg.ArgumentType == typeof(IEnumerable<object>))
             {
                 //hnndle correctly when Value is a single Pscustoem and not a Collection
+                // A list in the child PowerShell's Hashtable output arrives as an ArrayList.
+                if ((Value is PSObject ? ((PSObject)Value).BaseObject : Value) is ArrayList list) Value = list.ToArray();
                 if (Value is IEnumerable<object>)
                 {
                     // Lists of PSObjects already match, so they are stored as they are.
