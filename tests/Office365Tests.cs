@@ -247,7 +247,7 @@ namespace PolicyExecutionEngine.Tests
         [InlineData("Office365RoleGroupExists", "GroupName=Help Desk", "Conditional: True\n")]
         [InlineData("Office365GetRoleGroup", "GroupName=Organization Management", "RoleGroupType: Standard\n")]
         [InlineData("CollectOffice365ExchangeMailboxes", "",
-            "Mailboxes: @{Name=ann; OrganizationGuid=0e000000-0000-0000-0000-000000000001; Guid=00000000-0000-0000-0000-00000000aa01; MailboxGuid=00000000-0000-0000-0000-00000000aa02; EmailAddress=ann@contoso.com; "
+            "Organization: @{Name=contoso.onmicrosoft.com; Guid=0e000000-0000-0000-0000-000000000001; IsOffice365=True}\n   Mailboxes: @{Name=ann; OrganizationGuid=0e000000-0000-0000-0000-000000000001; Guid=00000000-0000-0000-0000-00000000aa01; MailboxGuid=00000000-0000-0000-0000-00000000aa02; EmailAddress=ann@contoso.com; "
             + "MailboxSize=52 KB (53,248 bytes); ExchangeVersion=0.20 (15.0.0.0); MailboxEntries=20; DisconnectedDate=; IsQuarantined=False; DeletedItemCount=4; StorageLimitStatus=BelowLimit}, @{Name=bob;")]
         public void ExchangeStep(string type, string inputs, string expected, params string[] checks)
         {
