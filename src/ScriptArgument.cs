@@ -248,6 +248,14 @@ namespace PolicyExecutor
                     m_rf.SetValue(Value);
                 }
             }
+            else if (Arg.ArgumentType == typeof(bool))
+            {
+                Arg.Set(context, Convert.ToBoolean(Value is PSObject ? ((PSObject)Value).BaseObject : Value));
+                if (m_rf != null)
+                {
+                    m_rf.SetValue(Value);
+                }
+            }
             else if (Arg.ArgumentType == typeof(DateTime))
             {
                 if (Value is PSObject)

@@ -4,10 +4,13 @@
 //   <policy id>.amp        a policy document (GetPolicy)
 //   CustomObjects.xml      the custom view definitions, a List<CustomObject> (GetCustomObjects)
 //   <set id>.xml           a template or compliance set of the type asked for (XmlSerializer)
+// and what the agent sends the server is written there:
+//   Events.xml             the events raised on the agent (SendEvent), <Events><Event .../></Events>
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Xml.Linq;
 using System.Xml.Serialization;
 using CloudSAAS.Shared.Model;
 using DataProvider.Core;
@@ -85,6 +88,21 @@ namespace FolderTransport
         public WindowsServiceComplianceSet GetWindowsServiceComplianceSet(Guid id)
         {
             return Read<WindowsServiceComplianceSet>(id + ".xml");
+        }
+
+        /// <summary>
+        /// Takes an event raised on the agent (the PrileFenEvent step) to the server: appends it to
+        /// Events.xml. 0 on success.
+        /// </summary>
+        public int SendEvent(string name, string details, string severity, string source, string category, string date)
+        {
+            string path = Path.Combine(Folder, "Events.xml");
+            XDocument events = File.Exists(path) ? XDocument.Load(path) : new XDocument(new XElement("Events"));
+            events.Root.Add(new XElement("Event", new XAttribute("Name", name ?? ""), new XAttribute("Details", details ?? ""),
+                new XAttribute("Severity", severity ?? ""), new XAttribute("Source", source ?? ""),
+                new XAttribute("Category", category ?? ""), new XAttribute("Date", date ?? "")));
+            events.Save(path);
+            return 0;
         }
 
         /// <summary>The file deserialized as T, or null when the folder does not hold it.</summary>
