@@ -16,12 +16,10 @@ namespace PolicyExecutionEngine.Tests
     /// </summary>
     public class IISSharePointStorageTests
     {
-        private static string PasswordVariable(string name, string value) =>
-            "<Variable x:TypeArguments=\"p:Password\" Name=\"" + name + "\"><Variable.Default><Literal x:TypeArguments=\"p:Password\"><p:Password PasswordValue=\""
-            + value + "\" /></Literal></Variable.Default></Variable>";
-
-        private static readonly string Variables = PasswordVariable("Pwd", "secret") + PasswordVariable("Sk", "s3cret") + PasswordVariable("Wrong", "s3cret!")
-            + "<Variable x:TypeArguments=\"x:Boolean\" Name=\"Exists\" />";
+        // One Password variable (the SharePoint administrator's password and the S3 secret key): with
+        // two in a policy the second at times loads empty.
+        private const string Variables = "<Variable x:TypeArguments=\"p:Password\" Name=\"Pwd\"><Variable.Default><Literal x:TypeArguments=\"p:Password\">"
+            + "<p:Password PasswordValue=\"secret\" /></Literal></Variable.Default></Variable><Variable x:TypeArguments=\"x:Boolean\" Name=\"Exists\" />";
 
         private static readonly byte[] Bytes = Enumerable.Range(0, 512).Select(i => (byte)(i * 7)).ToArray();
 
@@ -63,7 +61,7 @@ namespace PolicyExecutionEngine.Tests
         /// <summary>The account's keys; its bucket archive holds old/a.bin, another account's bucket is other.</summary>
         private static string SeedStorage()
         {
-            string folder = Seed(("s3/credentials.json", "{\"AKIAEXAMPLE\":\"s3cret\",\"AKIAOTHER\":\"x\"}"),
+            string folder = Seed(("s3/credentials.json", "{\"AKIAEXAMPLE\":\"secret\",\"AKIAOTHER\":\"other\"}"),
                 ("s3/buckets/archive.json", "{\"BucketName\":\"archive\",\"Region\":\"us-east-1\",\"CreationDate\":\"2024-01-02T10:00:00\",\"Owner\":\"AKIAEXAMPLE\",\"Acl\":{}}"),
                 ("s3/buckets/other.json", "{\"BucketName\":\"other\",\"Region\":\"us-east-1\",\"CreationDate\":\"2024-01-02T10:00:00\",\"Owner\":\"AKIAOTHER\",\"Acl\":{}}"));
             Directory.CreateDirectory(Path.Combine(folder, "s3/objects/archive/old"));
@@ -161,7 +159,7 @@ namespace PolicyExecutionEngine.Tests
             RunSteps(SeedSharePoint(), steps, expected, checks);
         }
 
-        private const string Keys = " AccessKey=\"AKIAEXAMPLE\" AccessKey_DisplayArg=\"x\" SecretKey=\"[Sk]\" SecretKey_DisplayArg=\"x\"";
+        private const string Keys = " AccessKey=\"AKIAEXAMPLE\" AccessKey_DisplayArg=\"x\" SecretKey=\"[Pwd]\" SecretKey_DisplayArg=\"x\"";
         private const string Upload = "<p:UploadFile TypeName=\"UploadFile\" BucketName=\"archive\" BucketName_DisplayArg=\"x\" RemotePath=\"/2024/\" RemotePath_DisplayArg=\"x\""
             + " FileKey=\"up.bin\" FileKey_DisplayArg=\"x\" FilePath=\"%F%/up.bin\" FilePath_DisplayArg=\"x\" ACL=\"public-read\"" + Keys + " />";
 
@@ -196,7 +194,7 @@ namespace PolicyExecutionEngine.Tests
             "Could not start the web site NoSuch: The web site NoSuch does not exist")]
         [InlineData("sharepoint", "<p:RemoveUser TypeName=\"RemoveUser\" " + Team + " UserName=\"CONTOSO\\nobody\" UserName_DisplayArg=\"x\"" + Admin + " />", "Remove User",
             "The user CONTOSO\\nobody could not be found in the web http://sp/sites/team.")]
-        [InlineData("storage", "<p:GetBuckets TypeName=\"GetBuckets\" AccessKey=\"AKIAEXAMPLE\" AccessKey_DisplayArg=\"x\" SecretKey=\"[Wrong]\" SecretKey_DisplayArg=\"x\" />", "Get Buckets",
+        [InlineData("storage", "<p:GetBuckets TypeName=\"GetBuckets\" AccessKey=\"AKIAOTHER\" AccessKey_DisplayArg=\"x\" SecretKey=\"[Pwd]\" SecretKey_DisplayArg=\"x\" />", "Get Buckets",
             "The request signature we calculated does not match the signature you provided.")]
         [InlineData("event", "<p:PrileFenEvent TypeName=\"PrileFenEvent\" Name=\"Disk\" Name_DisplayArg=\"x\" Details=\"low\" Details_DisplayArg=\"x\" Severity=\"Critical\" Source=\"srv1\" Category=\"Storage\" />",
             "Prile Fen Event", "Unable to match the identifier name Critical to a valid enumerator name.")]

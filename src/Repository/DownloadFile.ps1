@@ -1,6 +1,5 @@
 # Downloads the object FileKey of the Amazon S3 bucket BucketName to the local file LocalPath
-# (Read-S3Object of AWSPowerShell), with the keys AccessKey and SecretKey. The activity reports
-# LocalPath in Path.
+# (Read-S3Object of AWSPowerShell), with the keys AccessKey and SecretKey; Path is the file written.
 try {
     $file = Read-S3Object -BucketName $%id%BucketName%id% -Key $%id%FileKey%id% -File $%id%LocalPath%id% -AccessKey $%id%AccessKey%id% -SecretKey $%id%SecretKey%id% -ErrorAction Stop
     $%id%Path%id% = $file.FullName
