@@ -251,7 +251,10 @@ namespace PolicyExecutor
             else if (Arg.ArgumentType == typeof(bool))
             {
                 Arg.Set(context, Convert.ToBoolean(Value is PSObject ? ((PSObject)Value).BaseObject : Value));
-                if (m_rf != null) { m_rf.SetValue(Value); }
+                if (m_rf != null)
+                {
+                    m_rf.SetValue(Value);
+                }
             }
             else if (Arg.ArgumentType == typeof(DateTime))
             {
