@@ -248,6 +248,18 @@ namespace PolicyExecutor
                     m_rf.SetValue(Value);
                 }
             }
+            else if (Arg.ArgumentType == typeof(bool))
+            {
+                if (Value is PSObject)
+                {
+                    Value = ((PSObject)Value).BaseObject;
+                }
+                Arg.Set(context, Convert.ToBoolean(Value));
+                if (m_rf != null)
+                {
+                    m_rf.SetValue(Value);
+                }
+            }
             else if (Arg.ArgumentType == typeof(DateTime))
             {
                 if (Value is PSObject)

@@ -10,7 +10,8 @@ namespace PolicyExecutionEngine.Tests
 {
     /// <summary>
     /// A server on 127.0.0.1 that a test starts and stops at its end (under `timeout`, so it
-    /// ends by itself too): pure-ftpd, python3's http.server and python3's smtpd sink.
+    /// ends by itself too): pure-ftpd, python3's http.server and python3's smtpd sink, OpenSSH's
+    /// sshd and busybox's telnetd.
     /// </summary>
     public sealed class LocalServer : IDisposable
     {
@@ -78,6 +79,25 @@ namespace PolicyExecutionEngine.Tests
             Process.Start("/usr/bin/pure-pw", new[] { "mkdb", db + ".pdb", "-f", db + ".passwd" }).WaitForExit(10000);
             int port = FreePort();
             return new LocalServer(port, "/usr/sbin/pure-ftpd", "-S", "127.0.0.1," + port, "-l", "puredb:" + db + ".pdb", "-E", "-A", "-H");
+        }
+
+        /// <summary>
+        /// Debian's OpenSSH server with the configuration file config (a Port line is added to it),
+        /// in the foreground; it needs its privilege separation folder /run/sshd.
+        /// </summary>
+        public static LocalServer Ssh(string config)
+        {
+            int port = FreePort();
+            File.AppendAllText(config, "Port " + port + "\n");
+            Directory.CreateDirectory("/run/sshd");
+            return new LocalServer(port, "/usr/sbin/sshd", "-D", "-e", "-f", config);
+        }
+
+        /// <summary>busybox's telnetd (of busybox-static), running login for each connection.</summary>
+        public static LocalServer Telnet(string login)
+        {
+            int port = FreePort();
+            return new LocalServer(port, "busybox", "telnetd", "-F", "-b", "127.0.0.1", "-p", port.ToString(), "-l", login);
         }
 
         public void Dispose()

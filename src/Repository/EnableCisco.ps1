@@ -1,0 +1,29 @@
+# Enters the device's privileged mode in the open SSH session: sends enable (or
+# EnableCommandNameOverride), answers its password prompt with EnablePassword and reads up to the
+# next prompt; HostNameHash is True when that is the privileged prompt (name#).
+try {
+    $session = $global:SSHSession
+    if (-not $session) { throw 'No SSH session is open.' }
+    $command = $%id%EnableCommandNameOverride%id%
+    if ([string]::IsNullOrEmpty($command)) { $command = 'enable' }
+    $session.Shell.Read() | Out-Null
+    $session.Shell.WriteLine($command)
+    $text = $session.ReadUntil('[Pp]assword: ?$|' + $session.ExpectPattern)
+    if ($text -match 'assword: ?$') {
+        $session.Shell.WriteLine($%id%EnablePassword%id%)
+        $text += $session.ReadUntil($session.ExpectPattern)
+    }
+    $%id%SSHOutput%id% = $text
+    $%id%HostNameHash%id% = $text.EndsWith('#')
+    $lines = @($text -split "\n" | Select-Object -Skip 1 | Select-Object -SkipLast 1 | Where-Object { $_.Trim() -and $_ -notmatch 'assword:' })
+    if (-not $text.EndsWith('#')) { throw [PolicyExecutor.TerminalException]::new('The device stayed in user mode: ' + ($lines -join ' ')) }
+    $msg = 'Entered privileged mode with ' + $command
+    Log(2, $msg)
+    $%id%Result%id% = 0
+} catch {
+    $err = $_.Exception
+    while ($err.InnerException) { $err = $err.InnerException }
+    $msg = 'Could not enter privileged mode: ' + $err.Message
+    Log(3, $msg)
+    $%id%Result%id% = 1
+}
