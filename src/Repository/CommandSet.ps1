@@ -5,8 +5,7 @@ try {
     if (-not $session) { throw 'No SSH session is open.' }
     $text = ''
     foreach ($command in ($%id%SSHCommandSet%id% -split ';' | ForEach-Object { $_.Trim() } | Where-Object { $_ })) {
-        $session.Shell.Read() | Out-Null
-        $session.Shell.WriteLine($command)
+        $session.Send($command)
         $text += $session.ReadUntil($session.ExpectPattern)
     }
     $%id%SSHOutput%id% = $text

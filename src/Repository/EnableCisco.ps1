@@ -6,11 +6,10 @@ try {
     if (-not $session) { throw 'No SSH session is open.' }
     $command = $%id%EnableCommandNameOverride%id%
     if ([string]::IsNullOrEmpty($command)) { $command = 'enable' }
-    $session.Shell.Read() | Out-Null
-    $session.Shell.WriteLine($command)
+    $session.Send($command)
     $text = $session.ReadUntil('[Pp]assword: ?$|' + $session.ExpectPattern)
     if ($text -match 'assword: ?$') {
-        $session.Shell.WriteLine($%id%EnablePassword%id%)
+        $session.Send($%id%EnablePassword%id%)
         $text += $session.ReadUntil($session.ExpectPattern)
     }
     $%id%SSHOutput%id% = $text

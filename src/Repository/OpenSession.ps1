@@ -2,14 +2,16 @@
 # SshClient, Renci.SshNet.dll beside the engine), opens a shell on it (a ShellStream on a vt100
 # terminal) and reads up to the device's first prompt: HostNameArrow is True for the user mode
 # prompt (name>). The session stays in $global:SSHSession for the later SSH steps, with the host
-# key the server showed and ReadUntil(pattern): the text up to the pattern, terminal escape
-# sequences and carriage returns removed, waiting 10 seconds at most.
+# key the server showed, Send(line): sends a line, dropping what is left of an earlier answer, and
+# ReadUntil(pattern): the text up to the pattern, terminal escape sequences and carriage returns
+# removed, waiting 10 seconds at most.
 try {
+    $client = $null
     Add-Type -Path (Join-Path ([System.IO.Path]::GetDirectoryName([PolicyExecutor.ScriptActivity].Assembly.Location)) 'Renci.SshNet.dll')
     if ($global:SSHSession) { $global:SSHSession.Client.Dispose(); $global:SSHSession = $null }
     $client = [Renci.SshNet.SshClient]::new($%id%SSHServer%id%, [int][double]$%id%Port%id%, $%id%UserName%id%, $%id%Password%id%)
     $hostKeyEvent = [guid]::NewGuid().ToString()
-    Register-ObjectEvent -InputObject $client -EventName HostKeyReceived -SourceIdentifier $hostKeyEvent
+    Register-ObjectEvent -InputObject $client -EventName HostKeyReceived -SourceIdentifier $hostKeyEvent | Out-Null
     try {
         $client.Connect()
         $key = (Get-Event -SourceIdentifier $hostKeyEvent).SourceEventArgs
@@ -22,6 +24,7 @@ try {
         HostKey = $key.HostKeyName + ' ' + [Convert]::ToBase64String($key.HostKey)
         ExpectPattern = '[>#]$'; RemoveTerminalEmulationCharacters = $true
     }
+    $session | Add-Member ScriptMethod Send { param([string]$line) $this.Shell.Read() | Out-Null; $this.Shell.WriteLine($line) }
     $session | Add-Member ScriptMethod ReadUntil {
         param([string]$pattern)
         $text = $this.Shell.Expect([regex]$pattern, [TimeSpan]::FromSeconds(10))
@@ -46,6 +49,8 @@ try {
 } catch {
     $err = $_.Exception
     while ($err.InnerException) { $err = $err.InnerException }
+    if ($client) { $client.Dispose() }
+    $global:SSHSession = $null
     $msg = 'Could not open an SSH session to ' + $%id%SSHServer%id% + ' as ' + $%id%UserName%id% + ': ' + $err.Message
     Log(3, $msg)
     $%id%Result%id% = 1

@@ -6,8 +6,7 @@ try {
     if (-not $session) { throw 'No SSH session is open.' }
     $expect = $%id%SSHOutputExpect%id%
     $pattern = if ([string]::IsNullOrEmpty($expect)) { $session.ExpectPattern } else { [regex]::Escape($expect) }
-    $session.Shell.Read() | Out-Null
-    $session.Shell.WriteLine($%id%SSHCommand%id%)
+    $session.Send($%id%SSHCommand%id%)
     $%id%SSHOutput%id% = $session.ReadUntil($pattern)
     $msg = 'Sent ' + $%id%SSHCommand%id%
     Log(2, $msg)

@@ -6,8 +6,7 @@ try {
     $session = $global:SSHSession
     if (-not $session) { throw 'No SSH session is open.' }
     $command = $(if ($%id%SetTermLenorPagerLen%id% -eq 'Pager') { 'terminal pager ' } else { 'terminal length ' }) + [int][double]$%id%Length%id%
-    $session.Shell.Read() | Out-Null
-    $session.Shell.WriteLine($command)
+    $session.Send($command)
     $text = $session.ReadUntil($session.ExpectPattern)
     $%id%SSHOutput%id% = $text
     $refused = @($text -split "\n" | Where-Object { $_ -like '%*' })

@@ -4,10 +4,11 @@
 # (Password:) and sends Password, then reads up to ServerPrompt (a prompt ending in > or # when
 # empty). The login prompt coming again means the login was refused. The outputs are the client's
 # remote end point, Connected, Available (bytes received and not yet read), buffer sizes and
-# timeouts, and the text read. Send(line) sends a line; ReadUntil(pattern) reads up to the pattern
-# (ReceiveTimeout at most), answering the server's telnet options: its offers to echo and to
-# suppress go-ahead are taken, everything else refused.
+# timeouts, and the text read. Send(line) sends a line, dropping what is left of an earlier
+# answer; ReadUntil(pattern) reads up to the pattern (ReceiveTimeout at most), answering the
+# server's telnet options: its offers to echo and to suppress go-ahead are taken, all else refused.
 try {
+    $client = $null
     [System.Reflection.Assembly]::Load($%id%AssemblyName%id%) | Out-Null
     if ($global:TelnetSession) { $global:TelnetSession.Client.Dispose(); $global:TelnetSession = $null }
     $client = [System.Net.Sockets.TcpClient]::new($%id%HostNameOrIP%id%, [int][double]$%id%PortNumber%id%)
@@ -16,6 +17,7 @@ try {
     $session = [pscustomobject]@{ Client = $client; Stream = $client.GetStream(); Received = [System.Text.StringBuilder]::new(); Prompt = '[>#] ?$' }
     $session | Add-Member ScriptMethod Send {
         param([string]$line)
+        $this.Received.Clear() | Out-Null
         $bytes = [System.Text.Encoding]::ASCII.GetBytes($line + "`r`n")
         $this.Stream.Write($bytes, 0, $bytes.Length)
     }
@@ -72,7 +74,8 @@ try {
 } catch {
     $err = $_.Exception
     while ($err.InnerException) { $err = $err.InnerException }
-    if ($global:TelnetSession) { $global:TelnetSession.Client.Dispose(); $global:TelnetSession = $null }
+    if ($client) { $client.Dispose() }
+    $global:TelnetSession = $null
     $msg = 'Could not open a telnet session to ' + $%id%HostNameOrIP%id% + ': ' + $err.Message
     Log(3, $msg)
     $%id%Result%id% = 1
