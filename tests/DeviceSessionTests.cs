@@ -41,13 +41,21 @@ namespace PolicyExecutionEngine.Tests
                 File.SetUnixFileMode(Folder, open);
                 File.SetUnixFileMode(Path.GetDirectoryName(Folder), File.GetUnixFileMode(Path.GetDirectoryName(Folder)) | UnixFileMode.OtherExecute);
                 Command("useradd", "-M", "-d", Folder, "-s", shell, User);
-                Command("sh", "-c", "echo '" + User + ":secret' | chpasswd");
-                Command("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-f", Path.Combine(Folder, "hostkey"));
-                File.WriteAllText(Path.Combine(Folder, "sshd_config"), "ListenAddress 127.0.0.1\nHostKey " + Path.Combine(Folder, "hostkey") + "\nPidFile none\n"
-                    + "UsePAM no\nPasswordAuthentication yes\nKbdInteractiveAuthentication no\nAllowUsers " + User + "\n"
-                    + "Ciphers aes256-ctr\nMACs hmac-sha2-512\nPrintMotd no\nPrintLastLog no\n");
-                Ssh = LocalServer.Ssh(Path.Combine(Folder, "sshd_config"));
-                Telnet = LocalServer.Telnet("/bin/login");
+                try
+                {
+                    Command("sh", "-c", "echo '" + User + ":secret' | chpasswd");
+                    Command("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-f", Path.Combine(Folder, "hostkey"));
+                    File.WriteAllText(Path.Combine(Folder, "sshd_config"), "ListenAddress 127.0.0.1\nHostKey " + Path.Combine(Folder, "hostkey") + "\nPidFile none\n"
+                        + "UsePAM no\nPasswordAuthentication yes\nKbdInteractiveAuthentication no\nAllowUsers " + User + "\n"
+                        + "Ciphers aes256-ctr\nMACs hmac-sha2-512\nPrintMotd no\nPrintLastLog no\n");
+                    Ssh = LocalServer.Ssh(Path.Combine(Folder, "sshd_config"));
+                    Telnet = LocalServer.Telnet("/bin/login");
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
             }
 
             public string HostKey => string.Join(" ", File.ReadAllText(Path.Combine(Folder, "hostkey.pub")).Split(' ')[..2]);
@@ -78,12 +86,6 @@ namespace PolicyExecutionEngine.Tests
             }
         }
 
-        /// <summary>An input with its design-time text.</summary>
-        private static string A(string name, string value)
-        {
-            return " " + name + "=\"" + value + "\" " + name + "_DisplayArg=\"" + value + "\"";
-        }
-
         private static (int Exit, string Output) Run(Device device, string password, string steps)
         {
             steps = steps.Replace("%USER%", device.User).Replace("%SSHPORT%", device.Ssh.Port.ToString()).Replace("%TELNETPORT%", device.Telnet.Port.ToString());
@@ -111,7 +113,7 @@ namespace PolicyExecutionEngine.Tests
         [InlineData("<p:GetConnectionDetails TypeName=\"GetConnectionDetails\" />", "Get Connection Details = Success", "IO: Renci.SshNet.ShellStream\n", "ShellOpened: True\n",
             "ShellConnected: True\n", "RemoveTerminalEmulationCharacters: True\n", "ExpectPattern: R1[>#]$\n", "Connected: True\n", "Cipher: aes256-ctr\n", "Mac: hmac-sha2-512\n",
             "ServerVersion: SSH-2.0-OpenSSH_", "ClientVersion: SSH-2.0-Renci.SshNet.SshClient.2026.0.1\n", "Host: 127.0.0.1\n", "HostKey: %HOSTKEY%\n", "Port: %SSHPORT%\n", "Username: %USER%\n")]
-        [InlineData("<p:SendCommandsandReceiveResponse TypeName=\"SendCommandsandReceiveResponse\"" + " SSHCommand=\"show terminal\" SSHCommand_DisplayArg=\"show terminal\" SSHOutputExpect=\"lines\" />",
+        [InlineData("<p:SendCommandsandReceiveResponse TypeName=\"SendCommandsandReceiveResponse\" SSHCommand=\"show terminal\" SSHCommand_DisplayArg=\"show terminal\" SSHOutputExpect=\"lines\" />",
             "SSHOutput: show terminal\nLine 0, Type: \"vt100\"\nLength: 24 lines\n")]
         [InlineData("<p:SetTerminalLength TypeName=\"SetTerminalLength\" Length=\"0\" Length_DisplayArg=\"0\" SetTermLenorPagerLen=\"Pager\" />"
             + "<p:SendCommandsandReceiveResponse TypeName=\"SendCommandsandReceiveResponse\" SSHCommand=\"show terminal\" SSHCommand_DisplayArg=\"show terminal\" />",
