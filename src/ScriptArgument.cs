@@ -250,7 +250,11 @@ namespace PolicyExecutor
             }
             else if (Arg.ArgumentType == typeof(bool))
             {
-                Arg.Set(context, Convert.ToBoolean(Value is PSObject ? ((PSObject)Value).BaseObject : Value));
+                if (Value is PSObject)
+                {
+                    Value = ((PSObject)Value).BaseObject;
+                }
+                Arg.Set(context, Convert.ToBoolean(Value));
                 if (m_rf != null)
                 {
                     m_rf.SetValue(Value);
