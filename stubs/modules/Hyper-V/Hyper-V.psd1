@@ -18,7 +18,16 @@
         # Host.ps1
         'Get-VMHost', 'Set-VMHost',
         # StoragePaths.ps1
-        'Get-VMStoragePath', 'Add-VMStoragePath', 'Remove-VMStoragePath'
+        'Get-VMStoragePath', 'Add-VMStoragePath', 'Remove-VMStoragePath',
+        # Storage.ps1
+        'New-VHD', 'Get-VHD', 'Set-VHD', 'Resize-VHD', 'Optimize-VHD', 'Merge-VHD', 'Convert-VHD', 'Test-VHD', 'Mount-VHD', 'Dismount-VHD',
+        # HardDiskDrives.ps1
+        'Add-VMHardDiskDrive', 'Get-VMHardDiskDrive', 'Set-VMHardDiskDrive', 'Remove-VMHardDiskDrive',
+        # Switches.ps1
+        'New-VMSwitch', 'Get-VMSwitch', 'Set-VMSwitch', 'Rename-VMSwitch', 'Get-VMSwitchExtension', 'Add-VMSwitch', 'Remove-VMSwitch',
+        # ResourcePools.ps1
+        'New-VMResourcePool', 'Get-VMResourcePool', 'Set-VMResourcePool', 'Rename-VMResourcePool', 'Remove-VMResourcePool',
+        'Enable-VMResourceMetering', 'Disable-VMResourceMetering', 'Reset-VMResourceMetering', 'Measure-VMResourcePool'
     )
     CmdletsToExport   = @()
     AliasesToExport   = @()

@@ -10,3 +10,7 @@
 . (Join-Path $PSScriptRoot 'Hardware.ps1')
 . (Join-Path $PSScriptRoot 'Host.ps1')
 . (Join-Path $PSScriptRoot 'StoragePaths.ps1')
+. (Join-Path $PSScriptRoot 'Storage.ps1')
+. (Join-Path $PSScriptRoot 'HardDiskDrives.ps1')
+. (Join-Path $PSScriptRoot 'Switches.ps1')
+. (Join-Path $PSScriptRoot 'ResourcePools.ps1')

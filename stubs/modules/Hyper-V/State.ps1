@@ -260,19 +260,16 @@ function Add-HVSnapshot($VM, [string]$Name) {
     $snapshot
 }
 
-# Makes a virtual hard disk file of SizeBytes (the disks part owns its format).
+# Makes a dynamic virtual hard disk file of SizeBytes (Storage.ps1 keeps the format).
 function New-HVDiskFile([string]$Path, [long]$SizeBytes) {
-    if (Test-Path -LiteralPath $Path) { throw "The file '$Path' already exists." }
-    $folder = Split-Path $Path -Parent
-    if ($folder -and -not (Test-Path -LiteralPath $folder)) { New-Item -ItemType Directory -Path $folder -Force | Out-Null }
-    [PSCustomObject]@{ VhdFormat = if ($Path -like '*.vhd') { 'VHD' } else { 'VHDX' }; VhdType = 'Dynamic'; Size = $SizeBytes; ParentPath = '' } |
-        ConvertTo-Json | Set-Content -LiteralPath $Path
+    New-HVDisk $Path $SizeBytes 'Dynamic' | Out-Null
 }
 
 # Moves (or copies with Retain) the VM's disk files into Destination.
 function Move-HVDiskFiles($VM, [string]$Destination, [bool]$Retain) {
     if (-not (Test-Path -LiteralPath $Destination)) { New-Item -ItemType Directory -Path $Destination -Force | Out-Null }
     foreach ($disk in $VM.HardDrives) {
+        if (-not $disk.Path) { continue }   # a disk of the host passed through, no file
         if (-not (Test-Path -LiteralPath $disk.Path)) { throw "The system cannot find the file specified: '$($disk.Path)'." }
         $target = Join-Path $Destination (Split-Path $disk.Path -Leaf)
         if ($target -eq $disk.Path) { continue }

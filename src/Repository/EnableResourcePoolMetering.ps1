@@ -1,0 +1,13 @@
+# Starts metering the use of the resource pool ResourcePoolName of type ResourcePoolType
+# (Enable-VMResourceMetering).
+try {
+    $name = $%id%ResourcePoolName%id%
+    Enable-VMResourceMetering -ResourcePoolName $name -ResourcePoolType $%id%ResourcePoolType%id% -ErrorAction Stop
+    $msg = "Enabled metering of the resource pool $name"
+    Log(2, $msg)
+    $%id%Result%id% = 0
+} catch {
+    $msg = "Could not enable metering of the resource pool " + $%id%ResourcePoolName%id% + ": " + $_.Exception.Message
+    Log(3, $msg)
+    $%id%Result%id% = 1
+}
