@@ -260,6 +260,11 @@ namespace PolicyExecutor
                     m_rf.SetValue(Value);
                 }
             }
+            else if (Arg.ArgumentType == typeof(long))
+            {
+                Arg.Set(context, Convert.ToInt64(Value is PSObject ? ((PSObject)Value).BaseObject : Value));
+                if (m_rf != null) { m_rf.SetValue(Value); }
+            }
             else if (Arg.ArgumentType == typeof(DateTime))
             {
                 if (Value is PSObject)
