@@ -22,25 +22,13 @@ namespace PolicyExecutionEngine.Tests
 
         private const string ProfileList = "SOFTWARE\\\\Microsoft\\\\Windows NT\\\\CurrentVersion\\\\ProfileList\\\\";
 
-        private static string Seed(params (string File, string Text)[] files)
-        {
-            string folder = PolicyRunner.TempFolder();
-            Environment.SetEnvironmentVariable("PEE_STANDIN_STATE", folder);
-            foreach (var (file, text) in files)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, file)));
-                File.WriteAllText(Path.Combine(folder, file), text.Replace("%F%", folder));
-            }
-            return folder;
-        }
-
         private static string User(int rid, string name, string fullName, string description, bool enabled) =>
             $"{{\"Name\":\"{name}\",\"FullName\":\"{fullName}\",\"Description\":\"{description}\",\"Enabled\":{(enabled ? "true" : "false")},\"Sid\":\"S-1-5-21-1-2-3-{rid}\",\"PasswordHash\":\"\",\"PasswordLastSet\":\"\"}}";
 
         private static string Profile(string sid, string path) => $"\"{ProfileList}{sid}\":{{\"ProfileImagePath\":{{\"Type\":\"REG_EXPAND_SZ\",\"Data\":\"{path}\"}}}}";
 
         /// <summary>alice (in Users) and carol (disabled, in Users); profiles of the system, alice and carol.</summary>
-        private static string SeedAccounts() => Seed(
+        private static string SeedAccounts() => PolicyRunner.Seed(
             ("localaccounts.json", "{\"MachineSid\":\"S-1-5-21-1-2-3\",\"NextRid\":1003,\"Users\":[" + User(1001, "alice", "Alice Archer", "Tester", true) + ","
                 + User(1002, "carol", "", "", false) + "],\"Groups\":[{\"Name\":\"Administrators\",\"Description\":\"Full control\",\"Sid\":\"S-1-5-32-544\",\"Members\":[]},"
                 + "{\"Name\":\"Users\",\"Description\":\"Ordinary users\",\"Sid\":\"S-1-5-32-545\",\"Members\":[\"S-1-5-21-1-2-3-1001\",\"S-1-5-21-1-2-3-1002\"]}]}"),
@@ -57,7 +45,7 @@ namespace PolicyExecutionEngine.Tests
         private static string Drivers(params string[] names) => "[" + string.Join(",", Array.ConvertAll(names, n => $"{{\"Name\":\"{n}\",\"PrinterEnvironment\":\"Windows x64\"}}")) + "]";
 
         /// <summary>This computer: HP1 with two jobs and Laser; the print server PRINTSRV shares Xerox.</summary>
-        private static string SeedPrinters() => Seed(
+        private static string SeedPrinters() => PolicyRunner.Seed(
             ("printing/localhost.json", "{\"DefaultPrinter\":\"HP1\",\"Printers\":[" + Printer("HP1", "HP Universal", false, Job(1, 2, 2048) + "," + Job(2, 3, 4096)) + ","
                 + Printer("Laser", "Generic Laser", false, "") + "],\"Drivers\":" + Drivers("HP Universal", "Generic Laser", "Generic Text") + "}"),
             ("printing/PRINTSRV.json", "{\"Printers\":[" + Printer("Xerox", "Xerox Global", true, "") + "],\"Drivers\":" + Drivers("Xerox Global", "HP Universal") + "}"));
@@ -66,7 +54,7 @@ namespace PolicyExecutionEngine.Tests
             $"{{\"Enabled\":\"{enabled}\",\"DefaultInboundAction\":\"{inbound}\",\"DefaultOutboundAction\":\"NotConfigured\"}}";
 
         /// <summary>The private profile off; an added rule Web (TCP 8080 in) and one of Windows' own rule groups.</summary>
-        private static string SeedFirewall() => Seed(("firewall.json", "{\"Profiles\":{\"Domain\":" + FirewallProfile("True", "Block") + ",\"Private\":" + FirewallProfile("False", "NotConfigured")
+        private static string SeedFirewall() => PolicyRunner.Seed(("firewall.json", "{\"Profiles\":{\"Domain\":" + FirewallProfile("True", "Block") + ",\"Private\":" + FirewallProfile("False", "NotConfigured")
             + ",\"Public\":" + FirewallProfile("True", "NotConfigured") + "},\"Rules\":["
             + "{\"Name\":\"{6d3c0b1a-0000-4000-8000-000000000001}\",\"DisplayName\":\"Web\",\"Direction\":\"Inbound\",\"Action\":\"Allow\",\"Enabled\":\"True\",\"Profile\":\"Any\",\"Group\":\"\",\"Protocol\":\"TCP\",\"LocalPort\":[\"8080\"]},"
             + "{\"Name\":\"CoreNet-DNS-Out-UDP\",\"DisplayName\":\"Core Networking - DNS (UDP-Out)\",\"Direction\":\"Outbound\",\"Action\":\"Allow\",\"Enabled\":\"True\",\"Profile\":\"Any\",\"Group\":\"@FirewallAPI.dll,-25000\",\"Protocol\":\"UDP\",\"LocalPort\":[\"Any\"]}]}"));

@@ -23,22 +23,10 @@ namespace PolicyExecutionEngine.Tests
 
         private static readonly byte[] Bytes = Enumerable.Range(0, 512).Select(i => (byte)(i * 7)).ToArray();
 
-        private static string Seed(params (string File, string Text)[] files)
-        {
-            string folder = PolicyRunner.TempFolder();
-            Environment.SetEnvironmentVariable("PEE_STANDIN_STATE", folder);
-            foreach (var (file, text) in files)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, file)));
-                File.WriteAllText(Path.Combine(folder, file), text);
-            }
-            return folder;
-        }
-
         /// <summary>Two sites (Shop's log folder holds two old files and a new one) and two pools.</summary>
         private static string SeedIis()
         {
-            string folder = Seed(("iis/sites/Shop.json", "{\"name\":\"Shop\",\"id\":2,\"state\":\"Stopped\",\"physicalPath\":\"/srv/shop\",\"logFile\":{\"directory\":\"%F%/logs\"}}"),
+            string folder = PolicyRunner.Seed(("iis/sites/Shop.json", "{\"name\":\"Shop\",\"id\":2,\"state\":\"Stopped\",\"physicalPath\":\"/srv/shop\",\"logFile\":{\"directory\":\"%F%/logs\"}}"),
                 ("iis/sites/Default Web Site.json", "{\"name\":\"Default Web Site\",\"id\":1,\"state\":\"Started\",\"physicalPath\":\"/srv/www\",\"logFile\":{\"directory\":\"%F%/logs\"}}"),
                 ("iis/apppools/ShopPool.json", "{\"name\":\"ShopPool\",\"state\":\"Started\",\"startTime\":\"2020-01-01T00:00:00\"}"),
                 ("iis/apppools/OldPool.json", "{\"name\":\"OldPool\",\"state\":\"Stopped\",\"startTime\":\"2020-01-01T00:00:00\"}"),
@@ -50,7 +38,7 @@ namespace PolicyExecutionEngine.Tests
             return folder;
         }
 
-        private static string SeedSharePoint() => Seed(("sharepoint/farm.json",
+        private static string SeedSharePoint() => PolicyRunner.Seed(("sharepoint/farm.json",
             "{\"WebApplications\":[{\"Url\":\"http://sp\",\"ManagedPaths\":[{\"Name\":\"\",\"Type\":\"ExplicitInclusion\"},{\"Name\":\"sites\",\"Type\":\"WildcardInclusion\"}]}],"
             + "\"ContentDatabases\":[{\"Name\":\"WSS_Content\",\"WebApplication\":\"http://sp\"},{\"Name\":\"WSS_Content2\",\"WebApplication\":\"http://sp\"}],"
             + "\"Sites\":[{\"Url\":\"http://sp/sites/team\",\"ContentDatabase\":\"WSS_Content\",\"Title\":\"Team\",\"Groups\":[\"Team Members\",\"Team Owners\"],"
@@ -61,7 +49,7 @@ namespace PolicyExecutionEngine.Tests
         /// <summary>The account's keys; its bucket archive holds old/a.bin, another account's bucket is other.</summary>
         private static string SeedStorage()
         {
-            string folder = Seed(("s3/credentials.json", "{\"AKIAEXAMPLE\":\"secret\",\"AKIAOTHER\":\"other\"}"),
+            string folder = PolicyRunner.Seed(("s3/credentials.json", "{\"AKIAEXAMPLE\":\"secret\",\"AKIAOTHER\":\"other\"}"),
                 ("s3/buckets/archive.json", "{\"BucketName\":\"archive\",\"Region\":\"us-east-1\",\"CreationDate\":\"2024-01-02T10:00:00\",\"Owner\":\"AKIAEXAMPLE\",\"Acl\":{}}"),
                 ("s3/buckets/other.json", "{\"BucketName\":\"other\",\"Region\":\"us-east-1\",\"CreationDate\":\"2024-01-02T10:00:00\",\"Owner\":\"AKIAOTHER\",\"Acl\":{}}"));
             Directory.CreateDirectory(Path.Combine(folder, "s3/objects/archive/old"));

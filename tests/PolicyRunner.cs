@@ -35,6 +35,22 @@ namespace PolicyExecutionEngine.Tests
             return folder;
         }
 
+        /// <summary>
+        /// A new state folder of the stand-in modules (PEE_STANDIN_STATE) holding these files (%F% in a
+        /// text stands for the folder); returns the folder.
+        /// </summary>
+        public static string Seed(params (string File, string Text)[] files)
+        {
+            string folder = TempFolder();
+            Environment.SetEnvironmentVariable("PEE_STANDIN_STATE", folder);
+            foreach (var (file, text) in files)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, file)));
+                File.WriteAllText(Path.Combine(folder, file), text.Replace("%F%", folder));
+            }
+            return folder;
+        }
+
         /// <summary>Runs PolicyHost with these arguments; returns its exit code and what it printed.</summary>
         public static (int Exit, string Output) Run(params string[] args)
         {

@@ -24,24 +24,12 @@ namespace PolicyExecutionEngine.Tests
 
         private const string ProductKey = "NBCDF-GHJKM-PQRTV-WXY23-46789";
 
-        private static string Seed(params (string File, string Text)[] files)
-        {
-            string folder = PolicyRunner.TempFolder();
-            Environment.SetEnvironmentVariable("PEE_STANDIN_STATE", folder);
-            foreach (var (file, text) in files)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, file)));
-                File.WriteAllText(Path.Combine(folder, file), text);
-            }
-            return folder;
-        }
-
-        private static string SeedServices() => Seed(
+        private static string SeedServices() => PolicyRunner.Seed(
             ("services/RpcSs.json", "{\"Name\":\"RpcSs\",\"DisplayName\":\"Remote Procedure Call\",\"Status\":\"Running\",\"StartType\":\"Automatic\"}"),
             ("services/Spooler.json", "{\"Name\":\"Spooler\",\"DisplayName\":\"Print Spooler\",\"Status\":\"Running\",\"StartType\":\"Manual\",\"ServicesDependedOn\":[\"RpcSs\"]}"),
             ("services/Fax.json", "{\"Name\":\"Fax\",\"DisplayName\":\"Fax\",\"Status\":\"Stopped\",\"StartType\":\"Disabled\"}"));
 
-        private static string SeedEventLogs() => Seed(("eventlogs/Application.json", "{\"Sources\":[{\"Name\":\"App1\"},{\"Name\":\"App2\"}],\"Entries\":["
+        private static string SeedEventLogs() => PolicyRunner.Seed(("eventlogs/Application.json", "{\"Sources\":[{\"Name\":\"App1\"},{\"Name\":\"App2\"}],\"Entries\":["
             + Entry(1, "Information", 100, "App1", "started") + "," + Entry(2, "Error", 200, "App1", "disk failed") + ","
             + Entry(3, "Warning", 150, "App1", "disk low") + "," + Entry(4, "Error", 250, "App2", "other") + ","
             + Entry(5, "Error", 300, "App1", "excluded") + "," + Entry(6, "Error", 400, "App1", "not included") + "]}"));
@@ -63,7 +51,7 @@ namespace PolicyExecutionEngine.Tests
             byte[] id = new byte[164];
             number.ToByteArray(isUnsigned: true).CopyTo(id, 52);
             id[66] |= 8;
-            return Seed(("registry/HKEY_LOCAL_MACHINE.json", "{\"SOFTWARE\\\\Microsoft\\\\Windows NT\\\\CurrentVersion\":{\"DigitalProductId\":{\"Type\":\"REG_BINARY\",\"Data\":\""
+            return PolicyRunner.Seed(("registry/HKEY_LOCAL_MACHINE.json", "{\"SOFTWARE\\\\Microsoft\\\\Windows NT\\\\CurrentVersion\":{\"DigitalProductId\":{\"Type\":\"REG_BINARY\",\"Data\":\""
                     + Convert.ToHexString(id) + "\"}},\"SOFTWARE\\\\Contoso\\\\Widgets\\\\Blue\":{\"Size\":{\"Type\":\"REG_DWORD\",\"Data\":3}}}"),
                 ("in.reg", "Windows Registry Editor Version 5.00\r\n\r\n[HKEY_CURRENT_USER\\Software\\Fabrikam]\r\n\"Path\"=\"C:\\\\Fabrikam\"\r\n\"Count\"=dword:0000000a\r\n"));
         }
