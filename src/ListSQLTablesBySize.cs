@@ -61,7 +61,6 @@ namespace PolicyExecutor
             this.AddLinkedOjbect("Database", Database_Item.Get(context));
 
             lstParameters.Add(new ScriptArgument("Count", this.Count_ItemProp, typeof(double), Count.Get(context), this.Count.Direction.ToString()));
-            // This links the Count value itself and not Count_Item, unlike the other parameters.
             this.AddLinkedOjbect("Count", Count_Item.Get(context));
 
             // AssemblyName and Result come from the ScriptActivity base. The Result and TableList
