@@ -253,6 +253,11 @@ namespace PolicyExecutor
                 Arg.Set(context, Convert.ToBoolean(Value is PSObject ? ((PSObject)Value).BaseObject : Value));
                 if (m_rf != null) { m_rf.SetValue(Value); }
             }
+            else if (Arg.ArgumentType == typeof(long))
+            {
+                Arg.Set(context, Convert.ToInt64(Value is PSObject ? ((PSObject)Value).BaseObject : Value));
+                if (m_rf != null) { m_rf.SetValue(Value); }
+            }
             else if (Arg.ArgumentType == typeof(DateTime))
             {
                 if (Value is PSObject)

@@ -19,6 +19,16 @@
         'Get-VMHost', 'Set-VMHost',
         # StoragePaths.ps1
         'Get-VMStoragePath', 'Add-VMStoragePath', 'Remove-VMStoragePath'
+        # Replication.ps1
+        'Get-VMReplicationServer', 'Set-VMReplicationServer', 'New-VMReplicationAuthorizationEntry', 'Get-VMReplicationAuthorizationEntry',
+        'Set-VMReplicationAuthorizationEntry', 'Remove-VMReplicationAuthorizationEntry',
+        # ReplicationVM.ps1
+        'Enable-VMReplication', 'Get-VMReplication', 'Remove-VMReplication', 'Start-VMInitialReplication', 'Stop-VMInitialReplication',
+        'Suspend-VMReplication', 'Resume-VMReplication', 'Stop-VMReplication', 'Measure-VMReplication', 'Reset-VMReplicationStatistics',
+        'Start-VMFailover', 'Stop-VMFailover', 'Complete-VMFailover',
+        # Migration.ps1
+        'Enable-VMMigration', 'Disable-VMMigration', 'Add-VMMigrationNetwork', 'Get-VMMigrationNetwork', 'Set-VMMigrationNetwork',
+        'Remove-VMMigrationNetwork'
     )
     CmdletsToExport   = @()
     AliasesToExport   = @()

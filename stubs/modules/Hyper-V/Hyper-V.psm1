@@ -10,3 +10,6 @@
 . (Join-Path $PSScriptRoot 'Hardware.ps1')
 . (Join-Path $PSScriptRoot 'Host.ps1')
 . (Join-Path $PSScriptRoot 'StoragePaths.ps1')
+. (Join-Path $PSScriptRoot 'Replication.ps1')
+. (Join-Path $PSScriptRoot 'ReplicationVM.ps1')
+. (Join-Path $PSScriptRoot 'Migration.ps1')
