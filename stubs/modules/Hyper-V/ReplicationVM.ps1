@@ -199,7 +199,7 @@ function Resume-VMReplication {
         if ($Resynchronize) { Assert-HVReplicationState $vm 'WaitingForStartResynchronize', 'Suspended' 'resynchronize the replication' }
         else { Assert-HVReplicationState $vm 'Suspended' 'resume the replication' }
         if ($r.SuspendedTime) {
-            $r.Statistics.MissedReplicationCount += [Math]::Floor(((Get-Date) - [datetime]$r.SuspendedTime).TotalSeconds / $r.FrequencySec)
+            $r.Statistics.MissedReplicationCount += [long][Math]::Floor(((Get-Date) - [datetime]$r.SuspendedTime).TotalSeconds / $r.FrequencySec)
             $r.SuspendedTime = $null
         }
         Sync-HVReplica $vm $Resynchronize.IsPresent
