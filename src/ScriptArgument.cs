@@ -262,8 +262,15 @@ namespace PolicyExecutor
             }
             else if (Arg.ArgumentType == typeof(long))
             {
-                Arg.Set(context, Convert.ToInt64(Value is PSObject ? ((PSObject)Value).BaseObject : Value));
-                if (m_rf != null) { m_rf.SetValue(Value); }
+                if (Value is PSObject)
+                {
+                    Value = ((PSObject)Value).BaseObject;
+                }
+                Arg.Set(context, Convert.ToInt64(Value));
+                if (m_rf != null)
+                {
+                    m_rf.SetValue(Value);
+                }
             }
             else if (Arg.ArgumentType == typeof(DateTime))
             {

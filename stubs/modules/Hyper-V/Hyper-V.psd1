@@ -27,7 +27,17 @@
         'New-VMSwitch', 'Get-VMSwitch', 'Set-VMSwitch', 'Rename-VMSwitch', 'Get-VMSwitchExtension', 'Add-VMSwitch', 'Remove-VMSwitch',
         # ResourcePools.ps1
         'New-VMResourcePool', 'Get-VMResourcePool', 'Set-VMResourcePool', 'Rename-VMResourcePool', 'Remove-VMResourcePool',
-        'Enable-VMResourceMetering', 'Disable-VMResourceMetering', 'Reset-VMResourceMetering', 'Measure-VMResourcePool'
+        'Enable-VMResourceMetering', 'Disable-VMResourceMetering', 'Reset-VMResourceMetering', 'Measure-VMResourcePool',
+        # Replication.ps1
+        'Get-VMReplicationServer', 'Set-VMReplicationServer', 'New-VMReplicationAuthorizationEntry', 'Get-VMReplicationAuthorizationEntry',
+        'Set-VMReplicationAuthorizationEntry', 'Remove-VMReplicationAuthorizationEntry',
+        # ReplicationVM.ps1
+        'Enable-VMReplication', 'Get-VMReplication', 'Remove-VMReplication', 'Start-VMInitialReplication', 'Stop-VMInitialReplication',
+        'Suspend-VMReplication', 'Resume-VMReplication', 'Stop-VMReplication', 'Measure-VMReplication', 'Reset-VMReplicationStatistics',
+        'Start-VMFailover', 'Stop-VMFailover', 'Complete-VMFailover',
+        # Migration.ps1
+        'Enable-VMMigration', 'Disable-VMMigration', 'Add-VMMigrationNetwork', 'Get-VMMigrationNetwork', 'Set-VMMigrationNetwork',
+        'Remove-VMMigrationNetwork'
     )
     CmdletsToExport   = @()
     AliasesToExport   = @()

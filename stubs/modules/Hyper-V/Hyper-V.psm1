@@ -14,3 +14,6 @@
 . (Join-Path $PSScriptRoot 'HardDiskDrives.ps1')
 . (Join-Path $PSScriptRoot 'Switches.ps1')
 . (Join-Path $PSScriptRoot 'ResourcePools.ps1')
+. (Join-Path $PSScriptRoot 'Replication.ps1')
+. (Join-Path $PSScriptRoot 'ReplicationVM.ps1')
+. (Join-Path $PSScriptRoot 'Migration.ps1')
