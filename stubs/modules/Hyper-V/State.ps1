@@ -81,7 +81,7 @@ function Merge-HVDefaults($Record, $Defaults) {
             if ($value -is [System.Collections.IDictionary]) { $value = [PSCustomObject]$value }
             $Record | Add-Member -NotePropertyName $key -NotePropertyValue $value
         } elseif ($value -is [System.Collections.IDictionary] -and $null -ne $Record.$key) {
-            Merge-HVDefaults $Record.$key $value
+            Merge-HVDefaults $Record.$key $value | Out-Null
         }
     }
     $Record
