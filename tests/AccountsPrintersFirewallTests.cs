@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Encodings.Web;
-using System.Text.Json;
 using Xunit;
 
 namespace PolicyExecutionEngine.Tests
@@ -72,19 +70,7 @@ namespace PolicyExecutionEngine.Tests
             if (expected != null)
                 Assert.Contains(expected.Replace("%M%", Environment.MachineName), output.Replace("\r", ""));
             foreach (string check in checks)
-            {
-                string path = Path.Combine(folder, check.Substring(0, check.IndexOf('|'))), text = check.Substring(check.IndexOf('|') + 1);
-                Assert.True(File.Exists(path) == (text != ""), path);
-                if (text == "")
-                    continue;
-                string content = File.ReadAllText(path);
-                if (path.EndsWith(".json"))
-                    content = JsonSerializer.Serialize(JsonDocument.Parse(content).RootElement, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
-                if (text.StartsWith("!"))
-                    Assert.DoesNotContain(text.Substring(1), content);
-                else
-                    Assert.Contains(text.Replace("%F%", folder), content);
-            }
+                PolicyRunner.CheckStateFile(folder, check.Replace("%F%", folder));
         }
 
         [Theory]

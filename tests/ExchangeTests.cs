@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -177,12 +176,7 @@ namespace PolicyExecutionEngine.Tests
             if (expected != null)
                 Assert.True(output.Contains(expected.Replace("%F%", folder).Replace("%H%", Server)), output);
             foreach (string check in checks)
-            {
-                string file = check.Substring(0, check.IndexOf('|')), text = check.Substring(check.IndexOf('|') + 1);
-                string path = file.StartsWith("/") ? folder + file : Path.Combine(folder, "exchange", file);
-                string content = JsonSerializer.Serialize(JsonDocument.Parse(File.ReadAllText(path)).RootElement, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
-                Assert.Contains(text, content);
-            }
+                PolicyRunner.CheckStateFile(folder, check.StartsWith("/") ? check.Substring(1) : "exchange/" + check);
         }
 
         /// <summary>

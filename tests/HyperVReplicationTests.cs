@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Encodings.Web;
-using System.Text.Json;
 using Xunit;
 
 namespace PolicyExecutionEngine.Tests
@@ -89,17 +87,7 @@ namespace PolicyExecutionEngine.Tests
                     Assert.True(output.Contains(text), "Not found: " + text + "\n" + output);
                     continue;
                 }
-                string path = Path.Combine(folder, file);
-                Assert.True(text == "" ? !File.Exists(path) : File.Exists(path), file);
-                if (text == "")
-                    continue;
-                string content = File.ReadAllText(path);
-                if (content.TrimStart().StartsWith("{"))
-                    content = JsonSerializer.Serialize(JsonDocument.Parse(content).RootElement, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
-                if (text.StartsWith("!"))
-                    Assert.DoesNotContain(text.Substring(1), content);
-                else
-                    Assert.Contains(text, content);
+                PolicyRunner.CheckStateFile(folder, check);
             }
         }
 

@@ -2,8 +2,6 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Text.Encodings.Web;
-using System.Text.Json;
 using Xunit;
 
 namespace PolicyExecutionEngine.Tests
@@ -73,21 +71,11 @@ namespace PolicyExecutionEngine.Tests
             foreach (string check in checks)
             {
                 string path = Path.Combine(folder, check.Substring(0, check.IndexOf('|'))), text = check.Substring(check.IndexOf('|') + 1);
-                Assert.True(File.Exists(path) == (text != ""), path);
-                if (text == "")
-                    continue;
+                // "file|=other": the file holds the same bytes as the other file.
                 if (text.StartsWith("="))
-                {
                     Assert.Equal(File.ReadAllBytes(Path.Combine(folder, text.Substring(1))), File.ReadAllBytes(path));
-                    continue;
-                }
-                string content = File.ReadAllText(path);
-                if (path.EndsWith(".json") || path.EndsWith(".bak") || path.EndsWith(".cmp"))
-                    content = JsonSerializer.Serialize(JsonDocument.Parse(content).RootElement, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
-                if (text.StartsWith("!"))
-                    Assert.DoesNotContain(text.Substring(1), content);
                 else
-                    Assert.Contains(text, content);
+                    PolicyRunner.CheckStateFile(folder, check);
             }
             return output;
         }

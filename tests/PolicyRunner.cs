@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -49,6 +51,25 @@ namespace PolicyExecutionEngine.Tests
                 File.WriteAllText(Path.Combine(folder, file), text.Replace("%F%", folder));
             }
             return folder;
+        }
+
+        /// <summary>
+        /// Checks a "file|text" item against the state folder: the file holds text (JSON compacted
+        /// first), does not hold it when text starts with !, is gone when text is empty.
+        /// </summary>
+        public static void CheckStateFile(string folder, string check)
+        {
+            string path = Path.Combine(folder, check.Substring(0, check.IndexOf('|'))), text = check.Substring(check.IndexOf('|') + 1);
+            Assert.True(File.Exists(path) == (text != ""), path);
+            if (text == "")
+                return;
+            string content = File.ReadAllText(path);
+            if (content.TrimStart().StartsWith("{") || content.TrimStart().StartsWith("["))
+                content = JsonSerializer.Serialize(JsonDocument.Parse(content).RootElement, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+            if (text.StartsWith("!"))
+                Assert.DoesNotContain(text.Substring(1), content);
+            else
+                Assert.Contains(text, content);
         }
 
         /// <summary>Runs PolicyHost with these arguments; returns its exit code and what it printed.</summary>

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Numerics;
-using System.Text.Encodings.Web;
-using System.Text.Json;
 using Xunit;
 
 namespace PolicyExecutionEngine.Tests
@@ -69,16 +67,7 @@ namespace PolicyExecutionEngine.Tests
             if (expected != null)
                 Assert.Contains(expected, output);
             foreach (string check in checks)
-            {
-                string path = Path.Combine(folder, check.Substring(0, check.IndexOf('|'))), text = check.Substring(check.IndexOf('|') + 1);
-                Assert.True(File.Exists(path) == (text != ""), path);
-                if (text == "")
-                    continue;
-                string content = File.ReadAllText(path);
-                if (path.EndsWith(".json"))
-                    content = JsonSerializer.Serialize(JsonDocument.Parse(content).RootElement, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
-                Assert.Contains(text, content);
-            }
+                PolicyRunner.CheckStateFile(folder, check);
         }
 
         private static void RunMistake(string folder, string step, string displayName, string reason)
