@@ -1192,6 +1192,7 @@ namespace PolicyExecutor
 
                 // This loop is not guarded per argument, so a failing GetVariable ends the loop
                 // and is reported through the outer catch after reverting impersonation.
+                Hashtable hsOutput = null;
                 foreach (var sa in outArgs)
                 {
                     var o = m_runspace.SessionStateProxy.GetVariable("_" + strUnique + "_" + sa.Name);
@@ -1201,10 +1202,31 @@ namespace PolicyExecutor
 
                         sa.type = t;
                         sa.SetResult(o);
+                        if (sa.Name == "OutPut_64")
+                            hsOutput = PSObject.AsPSObject(o).BaseObject as Hashtable;
                     }
                     // The prefixed variable is removed after it is read so a later script in the
                     // same runspace cannot pick up a stale value of the same name.
                     m_runspace.SessionStateProxy.PSVariable.Remove("_" + strUnique + "_" + sa.Name);
+                }
+
+                // The child PowerShell's outputs come back in one table, OutPut_64, as in the overload below.
+                if (hsOutput != null)
+                {
+                    foreach (var sa in outArgs)
+                    {
+                        try
+                        {
+                            if (String.Compare("Out", sa.Direction, true) == 0 &&
+                                 String.Compare("OutPut_64", sa.Name, true) != 0 &&
+                                 String.Compare("Results_x64", sa.Name, true) != 0 &&
+                                 hsOutput.ContainsKey(sa.Name))
+                            {
+                                sa.SetResult(hsOutput[sa.Name]);
+                            }
+                        }
+                        catch (Exception) { /* Some variable don't have values at this point */ }
+                    }
                 }
 
                 return;

@@ -570,6 +570,11 @@ namespace PolicyExecutor
                                @" $redir = [PolicyExecutor.Redirection]::DisableRedirection() " + Environment.NewLine + Environment.NewLine +
                              @"$%id%OutPut_64%id% = " + (System.Configuration.ConfigurationManager.AppSettings["PowerShell64Path"] ?? @"C:\Windows\system32\windowspowershell\v1.0\powershell.exe") + @" -executionPolicy ByPass -NonInteractive -OutputFormat "
                                 + strOutputType + @" -Command { " + Environment.NewLine;
+            // The child's block binds the linked values in the order -args passes them below.
+            if (0 < dicRunParams.Count)
+            {
+                bootstrap += "param($_" + strUniqueId + "_" + string.Join(", $_" + strUniqueId + "_", dicRunParams.Keys) + ")" + Environment.NewLine;
+            }
             this.Script = this.Script.Insert(0, bootstrap);
 
             if (this.TypeName.Equals("RunScript") || b64bitArgs)

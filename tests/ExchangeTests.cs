@@ -222,5 +222,21 @@ namespace PolicyExecutionEngine.Tests
             Assert.Contains("Delete Mailbox = Failed", output);
             Assert.Contains("The operation couldn't be performed because object 'nobody@contoso.com' couldn't be found on '" + Server + "'.", output);
         }
+
+        /// <summary>
+        /// A child-PowerShell step in a loop, its input linked to the item: each pass reads its own
+        /// mailbox (the child's block binds the linked values) and hands back its own outputs.
+        /// </summary>
+        [Fact]
+        public void GetMailboxSizeInALoopOverListMailboxesReadsEachItemsMailbox()
+        {
+            string output = Run(Seed(), "<Variable x:TypeArguments=\"scg:IEnumerable(x:Object)\" Name=\"Mailboxes\" /><Variable x:TypeArguments=\"x:Object\" Name=\"Item\" />",
+                "<p:ListMailboxes TypeName=\"ListMailboxes\" Computer=\"\" Mailboxes=\"[Mailboxes]\" />"
+                + "<p:ForEachLoop TypeName=\"ForEachLoop\" CollectionName=\"[Mailboxes]\" CollectionDisplayName=\"Mailboxes\" ItemValue=\"[Item]\"><p:ForEachLoop.Each><p:ForEachSequence><p:ForEachSequence.Activities>"
+                + "<p:GetMailboxSize TypeName=\"GetMailboxSize\" Email=\"\" Email_DisplayArg=\"Item.Alias\" Email_Item=\"[Item]\" Email_ItemProp=\"Alias\" />"
+                + "</p:ForEachSequence.Activities></p:ForEachSequence></p:ForEachLoop.Each></p:ForEachLoop>");
+
+            Assert.Equal(new[] { "0.009766", "0.195313", "1.299805" }, output.Split('\n').Where(l => l.Contains("MailboxSize: ")).Select(l => l.Split(": ")[1].Trim()).ToArray());
+        }
     }
 }

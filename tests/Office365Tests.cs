@@ -266,6 +266,21 @@ namespace PolicyExecutionEngine.Tests
             Assert.Contains(reason, output);
         }
 
+        /// <summary>
+        /// The inputs that carry CommonItemPropertyTypeConverter, written as attributes (as the
+        /// designer writes them): a text and a [Pwd] variable.
+        /// </summary>
+        [Fact]
+        public void AnActivityWithCommonItemPropertyInputsTakesThemAsAttributes()
+        {
+            var (exit, output) = PolicyRunner.Run(PolicyRunner.Write(Seed(), Variables, "<p:UserListAllUserInformation TypeName=\"UserListAllUserInformation\""
+                + " SOffice365AdminUsername=\"admin@contoso.com\" SOffice365AdminUsername_DisplayArg=\"admin@contoso.com\" SOffice365AdminPassword=\"[Pwd]\""
+                + " SOffice365AdminPassword_DisplayArg=\"[Pwd]\" DomainName=\"fabrikam.com\" />"));
+
+            Assert.True(exit == 0, output);
+            Assert.Contains("UserInformation: @{DisplayName=Eve Hill; UserPrincipalName=eve@fabrikam.com;", output);
+        }
+
         [Fact]
         public void CollectingADomainGivesTheGuidsTheResultsCacheReads()
         {

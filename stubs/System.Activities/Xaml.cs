@@ -159,6 +159,12 @@ namespace System.Activities.XamlIntegration
                     argumentTypes[type] = structType = new StructXamlType(type, this);
                 return structType;
             }
+            if (!type.IsGenericType && typeof(Activity).IsAssignableFrom(type))
+            {
+                if (!argumentTypes.TryGetValue(type, out var activityType))
+                    argumentTypes[type] = activityType = new ActivityXamlType(type, this);
+                return activityType;
+            }
             if (!type.IsGenericType) return base.GetXamlType(type);
             var definition = type.GetGenericTypeDefinition();
             if (definition != typeof(InArgument<>) && definition != typeof(OutArgument<>) && definition != typeof(Activity<>))
@@ -202,6 +208,28 @@ namespace System.Activities.XamlIntegration
             readonly XamlMember member;
             public StructSetter(XamlMember member) : base(member) { this.member = member; }
             public override void SetValue(object instance, object value) => ((PropertyInfo)member.UnderlyingMember).SetValue(instance, value);
+        }
+
+        /// <summary>
+        /// An activity whose argument properties take text by the argument type's converter, even
+        /// where the property names a converter of its own (a designer's property-grid converter).
+        /// </summary>
+        sealed class ActivityXamlType : XamlType
+        {
+            public ActivityXamlType(Type type, XamlSchemaContext schema) : base(type, schema) { }
+
+            protected override XamlMember LookupMember(string name, bool skipReadOnlyCheck)
+            {
+                var member = base.LookupMember(name, skipReadOnlyCheck);
+                return member?.UnderlyingMember is PropertyInfo property && member.Type is ArgumentXamlType ? new ArgumentMember(property, SchemaContext) : member;
+            }
+        }
+
+        sealed class ArgumentMember : XamlMember
+        {
+            public ArgumentMember(PropertyInfo property, XamlSchemaContext schema) : base(property, schema) { }
+
+            protected override XamlValueConverter<TypeConverter> LookupTypeConverter() => Type.TypeConverter;
         }
 
         sealed class ArgumentXamlType : XamlType
