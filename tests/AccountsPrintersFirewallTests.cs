@@ -102,7 +102,7 @@ namespace PolicyExecutionEngine.Tests
         }
 
         [Theory]
-        [InlineData("<p:AddPrinterDriver TypeName=\"AddPrinterDriver\" PrinterServer=\"PRINTSRV\" PrinterServer_DisplayArg=\"PRINTSRV\" RunAsType=\"Designer\" />",
+        [InlineData("<p:AddPrinterDriver TypeName=\"AddPrinterDriver\" PrinterServer=\"printsrv\" PrinterServer_DisplayArg=\"printsrv\" RunAsType=\"Designer\" />",
             null, "printing/localhost.json|{\"Name\":\"Generic Text\",\"PrinterEnvironment\":\"Windows x64\"},{\"Name\":\"Xerox Global\",\"PrinterEnvironment\":\"Windows x64\"}]")]
         [InlineData("<p:RemovePrinterDriver TypeName=\"RemovePrinterDriver\" PrinterDriverName=\"Generic Text\" PrinterDriverName_DisplayArg=\"Generic Text\" />",
             null, "printing/localhost.json|!Generic Text", "printing/localhost.json|Generic Laser")]
@@ -136,6 +136,14 @@ namespace PolicyExecutionEngine.Tests
         public void FirewallStep(string step, params string[] checks)
         {
             RunStep(SeedFirewall(), step, null, checks);
+        }
+
+        /// <summary>FirewallStatus reads each profile, also where the current profile (a Windows COM object) cannot be read.</summary>
+        [Fact]
+        public void FirewallStatusReadsTheProfilesAfterDisableWindowsFirewall()
+        {
+            RunStep(SeedFirewall(), "<p:DisableWindowsFirewall TypeName=\"DisableWindowsFirewall\" /><p:FirewallStatus TypeName=\"FirewallStatus\" />",
+                "DomainStatus: Off\n   PrivateStatus: Off\n   PublicStatus: Off\n", new string[0]);
         }
 
         [Theory]

@@ -16,8 +16,8 @@ namespace PolicyExecutionEngine.Tests
     public class DeviceSessionTests
     {
         /// <summary>
-        /// The login password Pw and the enable password EnPw (a text variable: Portable.Xaml 0.31.0
-        /// gives the second p:Password literal of a policy an empty value).
+        /// The login password Pw and the enable password EnPw (a text variable, which a Password
+        /// argument takes as it is).
         /// </summary>
         private const string Passwords = "<Variable x:TypeArguments=\"p:Password\" Name=\"Pw\"><Variable.Default><Literal x:TypeArguments=\"p:Password\">"
             + "<p:Password PasswordValue=\"{0}\" /></Literal></Variable.Default></Variable><Variable x:TypeArguments=\"x:String\" Default=\"cisco\" Name=\"EnPw\" />";

@@ -145,6 +145,7 @@ namespace PolicyExecutionEngine.Tests
         [InlineData("<p:GetEmailAddresses TypeName=\"GetEmailAddresses\" Computer=\"%H%\" />", "EmailAddresses: awong@contoso.com, john.smith@contoso.com, jsmith@contoso.com\n")]
         [InlineData("<p:GetMailboxQuotas TypeName=\"GetMailboxQuotas\" Email=\"awong\" Email_DisplayArg=\"awong\" />",
             "MailboxDisplayName: Ann Wong\n   MaxReceiveSize: 0.024414\n   MaxSendSize: 0.009766\n   MailboxSize: 0.009766\n   ProhibitSendQuota: 5\n   ProhibitSendReceiveQuota: 6\n   IssueWarningQuota: 4\n   RulesQuota: 0.000061\n")]
+        [InlineData("<p:GetMailboxQuotas TypeName=\"GetMailboxQuotas\" Email=\"jsmith\" Email_DisplayArg=\"jsmith\" />", "MaxReceiveSize: -1\n   MaxSendSize: -1\n")]
         [InlineData("<p:GetMailboxSize TypeName=\"GetMailboxSize\" Email=\"jsmith@contoso.com\" Email_DisplayArg=\"jsmith\" />", "MailboxSize: 1.299805\n")]
         [InlineData("<p:GlobalAddressListRecipients TypeName=\"GlobalAddressListRecipients\" GALName=\"Default Global Address List\" GALName_DisplayArg=\"Default\" />",
             "Recipients: @{Name=Ann Wong; DisplayName=Ann Wong; PrimarySmtpAddress=awong@contoso.com; RecipientType=UserMailbox}, @{Name=John Smith; DisplayName=John Smith; PrimarySmtpAddress=jsmith@contoso.com; RecipientType=UserMailbox}, "

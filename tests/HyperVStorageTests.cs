@@ -61,6 +61,7 @@ namespace PolicyExecutionEngine.Tests
                 Disk("web01.vhd", "Fixed", 16777216, 0, 16777216),
                 Disk("db01.vhdx", "Dynamic", 2147483648, 0, 0),
                 Disk("logs.vhdx", "Dynamic", 536870912, 0, 0),
+                Disk("big.vhdx", "Dynamic", 4294967296, 3221225472, 3221225472),
                 ("pool1/.keep", "", -1), ("pool2/.keep", "", -1),
             };
             foreach (var (file, text, area) in files)
@@ -141,6 +142,7 @@ namespace PolicyExecutionEngine.Tests
         [InlineData("GetVHDInformation", "VHDPath|%D%/child.avhdx", "",
             "|VhdFormat: VHDX\n   VhdType: Differencing\n   FileSize: ", "|DiskSize: 1073741824\n   MinimumSize: 3145728\n   LogicalSectorSize: 512\n   PhysicalSectorSize: 4096\n"
             + "   BlockSize: 2097152\n   ParentPath: %D%/base.vhdx\n   FragmentationPercentage: 0\n   Attached: False\n")]
+        [InlineData("GetVHDInformation", "VHDPath|%D%/big.vhdx", "", "|DiskSize: 4294967296\n   MinimumSize: 3221225472\n")]
         public void DiskStep(string activity, string path, string inputs, params string[] checks)
         {
             string[] p = path.Split('|');

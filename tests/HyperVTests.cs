@@ -165,6 +165,11 @@ namespace PolicyExecutionEngine.Tests
             H + "vms/" + Web + ".json|\"ParentSnapshotId\":\"" + S1 + "\",\"ScsiControllers\"")]
         [InlineData("<p:ExportVMSnapshot TypeName=\"ExportVMSnapshot\" VMName=\"web01\" VMName_DisplayArg=\"web01\" SnapshotName=\"Before update\" SnapshotName_DisplayArg=\"Before\" Path=\"%F%/out\" Path_DisplayArg=\"out\" />",
             "out/web01/Virtual Machines/" + Web + ".vmcx|\"Notes\":\"before\"", "out/web01/Virtual Machines/" + Web + ".vmcx|\"Snapshots\":[]", "out/web01/Virtual Hard Disks/web01.vhdx|web01 disk")]
+        [InlineData("<p:RemoveSCSIController TypeName=\"RemoveSCSIController\" VMName=\"db01\" VMName_DisplayArg=\"db01\" ControllerId=\"0\" ControllerId_DisplayArg=\"0\" />"
+            + "<p:CreateSnapshot TypeName=\"CreateSnapshot\" VMName=\"db01\" VMName_DisplayArg=\"db01\" SnapshotName=\"Base\" SnapshotName_DisplayArg=\"Base\" />"
+            + "<p:RestoreVMSnapshot TypeName=\"RestoreVMSnapshot\" VMName=\"db01\" VMName_DisplayArg=\"db01\" SnapshotName=\"Base\" SnapshotName_DisplayArg=\"Base\" />"
+            + "<p:AddSCSIController TypeName=\"AddSCSIController\" VMName=\"db01\" VMName_DisplayArg=\"db01\" />",
+            H + "vms/" + Db + ".json|\"ScsiControllers\":[{\"ControllerNumber\":0}],\"HardDrives\":[]")]
         public void SnapshotStep(string step, params string[] checks)
         {
             RunSteps(step, checks);
@@ -183,8 +188,8 @@ namespace PolicyExecutionEngine.Tests
         [InlineData("DisableIntegrationService", "web01", "ServiceName=\"Shutdown\"", "{\"Name\":\"Shutdown\",\"Enabled\":false}")]
         [InlineData("EnableIntegrationService", "web01", "EnableAllServices=\"True\"", "{\"Name\":\"Guest Service Interface\",\"Enabled\":true}")]
         [InlineData("ModifySerialCOMPort", "web01", "ComPortID=\"COM 2\" Path=\"\\\\.\\pipe\\web01\" Path_DisplayArg=\"pipe\"", "{\"Number\":2,\"Path\":\"\\\\\\\\.\\\\pipe\\\\web01\"}")]
-        [InlineData("SetVMCPUSettings", "db01", "CPUMaximum=\"80\" CPUMaximum_DisplayArg=\"80\" Reserve=\"10\" Reserve_DisplayArg=\"10\" RelativeWeight=\"200\" RelativeWeight_DisplayArg=\"200\" CompatibilityForMigrationEnabled=\"True\"",
-            "\"Maximum\":80,\"Reserve\":10,\"RelativeWeight\":200,\"MaximumCountPerNumaNode\"", "\"CompatibilityForMigrationEnabled\":true")]
+        [InlineData("SetVMCPUSettings", "db01", "CPUCount=\"2\" CPUCount_DisplayArg=\"2\" CPUMaximum=\"80\" CPUMaximum_DisplayArg=\"80\" Reserve=\"10\" Reserve_DisplayArg=\"10\" RelativeWeight=\"200\" RelativeWeight_DisplayArg=\"200\" CompatibilityForMigrationEnabled=\"True\"",
+            "\"Count\":2,\"Maximum\":80,\"Reserve\":10,\"RelativeWeight\":200,\"MaximumCountPerNumaNode\"", "\"CompatibilityForMigrationEnabled\":true")]
         [InlineData("SetVMMemory", "db01", "MinMemory=\"256\" MinMemory_DisplayArg=\"256\" MaxMemory=\"2048\" MaxMemory_DisplayArg=\"2048\"", "\"Minimum\":268435456,\"Maximum\":2147483648")]
         [InlineData("VMSetBIOSOption", "db01", "NumLockStatus=\"On\" ChangeBootDeviceOrder=\"True\" BootDevice1=\"IDE\" BootDevice1_DisplayArg=\"IDE\" BootDevice2=\"LegacyNetworkAdapter\" BootDevice2_DisplayArg=\"Legacy\"",
             "\"NumLockEnabled\":true,\"StartupOrder\":[\"IDE\",\"LegacyNetworkAdapter\",\"CD\",\"Floppy\"]")]

@@ -14,8 +14,7 @@ namespace PolicyExecutionEngine.Tests
     /// </summary>
     public class IISSharePointStorageTests
     {
-        // One Password variable (the SharePoint administrator's password and the S3 secret key): with
-        // two in a policy the second at times loads empty.
+        // One Password variable: the SharePoint administrator's password and the S3 secret key.
         private const string Variables = "<Variable x:TypeArguments=\"p:Password\" Name=\"Pwd\"><Variable.Default><Literal x:TypeArguments=\"p:Password\">"
             + "<p:Password PasswordValue=\"secret\" /></Literal></Variable.Default></Variable><Variable x:TypeArguments=\"x:Boolean\" Name=\"Exists\" />";
 

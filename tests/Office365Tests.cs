@@ -16,8 +16,8 @@ namespace PolicyExecutionEngine.Tests
     /// </summary>
     public class Office365Tests
     {
-        // One Password literal only (a second Password literal variable of a policy comes out empty
-        // here); the other passwords are texts, which a Password argument takes as they are.
+        // The administrator's password is a Password variable; the other passwords are texts, which a
+        // Password argument takes as they are.
         private const string Variables =
             "<Variable x:TypeArguments=\"p:Password\" Name=\"Pwd\"><Variable.Default><Literal x:TypeArguments=\"p:Password\"><p:Password PasswordValue=\"Adm1n!Pass\" /></Literal></Variable.Default></Variable>"
             + "<Variable x:TypeArguments=\"x:String\" Name=\"BadPwd\" Default=\"guess\" /><Variable x:TypeArguments=\"x:String\" Name=\"NewPwd\" Default=\"N3w!Pass\" />"

@@ -1,9 +1,9 @@
 # The state of the Windows firewall, On or Off, in its domain, private and public profiles
 # (Get-NetFirewallProfile); the log also tells the state in the profile in force now, as the
-# engine's FirewallUtil reads it from the firewall's COM object.
+# engine's FirewallUtil reads it from the firewall's COM object (unknown where it cannot be read).
 try {
     [System.Reflection.Assembly]::Load($%id%AssemblyName%id%) | Out-Null
-    $current = if ([PolicyExecutor.FirewallUtil]::getFirewallStatus()) { 'On' } else { 'Off' }
+    $current = try { if ([PolicyExecutor.FirewallUtil]::getFirewallStatus()) { 'On' } else { 'Off' } } catch { 'unknown' }
     $states = @{}
     foreach ($p in Get-NetFirewallProfile -Name Domain, Private, Public -ErrorAction Stop) {
         $states[$p.Name] = if ([string]$p.Enabled -eq 'True') { 'On' } else { 'Off' }

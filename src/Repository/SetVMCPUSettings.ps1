@@ -14,7 +14,7 @@ try {
     foreach ($key in $flags.Keys) { if ([string]$flags[$key] -ne '') { $params[$key] = $flags[$key] -eq 'True' } }
     $pool = [string]$%id%ResourcePoolName%id%
     if ($pool -ne '') { $params.ResourcePoolName = $pool }
-    if ($params.Count -eq 2) { throw "No processor setting was given" }
+    if ($params.PSBase.Count -eq 2) { throw "No processor setting was given" }
     Set-VMProcessor @params
     $msg = "Changed the processor settings " + (@($params.Keys | Where-Object { $_ -notin 'VMName', 'ErrorAction' }) -join ', ') + " of the virtual machine $name"
     Log(2, $msg)

@@ -155,7 +155,7 @@ function Get-OrganizationConfig {
 
 function Get-Mailbox {
     [CmdletBinding()]
-    param([Parameter(Position = 0)][string]$Identity, [string]$ResultSize = '1000', [switch]$SoftDeletedMailbox)
+    param([Parameter(Position = 0)][ValidateNotNullOrEmpty()][string]$Identity, [string]$ResultSize = '1000', [switch]$SoftDeletedMailbox)
     $tenant = Use-Tenant
     if ($Identity) {
         try { $mailbox = Find-Recipient $tenant $Identity 'Mailboxes' -SoftDeleted:$SoftDeletedMailbox } catch { Write-Error -Message $_.Exception.Message -Category ObjectNotFound; return }
@@ -273,7 +273,7 @@ function Get-LogonStatistics {
 
 function Get-DistributionGroup {
     [CmdletBinding()]
-    param([Parameter(Position = 0)][string]$Identity, [string]$ResultSize = '1000')
+    param([Parameter(Position = 0)][ValidateNotNullOrEmpty()][string]$Identity, [string]$ResultSize = '1000')
     $tenant = Use-Tenant
     if ($Identity) {
         try { $group = Find-Recipient $tenant $Identity 'DistributionGroups' } catch { Write-Error -Message $_.Exception.Message -Category ObjectNotFound; return }
@@ -379,7 +379,7 @@ function Remove-DistributionGroupMember {
 
 function Get-RoleGroup {
     [CmdletBinding()]
-    param([Parameter(Position = 0)][string]$Identity, [string]$ResultSize = '1000')
+    param([Parameter(Position = 0)][ValidateNotNullOrEmpty()][string]$Identity, [string]$ResultSize = '1000')
     $tenant = Use-Tenant
     $groups = $tenant.RoleGroups
     if ($Identity) {

@@ -7,17 +7,19 @@
 # A backup is a folder {<backup id>} in the backup directory holding bkupInfo.xml (which GPO,
 # when, the comment) and gpo.json (the GPO as it was). A domain without a folder does not exist.
 
-function Get-GpoDomainFolder([string]$Domain) {
+function Get-GpoDomainFolder([string]$Domain, [string]$Server) {
     $root = $env:PEE_STANDIN_STATE
     if ([string]::IsNullOrEmpty($root)) { $root = Join-Path ([System.IO.Path]::GetTempPath()) 'pee-standin' }
     $folder = Join-Path (Join-Path $root 'grouppolicy') $Domain
     if (-not $Domain -or -not (Test-Path -LiteralPath $folder -PathType Container)) { throw 'The specified domain either does not exist or could not be contacted.' }
+    # A Server given is the domain or one of its domain controllers (those of the ActiveDirectory stand-in).
+    if ($Server -and (ActiveDirectory\Get-ADDomain -Server $Server).DNSRoot -ne $Domain) { throw 'The specified domain either does not exist or could not be contacted.' }
     $folder
 }
 
 # The GPOs of the domain named Name (or with the Id Guid), or all of them with All.
-function Get-GpoRecords([string]$Domain, [string]$Name, [string]$Guid, [switch]$All) {
-    $gpos = @(Get-ChildItem -LiteralPath (Get-GpoDomainFolder $Domain) -Filter '*.json' -File | ForEach-Object { Get-Content -LiteralPath $_.FullName -Raw | ConvertFrom-Json })
+function Get-GpoRecords([string]$Domain, [string]$Name, [string]$Guid, [switch]$All, [string]$Server) {
+    $gpos = @(Get-ChildItem -LiteralPath (Get-GpoDomainFolder $Domain $Server) -Filter '*.json' -File | ForEach-Object { Get-Content -LiteralPath $_.FullName -Raw | ConvertFrom-Json })
     if ($All) { return $gpos }
     $found = @($gpos | Where-Object { ($Name -and $_.DisplayName -eq $Name) -or ($Guid -and $_.Id -eq $Guid.Trim('{}')) })
     if ($found.Count -eq 0) { throw "The GPO '$Name$Guid' was not found in the $Domain domain." }
@@ -41,7 +43,7 @@ function Backup-GPO {
     param([Parameter(ParameterSetName = 'Name', Mandatory, Position = 0)][string]$Name, [Parameter(ParameterSetName = 'Guid', Mandatory)][string]$Guid,
         [Parameter(ParameterSetName = 'All', Mandatory)][switch]$All, [Parameter(Mandatory)][string]$Path, [string]$Comment, [string]$Domain, [string]$Server)
     if (-not (Test-Path -LiteralPath $Path -PathType Container)) { throw "The backup directory $Path cannot be found." }
-    foreach ($gpo in Get-GpoRecords $Domain $Name $Guid -All:$All) {
+    foreach ($gpo in Get-GpoRecords $Domain $Name $Guid -All:$All -Server $Server) {
         $id = [guid]::NewGuid().ToString()
         $folder = New-Item -ItemType Directory -Path (Join-Path $Path "{$id}") -Force
         $time = [datetime]::Now
@@ -59,7 +61,7 @@ function Get-GPOReport {
     param([Parameter(ParameterSetName = 'Name', Mandatory, Position = 0)][string]$Name, [Parameter(ParameterSetName = 'Guid', Mandatory)][string]$Guid,
         [Parameter(ParameterSetName = 'All', Mandatory)][switch]$All, [Parameter(Mandatory)][ValidateSet('Html', 'Xml')][string]$ReportType,
         [string]$Path, [string]$Domain, [string]$Server)
-    $gpos = @(Get-GpoRecords $Domain $Name $Guid -All:$All)
+    $gpos = @(Get-GpoRecords $Domain $Name $Guid -All:$All -Server $Server)
     if ($ReportType -eq 'Xml') {
         $x = [xml]'<GPOs/>'
         foreach ($gpo in $gpos) {
@@ -86,7 +88,7 @@ function Restore-GPO {
     [CmdletBinding(DefaultParameterSetName = 'BackupId')]
     param([Parameter(ParameterSetName = 'BackupId', Mandatory)][string]$BackupId, [Parameter(ParameterSetName = 'Name', Mandatory, Position = 0)][string]$Name,
         [Parameter(ParameterSetName = 'All', Mandatory)][switch]$All, [Parameter(Mandatory)][string]$Path, [string]$Domain, [string]$Server)
-    $folder = Get-GpoDomainFolder $Domain
+    $folder = Get-GpoDomainFolder $Domain $Server
     $backups = @(Get-GpoBackups $Path | Where-Object { $_.DomainName -eq $Domain })
     $chosen = @(switch ($PSCmdlet.ParameterSetName) {
         'BackupId' { $backups | Where-Object { $_.Id -eq $BackupId.Trim('{}') } }

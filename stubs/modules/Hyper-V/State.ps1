@@ -192,7 +192,7 @@ function Find-HVResourcePool([string]$Name, [string]$Type, [string]$ComputerName
     $pool
 }
 
-function Copy-HVObject($Value) { if ($null -eq $Value) { $null } else { ConvertTo-Json -InputObject $Value -Depth 10 | ConvertFrom-Json } }
+function Copy-HVObject($Value) { if ($null -eq $Value) { $null } else { ConvertTo-Json -InputObject $Value -Depth 10 | ConvertFrom-Json -NoEnumerate } }
 
 # Fills the fields a VM record lacks with the settings New-VM gives a generation 1 VM.
 function Complete-HVVM($VM) {

@@ -105,7 +105,7 @@ function ConvertTo-HVDiskObject($Disk) {
     $vm = Get-HVDiskOwner $Disk.Path
     New-HVObject 'VirtualHardDisk' ([ordered]@{ ComputerName = [Environment]::MachineName; Path = $Disk.Path; VhdFormat = $Disk.VhdFormat
         VhdType = $Disk.VhdType; FileSize = (Get-Item -LiteralPath $Disk.Path).Length; Size = [long]$Disk.Size
-        MinimumSize = if ($Disk.VhdFormat -eq 'VHDX') { [long][Math]::Max(3MB, [Math]::Ceiling($Disk.UsedBytes / 1MB) * 1MB) } else { $null }
+        MinimumSize = if ($Disk.VhdFormat -eq 'VHDX') { [long][Math]::Max([long]3MB, [long][Math]::Ceiling($Disk.UsedBytes / 1MB) * 1MB) } else { $null }
         LogicalSectorSize = [long]$Disk.LogicalSectorSize; PhysicalSectorSize = [long]$Disk.PhysicalSectorSize; BlockSize = [long]$Disk.BlockSize
         ParentPath = $Disk.ParentPath; DiskIdentifier = $Disk.DiskIdentifier
         FragmentationPercentage = if ($Disk.VhdType -eq 'Fixed') { $null } elseif ($Disk.Allocated -gt 0) { [int](100 * ($Disk.Allocated - $Disk.UsedBytes) / $Disk.Allocated) } else { 0 }

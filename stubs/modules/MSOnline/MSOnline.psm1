@@ -137,7 +137,7 @@ function Get-MsolPasswordPolicy {
 
 function Get-MsolUser {
     [CmdletBinding()]
-    param([string]$UserPrincipalName, [string]$DomainName, [switch]$All, [switch]$ReturnDeletedUsers)
+    param([ValidateNotNullOrEmpty()][string]$UserPrincipalName, [string]$DomainName, [switch]$All, [switch]$ReturnDeletedUsers)
     $tenant = Use-Tenant
     if ($UserPrincipalName) {
         try { $user = Find-User $tenant $UserPrincipalName -Deleted:$ReturnDeletedUsers } catch { Write-Error -Message $_.Exception.Message -Category ObjectNotFound; return }

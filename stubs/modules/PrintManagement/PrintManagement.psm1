@@ -10,7 +10,7 @@
 # This computer's spooler always answers (without a file it has no printers); another computer's
 # answers when it has a file. A connection to a shared printer (Add-Printer -ConnectionName
 # \\server\share) is a printer of Type "Connection" here and brings the server's driver along, as
-# point and print does. Printer and driver names are matched without regard to case.
+# point and print does. Server, printer and driver names are matched without regard to case.
 
 function Test-LocalComputer([string]$ComputerName) {
     [string]::IsNullOrEmpty($ComputerName) -or @('.', 'localhost', '127.0.0.1', '::1', [Environment]::MachineName) -contains $ComputerName
@@ -26,6 +26,7 @@ function Read-PrintServer([string]$ComputerName, $Cmdlet) {
     if ([string]::IsNullOrEmpty($root)) { $root = Join-Path ([System.IO.Path]::GetTempPath()) 'pee-standin' }
     $local = Test-LocalComputer $ComputerName
     $path = Join-Path (Join-Path $root 'printing') ($(if ($local) { 'localhost' } else { $ComputerName }) + '.json')
+    $path = (Get-ChildItem -LiteralPath (Split-Path $path) -Filter '*.json' -ErrorAction SilentlyContinue | Where-Object Name -eq (Split-Path -Leaf $path) | Select-Object -First 1).FullName ?? $path
     if (Test-Path -LiteralPath $path) {
         $server = Get-Content -LiteralPath $path -Raw | ConvertFrom-Json -AsHashtable
     } elseif ($local) {
