@@ -914,20 +914,7 @@ namespace PolicyExecutor
 
                                 if (hsOutput != null)
                                 {
-                                    foreach (var sa in outArgs)
-                                    {
-                                        try
-                                        {
-                                            if (String.Compare("Out", sa.Direction, true) == 0 &&
-                                                 String.Compare("OutPut_64", sa.Name, true) != 0 &&
-                                                 String.Compare("Results_x64", sa.Name, true) != 0 &&
-                                                 hsOutput.ContainsKey(sa.Name))
-                                            {
-                                                sa.SetResult(hsOutput[sa.Name]);
-                                            }
-                                        }
-                                        catch (Exception) { /* Some variable don't have values at this point */ }
-                                    }
+                                    SetOutputsFromTable(hsOutput, outArgs);
                                 }
                             }
                             else if (String.Compare(outArgsForPipeOut.type.Name, "Object[]") == 0)
@@ -942,20 +929,7 @@ namespace PolicyExecutor
                                     if (rs is PSObject && PSObject.AsPSObject(rs).BaseObject is Hashtable)
                                     {
                                         Hashtable hsOutput = (Hashtable)PSObject.AsPSObject(rs).BaseObject;
-                                        foreach (var sa in outArgs)
-                                        {
-                                            try
-                                            {
-                                                if (String.Compare("Out", sa.Direction, true) == 0 &&
-                                                    String.Compare("OutPut_64", sa.Name, true) != 0 &&
-                                                    String.Compare("Results_x64", sa.Name, true) != 0 &&
-                                                    hsOutput.ContainsKey(sa.Name))
-                                                {
-                                                    sa.SetResult(hsOutput[sa.Name]);
-                                                }
-                                            }
-                                            catch (Exception) { /* Some variable don't have values at this point */ }
-                                        }
+                                        SetOutputsFromTable(hsOutput, outArgs);
                                     }
                                 }
                             }
@@ -1141,6 +1115,28 @@ namespace PolicyExecutor
             }
         }
 
+        /// <summary>
+        /// Sets each "Out" argument named as a key of the child PowerShell's table of outputs;
+        /// "OutPut_64" and "Results_x64" are skipped because they carry the container itself.
+        /// </summary>
+        private static void SetOutputsFromTable(Hashtable hsOutput, List<ScriptArgument> outArgs)
+        {
+            foreach (var sa in outArgs)
+            {
+                try
+                {
+                    if (String.Compare("Out", sa.Direction, true) == 0 &&
+                         String.Compare("OutPut_64", sa.Name, true) != 0 &&
+                         String.Compare("Results_x64", sa.Name, true) != 0 &&
+                         hsOutput.ContainsKey(sa.Name))
+                    {
+                        sa.SetResult(hsOutput[sa.Name]);
+                    }
+                }
+                catch (Exception) { /* Some variable don't have values at this point */ }
+            }
+        }
+
         public void ExecuteSubsequent(string strScript, string strUnique, ref List<ScriptArgument> outArgs, Dictionary<string, Object> dicParms, ref string strErrorMessage)
         {
             try
@@ -1213,20 +1209,7 @@ namespace PolicyExecutor
                 // The child PowerShell's outputs come back in one table, OutPut_64, as in the overload below.
                 if (hsOutput != null)
                 {
-                    foreach (var sa in outArgs)
-                    {
-                        try
-                        {
-                            if (String.Compare("Out", sa.Direction, true) == 0 &&
-                                 String.Compare("OutPut_64", sa.Name, true) != 0 &&
-                                 String.Compare("Results_x64", sa.Name, true) != 0 &&
-                                 hsOutput.ContainsKey(sa.Name))
-                            {
-                                sa.SetResult(hsOutput[sa.Name]);
-                            }
-                        }
-                        catch (Exception) { /* Some variable don't have values at this point */ }
-                    }
+                    SetOutputsFromTable(hsOutput, outArgs);
                 }
 
                 return;
@@ -1274,20 +1257,7 @@ namespace PolicyExecutor
 
                                 if (hsOutput != null)
                                 {
-                                    foreach (var sa in outArgs)
-                                    {
-                                        try
-                                        {
-                                            if (String.Compare("Out", sa.Direction, true) == 0 &&
-                                                 String.Compare("OutPut_64", sa.Name, true) != 0 &&
-                                                 String.Compare("Results_x64", sa.Name, true) != 0&&
-                                                 hsOutput.ContainsKey(sa.Name))
-                                            {
-                                                sa.SetResult(hsOutput[sa.Name]);
-                                            }
-                                        }
-                                        catch (Exception) { /* Some variable don't have values at this point */ }
-                                    }
+                                    SetOutputsFromTable(hsOutput, outArgs);
                                 }
                             }
                         }
