@@ -547,7 +547,7 @@ namespace PolicyExecutor
                         rkSubKey.SetValue(strValueName, "");
                         return true;
                     case RegistryValueKind.ExpandString:
-                        rkSubKey.SetValue(strValueName, "");
+                        rkSubKey.SetValue(strValueName, "", RegistryValueKind.ExpandString);
                         return true;
                     // Binary data is written back unchanged, so the value is not emptied and true
                     // is still returned.
@@ -563,9 +563,9 @@ namespace PolicyExecutor
                         rkSubKey.SetValue(strValueName, 0);
                         return true;
                     case RegistryValueKind.MultiString:
-                        // Without a kind, the empty string is stored as a String, so a MultiString
-                        // or ExpandString value changes its type when cleared.
-                        rkSubKey.SetValue(strValueName, "");
+                        // An empty array is stored with the MultiString kind, so the value keeps
+                        // its type when cleared.
+                        rkSubKey.SetValue(strValueName, new string[0], RegistryValueKind.MultiString);
                         return true;
                     default:
                         // A missing value raises from GetValueKind and lands in the catch below,
