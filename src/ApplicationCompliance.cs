@@ -72,6 +72,7 @@ namespace PolicyExecutor
 		protected override void Execute(NativeActivityContext context)
 		{
 			var args = new List<ScriptArgument>();
+			lsGvEvents.Clear();
 
 			// The rules arrive either as a bare set id in GUID form or as the set serialized to
 			// XML.
