@@ -107,8 +107,8 @@ namespace PolicyExecutor
                     else
                     {
                         // Non-string results are stored as their ToString text; a null result
-                        // would throw here.
-                        if (sa.Result is string)
+                        // is stored as null.
+                        if (sa.Result == null || sa.Result is string)
                             ((System.ComponentModel.PropertyDescriptor)item).SetValue(dataContext, sa.Result);
                         else
                             ((System.ComponentModel.PropertyDescriptor)item).SetValue(dataContext, sa.Result.ToString());
