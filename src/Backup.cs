@@ -233,8 +233,20 @@ namespace PolicyExecutor
                     // A failure still falls through to ExecuteAppLoader, with Result set to 1 and
                     // the message as ResultString, so the script always receives a response.
                     log.Error("Error in inner execute.", ex);
-                    arguments[17].SetResult(Convert.ToDouble(true));
-                    arguments[20].Result = ex.Message;
+                    if (arguments.Count > 20)
+                    {
+                        arguments[17].SetResult(Convert.ToDouble(true));
+                        arguments[20].Result = ex.Message;
+                    }
+                    else
+                    {
+                        // The failure came before the outputs were added: Result and ResultString
+                        // are added for it.
+                        arguments.Add(new ScriptArgument("Result", typeof(Int32), context, this.Result, false));
+                        arguments.Add(new ScriptArgument("ResultString", typeof(string), context, this.ResultString, false));
+                        arguments[arguments.Count - 2].SetResult(Convert.ToDouble(true));
+                        arguments[arguments.Count - 1].Result = ex.Message;
+                    }
                 }
 
                 //Execute the script and wait for a response
