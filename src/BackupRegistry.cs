@@ -1,5 +1,6 @@
 using System;
 using System.Activities;
+using System.Activities.Expressions;
 using System.Activities.Validation;
 using System.Collections.Generic;
 using System.IO;
@@ -31,7 +32,7 @@ namespace PolicyExecutor
             // The check reads the design-time expression text, so only a literal path is checked
             // for the .reg extension; an empty expression is left to the required-string check
             // above.
-            if (BackupPath != null && !string.IsNullOrEmpty((String)BackupPath.Expression.ToString()) &&
+            if (BackupPath != null && BackupPath.Expression is Literal<String> && !string.IsNullOrEmpty((String)BackupPath.Expression.ToString()) &&
                 !Path.GetExtension((String)BackupPath.Expression.ToString()).Equals(".reg", StringComparison.OrdinalIgnoreCase))
             {
                 metadata.AddValidationError(new ValidationError(ResourceText.Activities_Cache_BackupRegistry));
