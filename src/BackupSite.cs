@@ -58,8 +58,8 @@ namespace PolicyExecutor
             arguments.Add(new ScriptArgument("SiteURL", SiteURL_ItemProp, typeof(string), this.SiteURL.Get(context), this.SiteURL.Direction.ToString(), true));
             AddLinkedOjbect("SiteURL", SiteURL_Item.Get(context));
 
-            // Path passes no ItemProp, unlike SiteURL, though it still gets a linked object.
-            arguments.Add(new ScriptArgument("Path", typeof(string), this.Path.Get(context), this.Path.Direction.ToString(), true));
+            // Path passes its ItemProp, like SiteURL, and gets a linked object.
+            arguments.Add(new ScriptArgument("Path", Path_ItemProp, typeof(string), this.Path.Get(context), this.Path.Direction.ToString(), true));
             AddLinkedOjbect("Path", Path_Item.Get(context));
 
             arguments.Add(new ScriptArgument("OutPut_64", typeof(System.String), context, OutPut_64, false));
