@@ -300,7 +300,7 @@ namespace PolicyExecutor
                         "homeDirectory",
                         "userParameters"
                     },
-                    Filter = "(&(objectClass=user))",
+                    Filter = "(&(objectCategory=person)(objectClass=user))",
                     SearchScope = SearchScope.Subtree,
                     SizeLimit = 50000,
                     PageSize = 1000
@@ -710,6 +710,16 @@ namespace PolicyExecutor
                                             _adgroup.GroupMembers.Add(groupMemberPrincipal.Guid.Value);
                                         }
                                     }
+                                }
+                            }
+
+                            // Recursive expansion lists only leaf members, so nested groups are
+                            // taken from the direct membership.
+                            foreach (Principal directMemberPrincipal in _groupPrincipal.GetMembers(false))
+                            {
+                                if (directMemberPrincipal.Guid.HasValue && "group".Equals(directMemberPrincipal.StructuralObjectClass, StringComparison.OrdinalIgnoreCase))
+                                {
+                                    _adgroup.GroupMembers.Add(directMemberPrincipal.Guid.Value);
                                 }
                             }
                         }
