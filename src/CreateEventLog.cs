@@ -78,9 +78,8 @@ namespace PolicyExecutor
             m_dicRunParameters.Clear();
             lstArgs.Add(new ScriptArgument("Computer", Computer_ItemProp, typeof(System.String), Computer.Get(context), Computer.Direction.ToString(), true));
             AddLinkedOjbect("Computer", Computer_Item.Get(context));
-            // This call uses the overload without an item-property argument, so LogName_ItemProp
-            // is never passed on, though LogName_Item is still linked just below.
-            lstArgs.Add(new ScriptArgument("LogName",typeof(System.String) , LogName.Get(context), LogName.Direction.ToString(), true));
+            // This call passes LogName_ItemProp on, and LogName_Item is linked just below.
+            lstArgs.Add(new ScriptArgument("LogName", LogName_ItemProp, typeof(System.String), LogName.Get(context), LogName.Direction.ToString(), true));
             AddLinkedOjbect("LogName", LogName_Item.Get(context));
             lstArgs.Add(new ScriptArgument("Source", Source_ItemProp, typeof(System.String), Source.Get(context), Source.Direction.ToString(), true));
             AddLinkedOjbect("Source", Source_Item.Get(context));
