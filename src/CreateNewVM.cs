@@ -86,9 +86,9 @@ namespace PolicyExecutor
             ValidateRequiredString(metadata, Activity_ResourceText.CreateNewVM_IP_VMNAME_Label, this.VMNAME_DisplayArg);
             ValidateRequiredString(metadata, Activity_ResourceText.CreateNewVM_IP_VMPATH_Label, this.VMPATH_DisplayArg);
             // Compares the literal expression text, so the size check runs only when the option
-            // set is the constant "Create New VHD". OPTIONSET is not null-checked here, unlike
+            // set is the constant "Create New VHD". OPTIONSET is null-checked here, as is
             // VHDType in CreateNewVHD.
-            if ("Create New VHD".Equals(OPTIONSET.Expression.ToString()))
+            if (OPTIONSET != null && OPTIONSET.Expression != null && "Create New VHD".Equals(OPTIONSET.Expression.ToString()))
             {
                 ValidateRequiredNumber(metadata, Activity_ResourceText.CreateNewVM_IP_VHDSIZEGIGABYTES_Label, this.VHDSIZEGIGABYTES_DisplayArg);
             }
