@@ -101,21 +101,21 @@ namespace PolicyExecutor
             base.CacheMetadata(metadata);
 
             // Input validation shared by all activities
-            var now = (Literal<bool>)Now.Expression;
-            // The casts assume Now and Days are set as literal values; they are read at design
-            // time to decide which fields must be validated.
-            var days = (Literal<bool>)Days.Expression;
+            var now = Now.Expression as Literal<bool>;
+            // Literal values of Now and Days are read at design time to decide which fields must
+            // be validated; when they are bound to other expressions that check is skipped.
+            var days = Days.Expression as Literal<bool>;
             // With Now set, the script uses the current time in place of Date0, so Date0 can be
             // left empty.
-            if (!now.Value)
+            if (now != null && !now.Value)
             {
                 ValidateRequiredDate(metadata, Activity_ResourceText.DateArithmetic_IP_Date0_Label, Date0_DisplayArg, Date0);
             }
             // With Days set, the second operand is a number, as in adding -30 days, so
             // Date1_Number is checked in place of Date1.
-            if (days.Value)
+            if (days != null && days.Value)
                 ValidateRequiredNumber(metadata, Activity_ResourceText.DateArithmetic_IP_Date1_Label, Date1_Number_DisplayArg, Date1_Number);
-            else
+            else if (days != null)
                 ValidateRequiredDate(metadata, Activity_ResourceText.DateArithmetic_IP_Date1_Label, Date1_DisplayArg, Date1);
         }
 
@@ -138,9 +138,8 @@ namespace PolicyExecutor
             AddLinkedOjbect("Date1", Date1_Item.Get(context));
 
             double date1num = Date1_Number.Get(context);
-            // This argument is given Date1_ItemProp as its property name, not
-            // Date1_Number_ItemProp.
-            lstScrptArgs.Add(new ScriptArgument("Date1_Number", Date1_ItemProp, typeof(double), date1num, Date1_Number.Direction.ToString(), true));
+            // This argument is given Date1_Number_ItemProp as its property name.
+            lstScrptArgs.Add(new ScriptArgument("Date1_Number", Date1_Number_ItemProp, typeof(double), date1num, Date1_Number.Direction.ToString(), true));
             AddLinkedOjbect("Date1_Number", Date1_Number_Item.Get(context));
 
             lstScrptArgs.Add(new ScriptArgument("Operation", typeof(string), Operation.Get(context), Operation.Direction.ToString(), false)); 
