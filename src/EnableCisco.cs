@@ -51,9 +51,8 @@ namespace PolicyExecutor
             // No linked objects are registered in this step, unlike the other input steps.
             scriptArguments.Add(new ScriptArgument("EnableCommandNameOverride", EnableCommandNameOverride_ItemProp, typeof(string), EnableCommandNameOverride.Get(context), EnableCommandNameOverride.Direction.ToString(), true));
 
-            // The output property is a string but the argument is declared bool; the runner will
-            // use the declared type when writing it back.
-            scriptArguments.Add(new ScriptArgument("HostNameHash", typeof(bool), context, Host_Name_Hash, false));
+            // The output property is a string and the argument is declared string.
+            scriptArguments.Add(new ScriptArgument("HostNameHash", typeof(string), context, Host_Name_Hash, false));
             scriptArguments.Add(new ScriptArgument("SSHOutput", typeof(string), context, SSHOutput, false));
             scriptArguments.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
 
