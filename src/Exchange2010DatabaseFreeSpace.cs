@@ -86,9 +86,8 @@ namespace PolicyExecutor
             
             //Output parameters
             args.Add(new ScriptArgument("OutPut_64", typeof(string), context, OutPut_64, false));
-            // Declared here as int while the out argument is a string, so the script's value has
-            // to convert to both.
-            args.Add(new ScriptArgument("FreeSpace", typeof(int), context, FreeSpace, false));
+            // Declared here as string to match the out argument.
+            args.Add(new ScriptArgument("FreeSpace", typeof(string), context, FreeSpace, false));
             args.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
 
             // In a 32-bit process nothing runs, and no output, Result included, is set by this
