@@ -70,20 +70,21 @@ namespace PolicyExecutor
             request.Credentials = new NetworkCredential(username, password);
             request.Method = WebRequestMethods.Ftp.ListDirectory;
 
-            WebResponse response = request.GetResponse();
-            StreamReader reader = new StreamReader(response.GetResponseStream());
-
-            var fileName = Path.GetFileName(remoteFile);
-            string line = reader.ReadLine();
-            while (line != null)
+            using (WebResponse response = request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
             {
-                // Matching ignores case, so "A.TXT" counts as present when the server lists
-                // "a.txt".
-                if (line.Equals(fileName, StringComparison.OrdinalIgnoreCase))
+                var fileName = Path.GetFileName(remoteFile);
+                string line = reader.ReadLine();
+                while (line != null)
                 {
-                    return true;
+                    // Matching ignores case, so "A.TXT" counts as present when the server lists
+                    // "a.txt".
+                    if (line.Equals(fileName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return true;
+                    }
+                    line = reader.ReadLine();
                 }
-                line = reader.ReadLine();
             }
 
             return false;
@@ -155,9 +156,9 @@ namespace PolicyExecutor
                 using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
                 {
                     Stream responseStream = response.GetResponseStream();
-                    // OpenWrite does not truncate, so a shorter download over a longer existing
-                    // file leaves its old trailing bytes.
-                    using (Stream file = File.OpenWrite(localFilePath))
+                    // Create truncates any existing file, so no old trailing bytes remain after
+                    // a shorter download.
+                    using (Stream file = File.Create(localFilePath))
                     {
                         CopyStream(responseStream, file);
                     }
