@@ -34,8 +34,8 @@ namespace PolicyExecutor
 
             lstArgs.Add(new ScriptArgument("OutPut_64", typeof(string), context, OutPut_64, false));
 
-            // EmailAddresses is a collection output but is bound here with the string type.
-            lstArgs.Add(new ScriptArgument("EmailAddresses", typeof(string), context, EmailAddresses, false));
+            // EmailAddresses is a collection output and is bound here with the collection type.
+            lstArgs.Add(new ScriptArgument("EmailAddresses", typeof(System.Collections.Generic.IEnumerable<object>), context, EmailAddresses, false));
 
             lstArgs.Add(new ScriptArgument("Result", typeof(int), context, this.Result, false));
 
