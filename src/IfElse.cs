@@ -236,6 +236,16 @@ namespace PolicyExecutor {
             return ReflectionUtil.GetPropertyValue(runParameters, itemProperty);
         }
 
+        private static double? toNullableDouble(object value) {
+            if (value is PSObject) {
+                value = ((PSObject)value).BaseObject;
+            }
+            if (value == null) {
+                return null;
+            }
+            return Convert.ToDouble(value);
+        }
+
         /// <summary>
         /// Resolves an InArgument&lt;double&gt; outside the activity context. A literal gives its
         /// value directly. A VB expression is wrapped in brackets, resolved to text and parsed, and
@@ -283,8 +293,8 @@ namespace PolicyExecutor {
 
         /// <summary>
         /// A linked object under IFVAR or IFVAL takes precedence over the typed argument. Its
-        /// property value is cast straight to the type in use, so a property of a different type
-        /// throws InvalidCastException. A Type other than the three names gives false, and a null
+        /// property value is cast straight to the type in use (a number is converted), so a property
+        /// of a different type throws InvalidCastException. A Type other than the three names gives false, and a null
         /// Type throws.
         /// </summary>
         private bool evaluateCondition(NativeActivityContext context) {
@@ -317,9 +327,9 @@ namespace PolicyExecutor {
             else if (strType.Equals("number")) {
                 double? iVariable = default(double?);
                 if (m_dicRunParameters.ContainsKey("IFVAR") && m_dicRunParameters["IFVAR"] != null) {
-                    // Unboxing requires an exact double; a boxed int or a null property value
-                    // throws here.
-                    iVariable = (double)getIterationValue("IFVAR", VariableNum_ItemProp);
+                    // Any numeric property value is converted to double; a null property value
+                    // gives null.
+                    iVariable = toNullableDouble(getIterationValue("IFVAR", VariableNum_ItemProp));
                 } else {
                     iVariable = context.GetValue(VariableNum);
                 }
@@ -327,7 +337,7 @@ namespace PolicyExecutor {
                 double? iValue = default(double?);
 
                 if (m_dicRunParameters.ContainsKey("IFVAL") && m_dicRunParameters["IFVAL"] != null) {
-                    iValue = (double)getIterationValue("IFVAL", ValueNum_ItemProp);
+                    iValue = toNullableDouble(getIterationValue("IFVAL", ValueNum_ItemProp));
                 } else {
                     iValue = context.GetValue(ValueNum);
                 }
