@@ -239,6 +239,13 @@ namespace PolicyExecutor
             return ReflectionUtil.GetPropertyValue(item, itemProperty);
         }
 
+        private static double? toNullableDouble(object value)
+        {
+            if (value is System.Management.Automation.PSObject)
+                value = ((System.Management.Automation.PSObject)value).BaseObject;
+            return value == null ? (double?)null : Convert.ToDouble(value);
+        }
+
         /// <summary>
         /// Returns a double only for a literal or for a Visual Basic expression whose bracketed
         /// text resolves to a parseable number; any other expression yields null.
@@ -325,16 +332,16 @@ namespace PolicyExecutor
             else if(iType.Equals("number"))
             {
                 double? iVariable = null;
-                // Unboxing to double throws if the property is null or any other numeric type,
-                // such as an int.
+                // A null property gives null; other numeric types, such as an int, are converted
+                // to double.
                 if (m_dicRunParameters.ContainsKey("IFVAR") && m_dicRunParameters["IFVAR"] != null)
-                    iVariable = (double)getIterationValue("IFVAR", VariableNum_ItemProp);
+                    iVariable = toNullableDouble(getIterationValue("IFVAR", VariableNum_ItemProp));
                 else
                     iVariable = context.GetValue(this.VariableNum);
 
                 double? iValue = null;
                 if (m_dicRunParameters.ContainsKey("IFVAL") && m_dicRunParameters["IFVAL"] != null)
-                    iValue = (double)getIterationValue("IFVAL", ValueNum_ItemProp);
+                    iValue = toNullableDouble(getIterationValue("IFVAL", ValueNum_ItemProp));
                 else
                     iValue = context.GetValue(this.ValueNum);
 
