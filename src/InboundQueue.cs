@@ -32,10 +32,12 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
 
-            // The cast assumes DSAType is a literal and fails on an expression. Only "Site" and
+            // The DSA list is only checked here when DSAType is a literal. Only "Site" and
             // "DC", matched case-sensitively, make the DSA list required.
-            if (string.Compare("Site", ((Literal<string>)DSAType.Expression).Value) == 0 ||
-                string.Compare("DC", ((Literal<string>)DSAType.Expression).Value) == 0)
+            Literal<string> dsaTypeLiteral = DSAType.Expression as Literal<string>;
+            string dsaTypeValue = dsaTypeLiteral != null ? dsaTypeLiteral.Value : null;
+            if (string.Compare("Site", dsaTypeValue) == 0 ||
+                string.Compare("DC", dsaTypeValue) == 0)
             {
                 ValidateRequiredString(metadata, Activity_ResourceText.InboundQueue_IP_DSAList_Label, DSAList_DisplayArg);
             }
