@@ -170,11 +170,16 @@ namespace PolicyExecutor
         /// <param name="dicParms"></param>
         public static void Run(Dictionary<string, object> dicParms, bool bEmbeddedCreds)
         {
-            // The flag is set only for the duration of this call; if Run throws, it stays true.
-            // bEmbeddedCreds is ignored.
-            InteractiveProxy.EmbeddedCreds = true;
-            Run(dicParms);
-            InteractiveProxy.EmbeddedCreds = false;
+            // The flag is set only for the duration of this call.
+            InteractiveProxy.EmbeddedCreds = bEmbeddedCreds;
+            try
+            {
+                Run(dicParms);
+            }
+            finally
+            {
+                InteractiveProxy.EmbeddedCreds = false;
+            }
         }
         /// <summary>
         /// Executes the script, optionally as the currently logged on user.
@@ -295,6 +300,10 @@ namespace PolicyExecutor
                 // cache key; the first match wins.
                 if (string.Compare((string)o.Value, strName) == 0)
                 {
+                    if (o.Result == null)
+                    {
+                        return string.Empty;
+                    }
                     if (typeof(double) ==o.Result.GetType())
                     {
                         return Convert.ToString(o.Result);
