@@ -15,7 +15,7 @@ namespace PolicyExecutor
             // so we need to get the Registry32 reg key instead and look there instead
             if(rkPolicies != null)
             {
-                sValue = rkPolicies.GetValue("EnableLUA").ToString();
+                sValue = Convert.ToString(rkPolicies.GetValue("EnableLUA"));
             }
             else
             {
@@ -23,7 +23,7 @@ namespace PolicyExecutor
                 rkPolicies32Bit = rkPolicies32Bit.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System");
                 if (rkPolicies32Bit != null)
                 {
-                    sValue = rkPolicies32Bit.GetValue("EnableLUA").ToString();
+                    sValue = Convert.ToString(rkPolicies32Bit.GetValue("EnableLUA"));
                 }
             }
             int nVal = 0;
