@@ -122,7 +122,17 @@ namespace PolicyExecutor
 
         public static void GetEntriesFromFileSystem(IList<StartupEntry> results, string location, string accountDisplay)
         {
-            foreach (string file in Directory.GetFiles(location))
+            string[] files;
+            try
+            {
+                files = Directory.GetFiles(location);
+            }
+            catch (Exception)
+            {
+                // The folder may be missing or unreadable; skip it and keep reading the other locations
+                return;
+            }
+            foreach (string file in files)
             {
                 // Ignore desktop.ini
                 if (!file.EndsWith("desktop.ini", StringComparison.OrdinalIgnoreCase))
