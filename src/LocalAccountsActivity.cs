@@ -530,10 +530,11 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
 
-            // This cast assumes RemoveAll is set and holds a Literal<bool>; a variable or other
-            // expression bound to it throws here at validation. When RemoveAll is true,
+            // This check assumes RemoveAll is set; a variable or other expression bound to it is
+            // known only at run time, so ProfileName is not checked then. When RemoveAll is true,
             // ProfileName may be empty.
-            if (!((Literal<bool>)RemoveAll.Expression).Value)
+            Literal<bool> removeAllLiteral = RemoveAll.Expression as Literal<bool>;
+            if (removeAllLiteral != null && !removeAllLiteral.Value)
             {
                 ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.RemoveLocalProfiles_IP_ProfileName_Label, ProfileName_DisplayArg);
             }            
