@@ -117,6 +117,12 @@ namespace PolicyExecutor
 
 
                     }
+                    else
+                    {
+                        if (sa != null) sa.SetResult(1);
+
+                        if (sResult2 != null) sResult2.SetResult("LockWorkstation could not be launched. " + ErrorMessage);
+                    }
                 }
                 else
                 {
