@@ -284,7 +284,7 @@ namespace PolicyExecutor.Model
                         if (null != item1.Properties["Moniker"] && null != item1.Properties[link.Item4 + "_DisplayArg"])
                         {
 
-                            string Prop = item1.Properties[link.Item4 + "_DisplayArg"].Value.ToString();
+                            string Prop = Convert.ToString(item1.Properties[link.Item4 + "_DisplayArg"].Value);
                             string RunScriptArg = "RunScript." + OutArgName;
 
                             if (!string.IsNullOrEmpty(Prop) && Prop.Equals(RunScriptArg))
@@ -304,10 +304,11 @@ namespace PolicyExecutor.Model
                         {
                             if ("RunScript".Equals(item1.ItemType.Name))
                             {
-                                // Assumes the InArgs dictionary holds the link's property; a
-                                // missing key throws KeyNotFoundException.
+                                // A missing InArgs key leaves nothing to clear; the link is
+                                // still removed.
                                 var _thisActualObj = ((System.Collections.Generic.Dictionary<string, InArg>)item1.Properties["InArgs"].Value.GetCurrentValue());
-                                InArg currentPrpValue = _thisActualObj[link.Item4];
+                                InArg currentPrpValue;
+                                _thisActualObj.TryGetValue(link.Item4, out currentPrpValue);
 
                                 if (currentPrpValue != null)
                                 {
@@ -385,7 +386,7 @@ namespace PolicyExecutor.Model
                             else if ("RunScript".Equals(item1.ItemType.Name) || "RunPolicy".Equals(item1.ItemType.Name))
                             {
                                 var _thisActualObj = ((System.Collections.Generic.Dictionary<string, InArg>)item1.Properties["InArgs"].Value.GetCurrentValue());
-                                // Unlike RemoveRunScriptLink, a missing InArg key is skipped.
+                                // As in RemoveRunScriptLink, a missing InArg key is skipped.
                                 if (_thisActualObj.ContainsKey(link.Item4))
                                 {
                                     InArg currentPrpValue = _thisActualObj[link.Item4];
