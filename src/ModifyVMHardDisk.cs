@@ -172,9 +172,11 @@ namespace PolicyExecutor
             AddLinkedOjbect("VMName", VMName_Item.Get(context));
 
 
-            // ControllerType and TOControllerType have no AddLinkedOjbect call, so their _Item
-            // properties are never read here.
+            // ControllerType and TOControllerType register their _Item properties through
+            // AddLinkedOjbect like the other fields.
             scriptArgumentList.Add(new ScriptArgument("ControllerType", ControllerType_ItemProp, typeof(string), ControllerType.Get(context), ControllerType.Direction.ToString(), true));
+
+            AddLinkedOjbect("ControllerType", ControllerType_Item.Get(context));
 
             scriptArgumentList.Add(new ScriptArgument("ControllerNumber", ControllerNumber_ItemProp, typeof(double?), ControllerNumber.Get(context), ControllerNumber.Direction.ToString(), true));
 
@@ -186,6 +188,8 @@ namespace PolicyExecutor
 
 
             scriptArgumentList.Add(new ScriptArgument("TOControllerType", TOControllerType_ItemProp, typeof(string), TOControllerType.Get(context), TOControllerType.Direction.ToString(), true));
+
+            AddLinkedOjbect("TOControllerType", TOControllerType_Item.Get(context));
 
             scriptArgumentList.Add(new ScriptArgument("TOControllerNumber", TOControllerNumber_ItemProp, typeof(double?), TOControllerNumber.Get(context), TOControllerNumber.Direction.ToString(), true));
 
