@@ -24,11 +24,12 @@ namespace PolicyExecutor
        {
            base.CacheMetadata(metadata);
 
-           // This cast assumes FilterType is bound to a literal. Any other expression throws here
-           // while metadata is cached.
+           // The filter type can only be read here when FilterType is bound to a literal; any other
+           // expression is evaluated at run time, so no filter value is demanded while metadata is cached.
            Activity<string> FilterActivity = FilterType.Expression;
+           Literal<string> FilterLiteral = FilterActivity as Literal<string>;
            // A filter value is required only when the filter type is something other than "All".
-           if (String.Compare("All", ((Literal<string>)FilterActivity).Value) != 0)
+           if (FilterLiteral != null && String.Compare("All", FilterLiteral.Value) != 0)
            {
                ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.NetworkStatistics_IP_Filter_Label, Filter_DisplayArg);
            }
