@@ -104,9 +104,9 @@ namespace PolicyExecutor
 
 
            
-            // The string property Host_Name_Arrow is passed as bool under the name
+            // The string property Host_Name_Arrow is passed as string under the name
             // "HostNameArrow"; the script must use this name.
-            scriptArguments.Add(new ScriptArgument("HostNameArrow", typeof(bool), context, Host_Name_Arrow, false));
+            scriptArguments.Add(new ScriptArgument("HostNameArrow", typeof(string), context, Host_Name_Arrow, false));
             scriptArguments.Add(new ScriptArgument("Host", typeof(string), context, Host, false));
 
             // Only some outputs are bound here; the others, such as Cipher, Mac and Username, are
