@@ -98,7 +98,7 @@ namespace PolicyExecutor
                 {
                     capabilities |= Capabilities.SHAREPOINT;
                 }
-                else if (token.Contains("HYPER-V"))
+                else if (token.IndexOf("HYPER-V", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     capabilities |= Capabilities.HYPERV;
                 }
@@ -150,9 +150,9 @@ namespace PolicyExecutor
                 }
                 else
                 {
-                    // Without redirection the sysnative alias is used to reach the 64-bit modules
-                    // folder.
-                    partialSnapInAndModuleList = GetListModules(PSMODULE_SYSNATIVE_PATH);
+                    // Without redirection a 64-bit process reads system32 directly; otherwise the
+                    // sysnative alias is used to reach the 64-bit modules folder.
+                    partialSnapInAndModuleList = GetListModules(Environment.Is64BitProcess ? PSMODULE_PATH : PSMODULE_SYSNATIVE_PATH);
 
                     if (!String.IsNullOrEmpty(partialSnapInAndModuleList))
                     {
