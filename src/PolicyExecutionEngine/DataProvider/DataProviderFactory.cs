@@ -24,8 +24,8 @@ namespace PolicyExecutionEngine.DataProvider
             try
             {
                 
-                // The cache is set before validation, so if repair fails and this throws, the next
-                // call returns the unvalidated instance instead of retrying.
+                // The cache is set before validation and cleared if loading throws, so the next
+                // call retries instead of returning an unvalidated instance.
                 if (dataProvider == null)
                 {
                     string dataProviderName = ConfigurationManager.AppSettings["Transport"];
@@ -72,6 +72,7 @@ namespace PolicyExecutionEngine.DataProvider
             {
                 // Every failure is logged once here and rethrown unchanged to the caller.
                 log.Error("Could not load data provider", ex);
+                dataProvider = null;
                 throw;
             }
         }
