@@ -233,6 +233,7 @@ namespace PolicyExecutionEngine
         private void ImpersonateValidUser(String userName, String domain, String password, bool bUseCurrentLoggedOnUser)
         {
             WindowsIdentity tempWindowsIdentity = null;
+            WindowsIdentity currentIdentity = null;
             IntPtr userToken = IntPtr.Zero;
             IntPtr tokenDuplicate = IntPtr.Zero;
 
@@ -249,9 +250,13 @@ namespace PolicyExecutionEngine
                     // this is enough for localsystem to use the same account
                     if (bUseCurrentLoggedOnUser)
                     {
-                        // In this path userToken stays zero, so the profile below is loaded with a
-                        // zero token.
-                        tokenDuplicate = WindowsIdentity.GetCurrent().Token;
+                        // In this path userToken stays zero, so the profile below is loaded with
+                        // the current identity's token.
+                        currentIdentity = WindowsIdentity.GetCurrent();
+                        if (DuplicateToken(currentIdentity.Token, 2, ref tokenDuplicate) == 0)
+                        {
+                            throw new Win32Exception(Marshal.GetLastWin32Error());
+                        }
                     }
                     else
                     {
@@ -280,7 +285,8 @@ namespace PolicyExecutionEngine
                         // Flag value 1 is passed through to LoadUserProfile unchanged.
                         pi.dwFlags = 1;
                         // policy specific action, so it will have a unique function
-                       bool loadPResult =  LoadUserProfile(userToken, ref pi);
+                       bool loadPResult =  LoadUserProfile(bUseCurrentLoggedOnUser ? currentIdentity.Token : userToken, ref pi);
+                        GC.KeepAlive(currentIdentity);
                         
                         
 
