@@ -73,10 +73,9 @@ namespace PolicyExecutionEngine.PolicyExecutor.ResultFormatters
                             else if (obj is string)
                                 outputElement.Add(new XAttribute("value", obj as string));
 
-                            // Elements with no attributes are dropped. A PSObject whose members
-                            // all failed, were empty, or became child elements instead of
-                            // attributes is lost here.
-                            if (outputElement.Attributes().Count() > 0)
+                            // Elements with no attributes and no child elements are dropped. A
+                            // PSObject whose members all failed or were empty is lost here.
+                            if (outputElement.Attributes().Count() > 0 || outputElement.HasElements)
                             {
                                 outputElementList.Add(outputElement);
                             }
@@ -165,7 +164,7 @@ namespace PolicyExecutionEngine.PolicyExecutor.ResultFormatters
                             {
                                 dt = dt.ToUniversalTime();
                             }
-                            outElement.Add(new XAttribute(psinfo.Name, dt.ToString("yyyy/MM/dd HH:mm:ss")));
+                            outElement.Add(new XAttribute(psinfo.Name, dt.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                         }
                         else if (val.GetType().IsSerializable && !val.GetType().IsValueType && val.GetType() != typeof(string) && val.GetType() != typeof(PSObject))
                         {
