@@ -15,7 +15,7 @@ namespace PolicyExecutionEngine.PolicyExecutor.Templates
             var xmlWriterSettings = new XmlWriterSettings
             {
                 OmitXmlDeclaration = true,
-                ConformanceLevel = ConformanceLevel.Fragment
+                ConformanceLevel = ConformanceLevel.Auto
             };
 
             var ns = new XmlSerializerNamespaces();
@@ -26,7 +26,7 @@ namespace PolicyExecutionEngine.PolicyExecutor.Templates
             var serializer = new XmlSerializer(GetType());
 
             var sb = new StringBuilder();
-            var xmlTextWriter = XmlWriter.Create(sb);
+            var xmlTextWriter = XmlWriter.Create(sb, xmlWriterSettings);
             serializer.Serialize(xmlTextWriter, this, ns);
 
             return sb.ToString();
