@@ -75,10 +75,10 @@ namespace PolicyExecutor
          AddLinkedOjbect("Details", Details_Item.Get(context));
          args.Add(new ScriptArgument("Severity", typeof(String),
              Severity.Get(context), Severity.Direction.ToString(), true));
-         args.Add(new ScriptArgument("Source", typeof(String),
+         args.Add(new ScriptArgument("Source", Source_ItemProp, typeof(String),
              Source.Get(context), Source.Direction.ToString(), true));
          AddLinkedOjbect("Source", Source_Item.Get(context));
-         args.Add(new ScriptArgument("Category", typeof(String),
+         args.Add(new ScriptArgument("Category", Category_ItemProp, typeof(String),
              Category.Get(context), Category.Direction.ToString(), true));
          AddLinkedOjbect("Category", Category_Item.Get(context));
          // Event is an output. The formatter maps each returned object onto these seven field
