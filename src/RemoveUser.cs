@@ -120,9 +120,9 @@ namespace PolicyExecutor
               
                 scriptArguments.Add(new ScriptArgument("SiteURL", SiteURL_ItemProp, typeof(System.String), this.SiteURL.Get(context), this.SiteURL.Direction.ToString(), true));
                 AddLinkedOjbect("SiteURL", this.SiteURL_Item.Get(context));
-                scriptArguments.Add(new ScriptArgument("UserName", typeof(System.String), this.UserName.Get(context), this.UserName.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("UserName", UserName_ItemProp, typeof(System.String), this.UserName.Get(context), this.UserName.Direction.ToString(), true));
                 AddLinkedOjbect("UserName", this.UserName_Item.Get(context));
-                scriptArguments.Add(new ScriptArgument("AdminName", typeof(System.String), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("AdminName", AdminName_ItemProp, typeof(System.String), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
                 AddLinkedOjbect("AdminName", this.AdminName_Item.Get(context));
                 // The decrypted password is the value the script receives, so the encrypted form
                 // must be what was stored in the argument.
