@@ -104,10 +104,11 @@ namespace PolicyExecutor
             // arguments.
             base.CacheMetadata(metadata);            
 
-            // This cast assumes DSAType is a literal; binding it to a variable or expression makes
-            // the cast fail while metadata is cached. Only "Site" and "DC" need DSAList, and the
+            // The check applies only when DSAType is a literal; a variable or expression is not
+            // known while metadata is cached. Only "Site" and "DC" need DSAList, and the
             // ordinal compare is case-sensitive, so "site" skips the check.
-            if (string.Compare("Site", ((Literal<string>)this.DSAType.Expression).Value) == 0 || string.Compare("DC", ((Literal<string>)this.DSAType.Expression).Value) == 0)
+            Literal<string> dsaTypeLiteral = this.DSAType == null ? null : this.DSAType.Expression as Literal<string>;
+            if (dsaTypeLiteral != null && (string.Compare("Site", dsaTypeLiteral.Value) == 0 || string.Compare("DC", dsaTypeLiteral.Value) == 0))
             {
                 // With "All" the script picks the servers itself, so DSAList may stay empty.
                 ValidateRequiredString(metadata, Activity_ResourceText.Replicate_IP_DSAList_Label, DSAList_DisplayArg);
