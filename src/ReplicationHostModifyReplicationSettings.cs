@@ -61,9 +61,9 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
             
-            // DefaultReplicationLocalPath is still validated as required here, so an empty path
-            // fails even when another field is filled in.
-            ValidateRequiredString(metadata, Activity_ResourceText.ReplicationHostModifyReplicationSettings_IP_DefaultReplicationLocalPath_Label, DefaultReplicationLocalPath_DisplayArg);
+            // DefaultReplicationLocalPath is validated as required only when no other field is filled in.
+            if (AllowReplicationFromAnyServer == null && string.IsNullOrEmpty(MonitoringIntervalTimeSpan_DisplayArg) && string.IsNullOrEmpty(MonitoringStartTime_DisplayArg))
+                ValidateRequiredString(metadata, Activity_ResourceText.ReplicationHostModifyReplicationSettings_IP_DefaultReplicationLocalPath_Label, DefaultReplicationLocalPath_DisplayArg);
             
             // AllowReplicationFromAnyServer is checked for a null binding, not for a null value. A
             // bound argument whose value is null still counts as filled in.
