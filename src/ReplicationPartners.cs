@@ -85,9 +85,10 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
 
-            // The direct Literal cast means DSAType must be a literal value; a bound expression
-            // fails here. Only "Site" and "DC" (case-sensitive) require a DSAList.
-            if (string.Compare("Site", ((Literal<string>)this.DSAType.Expression).Value) == 0 || string.Compare("DC", ((Literal<string>)this.DSAType.Expression).Value) == 0)
+            // Only a literal DSAType can be inspected here; a bound expression skips this check.
+            // Only "Site" and "DC" (case-sensitive) require a DSAList.
+            var oDSATypeLiteral = this.DSAType.Expression as Literal<string>;
+            if (oDSATypeLiteral != null && (string.Compare("Site", oDSATypeLiteral.Value) == 0 || string.Compare("DC", oDSATypeLiteral.Value) == 0))
             {
                 // For "All" the DSA list is optional, so no required-string check is made.
                 ValidateRequiredString(metadata, Activity_ResourceText.ReplicationPartners_IP_DSAList_Label, DSAList_DisplayArg);
