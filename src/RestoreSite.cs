@@ -93,7 +93,7 @@ namespace PolicyExecutor
               
                 scriptArguments.Add(new ScriptArgument("SiteURL", SiteURL_ItemProp, typeof(System.String), this.SiteURL.Get(context), this.SiteURL.Direction.ToString(), true));
                 AddLinkedOjbect("SiteURL", this.SiteURL_Item.Get(context));
-                scriptArguments.Add(new ScriptArgument("Path", typeof(System.String), this.Path.Get(context), this.Path.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("Path", Path_ItemProp, typeof(System.String), this.Path.Get(context), this.Path.Direction.ToString(), true));
                 AddLinkedOjbect("Path", this.Path_Item.Get(context));
                 scriptArguments.Add(new ScriptArgument("Overwrite", typeof(System.String), (object)this.Overwrite.Get(context), this.Overwrite.Direction.ToString(), true));
 			   scriptArguments.Add(new ScriptArgument("OutPut_64", typeof(System.String), context, OutPut_64, false));
