@@ -137,7 +137,7 @@ namespace PolicyExecutor
                         strValue = (string)((PSObject)k).Members["Name"].Value;
                         foreach (string strElement in m_lOuputElements)
                         {
-                            cItemProps.Add(strElement, (string)((PSObject)k).Members[strElement].Value);
+                            cItemProps.Add(strElement, ((PSObject)k).Members[strElement].Value == null ? null : ((PSObject)k).Members[strElement].Value.ToString());
                         }
                         outval.Add(strValue, cItemProps);
                     }
