@@ -287,10 +287,10 @@ namespace PolicyExecutor
                 {
                     // Exact formats are tried first. For example, "25/12/2020 10:00:00" matches
                     // the day-first format, which a US-culture parse would reject.
-                    string[] dateFormats = { "dd/MM/yyyy hh:mm:ss", "dd-MM-yyyy hh:mm:ss", "M/d/yyyy h:mm:ss" };
+                    string[] dateFormats = { "dd/MM/yyyy HH:mm:ss", "dd-MM-yyyy HH:mm:ss", "M/d/yyyy h:mm:ss" };
 
-                    // The hh pattern is the 12-hour clock with no AM/PM marker, so hours above 12
-                    // fail here and are left to the fallback parse.
+                    // The day-first patterns use the 24-hour clock. The US pattern uses h with no
+                    // AM/PM marker, so its hours above 12 are left to the fallback parse.
                     var isValidDate = DateTime.TryParseExact(Value as string, dateFormats, CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out dtReturn);
                     if (!isValidDate)
                     {
