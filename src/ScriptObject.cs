@@ -358,7 +358,7 @@ namespace PolicyExecutor
                 if (this.m_attrs.GetNamedItem("TypeName") != null)
                 {
                     this.ScriptName = this.m_attrs.GetNamedItem("TypeName").Value;
-                    return new ScriptObject(this.ScriptName, this.Script.Remove(this.Script.Length - 1), this.buildArgumentCollection(this.m_attrs, true), this.PolicyParameters);
+                    return new ScriptObject(this.ScriptName, this.m_attrs.GetNamedItem("DisplayName").Value, this.Script.Remove(this.Script.Length - 1), this.buildArgumentCollection(this.m_attrs, true), this.PolicyParameters);
                 }
                 else
                 {
