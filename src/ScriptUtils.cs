@@ -109,9 +109,9 @@ namespace PolicyExecutor
 			{
 				if (!System.IO.Directory.Exists(ScriptDir)) System.IO.Directory.CreateDirectory(ScriptDir);
 				FileName = StringUtils.ValidFileName(FileName);
-				// The file is written under FileUtils.LogPath, not under ScriptDir. FileName gets
+				// The file is written under ScriptDir. FileName gets
 				// ".ps1" added and is returned without the folder or extension.
-				System.IO.File.WriteAllText(FileUtils.LogPath + System.IO.Path.DirectorySeparatorChar + FileName + ".ps1", Script);
+				System.IO.File.WriteAllText(System.IO.Path.Combine(ScriptDir, FileName + ".ps1"), Script);
 			}
 			catch (System.IO.IOException e)
 			{
