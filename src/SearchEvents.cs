@@ -143,10 +143,10 @@ namespace PolicyExecutor
             // The script parameter is named "Count", not "MaxCount"; renaming either side breaks
             // the binding.
             parameters.Add(new ScriptArgument("Count", this.MaxCount_ItemProp, typeof(double), this.MaxCount.Get(context), this.MaxCount.Direction.ToString(), true));
-            AddLinkedOjbect("Count", this.MaxCount.Get(context));
+            AddLinkedOjbect("Count", this.MaxCount_Item.Get(context));
 
             parameters.Add(new ScriptArgument("EventType", this.EventType_ItemProp, typeof(string), this.EventType.Get(context), this.EventType.Direction.ToString(), true));
-            AddLinkedOjbect("EventType", this.EventType.Get(context));
+            AddLinkedOjbect("EventType", this.EventType_Item.Get(context));
             
             // Events and Result are outputs written back into the workflow context after the
             // script runs.
