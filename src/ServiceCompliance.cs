@@ -29,8 +29,8 @@ namespace PolicyExecutor
                 = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
-        /// Collects the events for this activity instance. It is never cleared, so if the same
-        /// instance runs again, the events from earlier runs are returned along with the new ones.
+        /// Collects the events for this activity instance. Execute clears it first, so if the same
+        /// instance runs again, only the events of that run are returned.
         /// </summary>
         ArrayList lsGvEvents = new ArrayList();
 
@@ -105,6 +105,8 @@ namespace PolicyExecutor
         protected override void Execute(NativeActivityContext context)
         {
             List<ScriptArgument> args = new List<ScriptArgument>();
+            lsGvEvents.Clear();
+            int iResult = 0;
             // Run parameters are cleared first so that values from a previous execution do not
             // reach this run.
             m_dicRunParameters.Clear();
@@ -112,11 +114,12 @@ namespace PolicyExecutor
             //Processing for Service Compliance Rules
 
             string STR = ServiceRules.Get(context).ToString();
-            // At this point args is still empty, so no "Result" argument is found and nothing is
-            // set here. Execution also carries on into the try block.
+            // At this point args is still empty, so no "Result" argument is found here; the
+            // failure is recorded for the Result set later. Execution also carries on into the try block.
             if (string.IsNullOrEmpty(STR))
             {
                 m_scriptEvents.OnDisplayMessage("black", "ERROR: failed to retrieve Service Compliance");
+                iResult = 1;
                 ScriptArgument resultArgument = args.Where(a => a.Name.Equals("Result")).FirstOrDefault();
                 if (resultArgument != null)
                 {
@@ -295,8 +298,9 @@ namespace PolicyExecutor
                 // Description and Details.
                 PSObject objGVE = createGVEvent("ERROR", string.Format("Exeception[{0}]", ex.Message), string.Format("Error: {0}.", ex.Message), "Warning");
                 lsGvEvents.Add(objGVE);
-                // args is still empty here, so this lookup finds nothing. The Result set later to
-                // 0 is what actually gets returned.
+                // args is still empty here, so this lookup finds nothing. The failure is recorded
+                // so that the Result set later reports it.
+                iResult = 1;
                 ScriptArgument resultArgument = args.Where(a => a.Name.Equals("Result")).FirstOrDefault();
                 if (resultArgument != null)
                 {
@@ -321,9 +325,9 @@ namespace PolicyExecutor
                     ScriptArgument resultArgument = args.Where(a => a.Name.Equals("Result")).FirstOrDefault();
                     if (resultArgument != null)
                     {
-                        // Result is always reported as 0 once execution gets this far, even after
-                        // errors, which only show up as events.
-                        resultArgument.SetResult(0);
+                        // Result is 1 if the rule set could not be retrieved or processed,
+                        // otherwise 0.
+                        resultArgument.SetResult(iResult);
                     }
 
                     // The app loader is called once, after all entries have been processed and the
