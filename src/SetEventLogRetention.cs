@@ -56,7 +56,8 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
 
-            ValidateRequiredString(metadata, "Computer", Computer_DisplayArg);
+            if (!string.IsNullOrEmpty(Computer_DisplayArg))
+                ValidateRequiredString(metadata, "Computer", Computer_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.SetEventLogRetention_IP_LogName_Label, LogName_DisplayArg);
             // Checks both the designer text and the bound argument as a number, unlike the string
             // checks above.
