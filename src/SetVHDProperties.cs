@@ -85,9 +85,9 @@ namespace PolicyExecutor
             AddLinkedOjbect("VHDPath", VHDPath_Item.Get(context));
             lstAudits.Add(new ScriptArgument("ParentPath", ParentPath_ItemProp, typeof(string),  ParentPath.Get(context), ParentPath.Direction.ToString(), true));
             AddLinkedOjbect("ParentPath", ParentPath_Item.Get(context));
-            // IgnoreIDMismatch has no linked object registered, so only its value reaches the
-            // script.
+            // IgnoreIDMismatch registers its linked object like the path arguments do.
             lstAudits.Add(new ScriptArgument("IgnoreIDMismatch", IgnoreIDMismatch_ItemProp, typeof(bool),  IgnoreIDMismatch.Get(context), IgnoreIDMismatch.Direction.ToString(), true));
+            AddLinkedOjbect("IgnoreIDMismatch", IgnoreIDMismatch_Item.Get(context));
             lstAudits.Add(new ScriptArgument("LeafPath", LeafPath_ItemProp, typeof(string),  LeafPath.Get(context), LeafPath.Direction.ToString(), true));
             AddLinkedOjbect("LeafPath", LeafPath_Item.Get(context));
             lstAudits.Add(new ScriptArgument("PhysicalSectorSizeBytes", typeof(string),  PhysicalSectorSizeBytes.Get(context), PhysicalSectorSizeBytes.Direction.ToString(), true));
