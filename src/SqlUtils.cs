@@ -83,8 +83,8 @@ namespace PolicyExecutor
             using (SqlConnection conn = new SqlConnection(connectionString))
             {
                 conn.InfoMessage += new SqlInfoMessageEventHandler(conn_InfoMessage);
-                //Error still appears in the exception after the infomessage
-                conn.FireInfoMessageEventOnUserErrors = true;
+                //User errors raise an exception here instead of an infomessage
+                conn.FireInfoMessageEventOnUserErrors = false;
                 conn.Open();
                 try
                 {
@@ -130,7 +130,7 @@ namespace PolicyExecutor
         }
 
         /// <summary>
-        /// Also collects user errors, because FireInfoMessageEventOnUserErrors is set.
+        /// On attach it also collects user errors, because FireInfoMessageEventOnUserErrors is set there.
         /// </summary>
         private void conn_InfoMessage(object sender, SqlInfoMessageEventArgs e)
         {
