@@ -98,9 +98,10 @@ namespace PolicyExecutor
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
             base.CacheMetadata(metadata);
-            // The Literal cast requires AllNCs to be a literal; a bound expression fails here.
+            // Only a literal AllNCs can be checked here; a bound expression is known only at run time.
             // When AllNCs is false a naming context is needed.
-            if (!((Literal<bool>)AllNCs.Expression).Value)
+            var allNCsLiteral = AllNCs.Expression as Literal<bool>;
+            if (allNCsLiteral != null && !allNCsLiteral.Value)
             {
                 // With AllNCs true every partition syncs, so NamingContext may be empty.
                 ValidateRequiredString(metadata, Activity_ResourceText.Synchronize_IP_NamingContext_Label, NamingContext_DisplayArg);
