@@ -106,13 +106,13 @@ namespace PolicyExecutor
             AddLinkedOjbect("Password", Password_Item.Get(context));
             scriptParams.Add(new ScriptArgument("PortNumber", PortNumber_ItemProp, typeof(double), PortNumber.Get(context), PortNumber.Direction.ToString(), true));
             AddLinkedOjbect("PortNumber", PortNumber_Item.Get(context));
-            // The three prompt arguments are strings but are declared here with typeof(double);
+            // The three prompt arguments are strings and are declared here with typeof(String);
             // any change must keep them matching what the script expects.
-            scriptParams.Add(new ScriptArgument("LoginPrompt", LoginPrompt_ItemProp, typeof(double), LoginPrompt.Get(context), LoginPrompt.Direction.ToString(), true));
+            scriptParams.Add(new ScriptArgument("LoginPrompt", LoginPrompt_ItemProp, typeof(String), LoginPrompt.Get(context), LoginPrompt.Direction.ToString(), true));
             AddLinkedOjbect("LoginPrompt", LoginPrompt_Item.Get(context));
-            scriptParams.Add(new ScriptArgument("PasswordPrompt", PasswordPrompt_ItemProp, typeof(double), PasswordPrompt.Get(context), PasswordPrompt.Direction.ToString(), true));
+            scriptParams.Add(new ScriptArgument("PasswordPrompt", PasswordPrompt_ItemProp, typeof(String), PasswordPrompt.Get(context), PasswordPrompt.Direction.ToString(), true));
             AddLinkedOjbect("PasswordPrompt", PasswordPrompt_Item.Get(context));
-            scriptParams.Add(new ScriptArgument("ServerPrompt", ServerPrompt_ItemProp, typeof(double), ServerPrompt.Get(context), ServerPrompt.Direction.ToString(), true));
+            scriptParams.Add(new ScriptArgument("ServerPrompt", ServerPrompt_ItemProp, typeof(String), ServerPrompt.Get(context), ServerPrompt.Direction.ToString(), true));
             AddLinkedOjbect("ServerPrompt", ServerPrompt_Item.Get(context));
             scriptParams.Add(new ScriptArgument("SendUserNameOrPwdOrBothOrNone", typeof(String), SendUserNameOrPwdOrBothOrNone.Get(context), SendUserNameOrPwdOrBothOrNone.Direction.ToString(), true));
             // AssemblyName is passed through from the base activity, is not shown in the designer,
