@@ -26,8 +26,8 @@ namespace PolicyExecutor
        {
             List<ScriptArgument> alSA = new List<ScriptArgument>();
             m_dicRunParameters.Clear();
-        // To is declared as a string but is described to the script as bool.
-        alSA.Add(new ScriptArgument("To", To_ItemProp, typeof(bool), To.Get(context), To.Direction.ToString(),true));
+        // To is declared as a string and is described to the script as string.
+        alSA.Add(new ScriptArgument("To", To_ItemProp, typeof(string), To.Get(context), To.Direction.ToString(),true));
     AddLinkedOjbect("To", To_Item.Get(context));
         alSA.Add(new ScriptArgument("Result",  typeof(Int32), context, Result, false));
         // Status is described as Int32 while the property is a string. SetResult converts
