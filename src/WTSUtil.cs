@@ -104,7 +104,7 @@ namespace PolicyExecutor
         /// SetLastError is set only here, so GetLastWin32Error is meaningful only after
         /// WTSSendMessage.
         /// </summary>
-        [DllImport("wtsapi32.dll",SetLastError =true,EntryPoint = "WTSSendMessage")]
+        [DllImport("wtsapi32.dll",SetLastError =true,CharSet = CharSet.Unicode,EntryPoint = "WTSSendMessage")]
         static extern bool WTSSendMessage
             (
             IntPtr hServer,
@@ -159,11 +159,11 @@ namespace PolicyExecutor
                         IntPtr domainPointer = IntPtr.Zero;
                         WTSQuerySessionInformation(server, sessionObj.SessionID, WTS_INFO_CLASS.WTSUserName, out userPointer, out bytes);
                         WTSQuerySessionInformation(server, sessionObj.SessionID, WTS_INFO_CLASS.WTSDomainName, out domainPointer, out bytes);
-                        WTSQuerySessionInformation(server, sessionObj.SessionID, WTS_INFO_CLASS.WTSConnectState, out userState, out bytes);
+                        bool stateOK = WTSQuerySessionInformation(server, sessionObj.SessionID, WTS_INFO_CLASS.WTSConnectState, out userState, out bytes);
                         string GotUserName = Marshal.PtrToStringAnsi(userPointer);
                         // The state is read as a raw int; 0 matches WTSActive in
                         // WTS_CONNECTSTATE_CLASS, so only active sessions get the message.
-                        int WTSState = Marshal.ReadInt32(userState);
+                        int WTSState = (stateOK && userState != IntPtr.Zero) ? Marshal.ReadInt32(userState) : -1;
 
                         if (WTSState == 0)
                         {
@@ -233,9 +233,9 @@ namespace PolicyExecutor
                         WTSQuerySessionInformation(server, sessionInfo.SessionID, WTS_INFO_CLASS.WTSUserName, out userPtr, out bytes);
                         WTSQuerySessionInformation(server, sessionInfo.SessionID, WTS_INFO_CLASS.WTSDomainName, out domainPtr, out bytes);
                         IntPtr WTSStatePtr = IntPtr.Zero;
-                        WTSQuerySessionInformation(server, sessionInfo.SessionID, WTS_INFO_CLASS.WTSConnectState, out WTSStatePtr, out bytes);
+                        bool stateOK = WTSQuerySessionInformation(server, sessionInfo.SessionID, WTS_INFO_CLASS.WTSConnectState, out WTSStatePtr, out bytes);
                         string u = Marshal.PtrToStringAnsi(userPtr);
-                        int wts = Marshal.ReadInt32(WTSStatePtr);
+                        int wts = (stateOK && WTSStatePtr != IntPtr.Zero) ? Marshal.ReadInt32(WTSStatePtr) : -1;
 
                         if (String.IsNullOrEmpty(UserName) || String.IsNullOrEmpty(u) || String.Compare(UserName, u, true) == 0)
                         {
