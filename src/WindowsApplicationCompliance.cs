@@ -236,7 +236,8 @@ namespace PolicyExecutor
         private static WindowsApplicationComplianceSet WindowsApplicationComplianceSetFromId(Guid windowsApplicationComplianceSetId)
         {
             var dataProvider = DataProviderFactory.GetDataProvider();
-            WindowsApplicationComplianceSet windowsApplicationComplianceSet = (WindowsApplicationComplianceSet)dataProvider.GetWindowsApplicationComplianceSet(windowsApplicationComplianceSetId);
+            var providerSet = dataProvider.GetWindowsApplicationComplianceSet(windowsApplicationComplianceSetId);
+            WindowsApplicationComplianceSet windowsApplicationComplianceSet = providerSet == null ? null : (WindowsApplicationComplianceSet)providerSet;
             if (windowsApplicationComplianceSet == null)
             {
                 logger.InfoFormat("Failed to find WindowsApplicationComplianceSetFromId {0}", windowsApplicationComplianceSetId.ToString());
