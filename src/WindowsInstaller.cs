@@ -18,6 +18,9 @@ namespace PolicyExecutor
         public WindowsInstaller()
         {
             DisplayName = Activity_ResourceText.WindowsInstaller_DisplayName;
+            NoRestart = new InArgument<string>(string.Empty);
+            LogFilePath = new InArgument<string>(string.Empty);
+            CommandLineArguments = new InArgument<string>(string.Empty);
         }
 
         [RequiredArgument]
