@@ -80,7 +80,8 @@ namespace PolicyExecutor
         private static WindowsServiceComplianceSet WindowsServiceComplianceSetFromId(Guid windowsServiceComplianceSetId)
         {
             var dataProvider = DataProviderFactory.GetDataProvider();
-            var windowsServiceComplianceSet = (WindowsServiceComplianceSet)dataProvider.GetWindowsServiceComplianceSet(windowsServiceComplianceSetId);
+            var providerComplianceSet = dataProvider.GetWindowsServiceComplianceSet(windowsServiceComplianceSetId);
+            var windowsServiceComplianceSet = providerComplianceSet == null ? null : (WindowsServiceComplianceSet)providerComplianceSet;
             if (windowsServiceComplianceSet == null)
             {
                 logger.InfoFormat("Failed to find WindowsPerformanceTemplateSet {0}", windowsServiceComplianceSetId.ToString());
