@@ -97,21 +97,21 @@ namespace PolicyExecutor
             arguments.Add(new ScriptArgument("SiteURL", SiteURL_ItemProp, typeof(string), this.SiteURL.Get(context), this.SiteURL.Direction.ToString(), true));
             AddLinkedOjbect("SiteURL", SiteURL_Item.Get(context));
 
-            // Unlike SiteURL, these inputs pass no ItemProp, though each still gets a linked
-            // object under its name.
-            arguments.Add(new ScriptArgument("UserAlias", typeof(string), this.UserAlias.Get(context), this.UserAlias.Direction.ToString(), true));
+            // Like SiteURL, these inputs pass their ItemProp, and each gets a linked object under
+            // its name.
+            arguments.Add(new ScriptArgument("UserAlias", UserAlias_ItemProp, typeof(string), this.UserAlias.Get(context), this.UserAlias.Direction.ToString(), true));
             AddLinkedOjbect("UserAlias", UserAlias_Item.Get(context));
 
-            arguments.Add(new ScriptArgument("UserDisplayName", typeof(string), this.UserDisplayName.Get(context), this.UserDisplayName.Direction.ToString(), true));
+            arguments.Add(new ScriptArgument("UserDisplayName", UserDisplayName_ItemProp, typeof(string), this.UserDisplayName.Get(context), this.UserDisplayName.Direction.ToString(), true));
             AddLinkedOjbect("UserDisplayName", UserDisplayName_Item.Get(context));
 
-            arguments.Add(new ScriptArgument("Email", typeof(string), this.Email.Get(context), this.Email.Direction.ToString(), true));
+            arguments.Add(new ScriptArgument("Email", Email_ItemProp, typeof(string), this.Email.Get(context), this.Email.Direction.ToString(), true));
             AddLinkedOjbect("Email", Email_Item.Get(context));
 
-            arguments.Add(new ScriptArgument("GroupName", typeof(string), this.GroupName.Get(context), this.GroupName.Direction.ToString(), true));
+            arguments.Add(new ScriptArgument("GroupName", GroupName_ItemProp, typeof(string), this.GroupName.Get(context), this.GroupName.Direction.ToString(), true));
             AddLinkedOjbect("GroupName", GroupName_Item.Get(context));
 
-            arguments.Add(new ScriptArgument("AdminName", typeof(string), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
+            arguments.Add(new ScriptArgument("AdminName", AdminName_ItemProp, typeof(string), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
             AddLinkedOjbect("AdminName", AdminName_Item.Get(context));
 
             // The stored password is decrypted just before being passed to the script.

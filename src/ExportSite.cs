@@ -136,16 +136,15 @@ namespace PolicyExecutor
                 // links recorded by an earlier execution of this instance from reaching this run.
                 m_dicRunParameters.Clear();
               
-                // Only SiteURL and Password pass their ItemProp to the script argument. ItemURL,
-                // Path and AdminName use the overload without it, so their item property never
-                // reaches the script.
+                // SiteURL, ItemURL, Path, AdminName and Password pass their ItemProp to the script
+                // argument.
                 scriptArguments.Add(new ScriptArgument("SiteURL", SiteURL_ItemProp, typeof(System.String), this.SiteURL.Get(context), this.SiteURL.Direction.ToString(), true));
                 AddLinkedOjbect("SiteURL", this.SiteURL_Item.Get(context));
-                scriptArguments.Add(new ScriptArgument("ItemURL", typeof(System.String), this.ItemURL.Get(context), this.ItemURL.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("ItemURL", ItemURL_ItemProp, typeof(System.String), this.ItemURL.Get(context), this.ItemURL.Direction.ToString(), true));
                 AddLinkedOjbect("ItemURL", this.ItemURL_Item.Get(context));
-                scriptArguments.Add(new ScriptArgument("Path", typeof(System.String), this.Path.Get(context), this.Path.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("Path", Path_ItemProp, typeof(System.String), this.Path.Get(context), this.Path.Direction.ToString(), true));
                 AddLinkedOjbect("Path", this.Path_Item.Get(context));
-                scriptArguments.Add(new ScriptArgument("AdminName", typeof(System.String), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("AdminName", AdminName_ItemProp, typeof(System.String), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
                 AddLinkedOjbect("AdminName", this.AdminName_Item.Get(context));
                 // The Password argument is stored encrypted and is cast to string before
                 // decrypting. The script receives the decrypted text, and the trailing false flag

@@ -89,7 +89,7 @@ namespace PolicyExecutor
 
             arguments.Add(new ScriptArgument("Folder", Folder_ItemProp, typeof(String), Folder.Get(context), Folder.Direction.ToString(), true));
             AddLinkedOjbect("Folder", Folder_Item.Get(context));
-            arguments.Add(new ScriptArgument("Filter", typeof(String), Filter.Get(context), Filter.Direction.ToString(), true));
+            arguments.Add(new ScriptArgument("Filter", Filter_ItemProp, typeof(String), Filter.Get(context), Filter.Direction.ToString(), true));
             AddLinkedOjbect("Filter", Filter_Item.Get(context));
             // Recurse is declared here as a String even though the input is a bool.
             arguments.Add(new ScriptArgument("Recurse", typeof(String), Recurse.Get(context), Recurse.Direction.ToString(), true));

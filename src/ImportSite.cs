@@ -129,9 +129,9 @@ namespace PolicyExecutor
                 // the script. Its argument order differs from the property order, but arguments
                 // are matched by name.
                 scriptArguments.Add(new ScriptArgument("UpdateVersions", typeof(System.String), this.UpdateVersions.Get(context), this.UpdateVersions.Direction.ToString(), true));
-                scriptArguments.Add(new ScriptArgument("Path", typeof(System.String), this.Path.Get(context), this.Path.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("Path", Path_ItemProp, typeof(System.String), this.Path.Get(context), this.Path.Direction.ToString(), true));
                 AddLinkedOjbect("Path", this.Path_Item.Get(context));
-                scriptArguments.Add(new ScriptArgument("AdminName", typeof(System.String), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("AdminName", AdminName_ItemProp, typeof(System.String), this.AdminName.Get(context), this.AdminName.Direction.ToString(), true));
                 AddLinkedOjbect("AdminName", this.AdminName_Item.Get(context));
                 // The password is decrypted just before it is handed to the script. A value that
                 // is not encrypted text as EncryptUtil expects will not yield the right password.

@@ -86,9 +86,9 @@ namespace PolicyExecutor
               
                 scriptArguments.Add(new ScriptArgument("SiteURL", SiteURL_ItemProp, typeof(System.String), this.SiteURL.Get(context), this.SiteURL.Direction.ToString(), true));
                 AddLinkedOjbect("SiteURL", this.SiteURL_Item.Get(context));
-                // The destination database name is passed without its ItemProp, unlike SiteURL,
-                // but its linked object is still recorded.
-                scriptArguments.Add(new ScriptArgument("DestinationDatabase", typeof(System.String), this.DestinationDatabase.Get(context), this.DestinationDatabase.Direction.ToString(), true));
+                // The destination database name is passed with its ItemProp, like SiteURL, and its
+                // linked object is recorded.
+                scriptArguments.Add(new ScriptArgument("DestinationDatabase", DestinationDatabase_ItemProp, typeof(System.String), this.DestinationDatabase.Get(context), this.DestinationDatabase.Direction.ToString(), true));
                 AddLinkedOjbect("DestinationDatabase", this.DestinationDatabase_Item.Get(context));
 			   scriptArguments.Add(new ScriptArgument("OutPut_64", typeof(System.String), context, OutPut_64, false));
             	scriptArguments.Add(new ScriptArgument("ResultString", typeof(System.String), context, ResultString, false));

@@ -53,8 +53,8 @@ namespace PolicyExecutor
         }
 
         /// <summary>
-        /// DatabaseName is the only input. Its ItemProp is not forwarded, so only the plain value
-        /// and the linked object reach the script.
+        /// DatabaseName is the only input. Its ItemProp is forwarded with the plain value and the
+        /// linked object.
         /// </summary>
         protected override void Execute(NativeActivityContext context)
         {
@@ -66,7 +66,7 @@ namespace PolicyExecutor
                 // Clearing here keeps linked objects from an earlier run out of this one.
                 m_dicRunParameters.Clear();
               
-                scriptArguments.Add(new ScriptArgument("DatabaseName", typeof(System.String), this.DatabaseName.Get(context), this.DatabaseName.Direction.ToString(), true));
+                scriptArguments.Add(new ScriptArgument("DatabaseName", DatabaseName_ItemProp, typeof(System.String), this.DatabaseName.Get(context), this.DatabaseName.Direction.ToString(), true));
                 AddLinkedOjbect("DatabaseName", this.DatabaseName_Item.Get(context));
 			   scriptArguments.Add(new ScriptArgument("OutPut_64", typeof(System.String), context, OutPut_64, false));
             	scriptArguments.Add(new ScriptArgument("ResultString", typeof(System.String), context, ResultString, false));
