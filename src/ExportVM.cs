@@ -95,13 +95,13 @@ namespace PolicyExecutor
                 true));
             AddLinkedOjbect("VMName", VMName_Item.Get(context));
 
-            // ExportAll has no linked item, so its _Item input is never read.
             lScriptArguments.Add(new ScriptArgument("ExportAll",
                 ExportAll_ItemProp,
                 typeof (bool),
                 ExportAll.Get(context),
                 ExportAll.Direction.ToString(),
                 true));
+            AddLinkedOjbect("ExportAll", ExportAll_Item.Get(context));
 
             lScriptArguments.Add(new ScriptArgument("ExportPath",
                 ExportPath_ItemProp,

@@ -18,8 +18,8 @@ namespace PolicyExecutor
         public InArgument<object> VMName_Item { get; set; }
         public string VMName_ItemProp { get; set; }
         /// <summary>
-        /// ControllerType is passed with its item property, but no linked object is registered for
-        /// it, unlike the other three inputs.
+        /// ControllerType is passed with its item property, and a linked object is registered for
+        /// it, like the other three inputs.
         /// </summary>
         public InArgument<string> ControllerType { get; set; }
         public string ControllerType_DisplayArg { get; set; }
@@ -64,6 +64,7 @@ namespace PolicyExecutor
             listScriptArgument.Add(new ScriptArgument("VMName", VMName_ItemProp, typeof(String), VMName.Get(context), VMName.Direction.ToString(), true));
             AddLinkedOjbect("VMName", VMName_Item.Get(context));
             listScriptArgument.Add(new ScriptArgument("ControllerType", ControllerType_ItemProp, typeof(String), ControllerType.Get(context), ControllerType.Direction.ToString(), true));
+            AddLinkedOjbect("ControllerType", ControllerType_Item.Get(context));
             listScriptArgument.Add(new ScriptArgument("ControllerNumber", ControllerNumber_ItemProp, typeof(double?), ControllerNumber.Get(context), ControllerNumber.Direction.ToString(), true));
             AddLinkedOjbect("ControllerNumber", ControllerNumber_Item.Get(context));
             listScriptArgument.Add(new ScriptArgument("ControllerLocation", ControllerLocation_ItemProp, typeof(double?), ControllerLocation.Get(context), ControllerLocation.Direction.ToString(), true));

@@ -17,7 +17,7 @@ namespace PolicyExecutor
         /// </summary>
         public string Type_DisplayArg { get; set; }
         /// <summary>
-        /// Type_Item is declared, but Execute never links it; only Name gets a linked object.
+        /// Type_Item is linked by Execute, as Name_Item is.
         /// </summary>
         public InArgument<object> Type_Item { get; set; }
         public string Type_ItemProp { get; set; }
@@ -53,8 +53,9 @@ namespace PolicyExecutor
             List<ScriptArgument> lstArgs = new List<ScriptArgument>();
             // Prepare input arguments
             this.m_dicRunParameters.Clear();
-            // Type is passed without AddLinkedOjbect, unlike Name.
+            // Type is passed with AddLinkedOjbect, like Name.
             lstArgs.Add(new ScriptArgument("Type", this.Type_ItemProp, typeof(string), this.Type.Get(context), Enum.GetName(typeof(ArgumentDirection), this.Type.Direction), true));
+            AddLinkedOjbect("Type", this.Type_Item.Get(context));
             lstArgs.Add(new ScriptArgument("Name", this.Name_ItemProp, typeof(string), this.Name.Get(context), Enum.GetName(typeof(ArgumentDirection), this.Name.Direction), true));
             // Name is linked under the key "Name", matching its argument.
             AddLinkedOjbect("Name", this.Name_Item.Get(context));

@@ -109,13 +109,13 @@ namespace PolicyExecutor
                 true));
             AddLinkedOjbect("VMFilePath", VMFilePath_Item.Get(context));
 
-            // Clone has no linked item, so its _Item input is not passed on.
             lScriptArguments.Add(new ScriptArgument("Clone",
                 Clone_ItemProp,
                 typeof (bool),
                 Clone.Get(context),
                 Clone.Direction.ToString(),
                 true));
+            AddLinkedOjbect("Clone", Clone_Item.Get(context));
 
             // The four path arguments are all passed even when empty, so the script must handle
             // blank values.

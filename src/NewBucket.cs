@@ -55,8 +55,8 @@ namespace PolicyExecutor
                         
             scriptArguments.Add( new ScriptArgument("BucketName", BucketName_ItemProp, typeof(String), BucketName.Get(context), BucketName.Direction.ToString(),true));
             AddLinkedOjbect("BucketName" ,BucketName_Item.Get(context));
-            // Region has no linked object, unlike the other inputs, so Region_Item is never read.
             scriptArguments.Add( new ScriptArgument("Region", Region_ItemProp, typeof(String), Region.Get(context), Region.Direction.ToString(),true));
+            AddLinkedOjbect("Region" ,Region_Item.Get(context));
             scriptArguments.Add( new ScriptArgument("AccessKey", AccessKey_ItemProp, typeof(String), AccessKey.Get(context), AccessKey.Direction.ToString(),true));
             AddLinkedOjbect("AccessKey" ,AccessKey_Item.Get(context));
             // The secret key is decrypted only at run time, so the workflow carries only its

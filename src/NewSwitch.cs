@@ -33,7 +33,7 @@ namespace PolicyExecutor
         // Define an activity input arguments of type string
         public InArgument<string> MinimumBandwidthMode { get; set; }
         /// <summary>
-        /// MinimumBandwidthMode is required, but no item object is linked for it in Execute.
+        /// MinimumBandwidthMode is required, and its item object is linked in Execute.
         /// </summary>
         public string MinimumBandwidthMode_DisplayArg { get; set; }
         public InArgument<object> MinimumBandwidthMode_Item { get; set; }
@@ -78,11 +78,13 @@ namespace PolicyExecutor
             AddLinkedOjbect("NetAdapterName", this.NetAdapterName_Item.Get(context));
             // Added without an ItemProp and without a linked object.
             lstArgs.Add(new ScriptArgument("AllowManagementOS", typeof(string), this.AllowManagementOS.Get(context), Enum.GetName(typeof(ArgumentDirection), this.AllowManagementOS.Direction), true));
-            // Mode is passed with its ItemProp but not linked.
+            // Mode is passed with its ItemProp and linked.
             lstArgs.Add(new ScriptArgument("MinimumBandwidthMode", this.MinimumBandwidthMode_ItemProp, typeof(string), this.MinimumBandwidthMode.Get(context), Enum.GetName(typeof(ArgumentDirection), this.MinimumBandwidthMode.Direction), true));
+            AddLinkedOjbect("MinimumBandwidthMode", this.MinimumBandwidthMode_Item.Get(context));
             // The false flag here is the only difference from the other inputs; Notes is never
             // validated.
             lstArgs.Add(new ScriptArgument("Notes", this.Notes_ItemProp, typeof(string), this.Notes.Get(context), Enum.GetName(typeof(ArgumentDirection), this.Notes.Direction), false));
+            AddLinkedOjbect("Notes", this.Notes_Item.Get(context));
 
             // Prepare output arguments
             lstArgs.Add(new ScriptArgument("Result", typeof(int), context, this.Result));

@@ -47,9 +47,8 @@ namespace PolicyExecutor
             // Parameters from an earlier run of this instance are cleared so they do not carry
             // into this run.
             m_dicRunParameters.Clear();
-            // Unlike the telnet variant, no linked object is registered for Length, so Length_Item
-            // is never read here.
             scriptParams.Add(new ScriptArgument("Length", Length_ItemProp, typeof(Double), Length.Get(context), Length.Direction.ToString(), true));
+            AddLinkedOjbect("Length", Length_Item.Get(context));
             scriptParams.Add(new ScriptArgument("SetTermLenorPagerLen", typeof(String), SetTermLenorPagerLen.Get(context), SetTermLenorPagerLen.Direction.ToString(), true));
             scriptParams.Add(new ScriptArgument("SSHOutput", typeof(String), context, SSHOutput));
             ExecuteDebug(scriptParams);

@@ -86,8 +86,8 @@ namespace PolicyExecutor
             // encrypted form.
             scriptArguments.Add( new ScriptArgument("SecretKey", SecretKey_ItemProp, typeof(Password), EncryptUtil.Decrypt((String)SecretKey.Get(context)), SecretKey.Direction.ToString(),true,false));
             AddLinkedOjbect("SecretKey" ,SecretKey_Item.Get(context));
-            // ACL has no linked object, so ACL_Item is never read.
             scriptArguments.Add( new ScriptArgument("ACL", ACL_ItemProp, typeof(String), ACL.Get(context), ACL.Direction.ToString(),true));
+            AddLinkedOjbect("ACL" ,ACL_Item.Get(context));
             scriptArguments.Add(new ScriptArgument("Result",typeof(Int32),context,this.Result,false));
             ExecuteDebug(  scriptArguments);
         }

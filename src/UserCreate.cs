@@ -137,9 +137,8 @@ namespace PolicyExecutor
             lstParameter.Add(new ScriptArgument("Password", Password_ItemProp, typeof(Password), EncryptUtil.Decrypt(Password.Get(context)), Password.Direction.ToString(), true, false));
             AddLinkedOjbect("Password", Password_Item.Get(context));
 
-            // FirstName is passed to the script like the other fields, but unlike them it is not
-            // followed by an AddLinkedOjbect call.
             lstParameter.Add(new ScriptArgument("FirstName", FirstName_ItemProp, typeof(string), FirstName.Get(context), FirstName.Direction.ToString(), true));
+            AddLinkedOjbect("FirstName", FirstName_Item.Get(context));
             lstParameter.Add(new ScriptArgument("LastName", LastName_ItemProp, typeof(string), LastName.Get(context), LastName.Direction.ToString(), true));
             AddLinkedOjbect("LastName", LastName_Item.Get(context));
             lstParameter.Add(new ScriptArgument("Title", Title_ItemProp, typeof(string), Title.Get(context), Title.Direction.ToString(), true));
