@@ -99,9 +99,7 @@ namespace PolicyExecutor
             AddLinkedOjbect("MaxSample", this.MaxSample_Item.Get(context));
 
             Args.Add(new ScriptArgument("Count", TopCount_ItemProp, typeof(double), this.TopCount.Get(context), TopCount.Direction.ToString(), true));
-            // The value linked here is TopCount itself, not TopCount_Item as for every other
-            // argument, so the linked object for "Count" is the number.
-            AddLinkedOjbect("Count", this.TopCount.Get(context));
+            AddLinkedOjbect("Count", this.TopCount_Item.Get(context));
 
             // Counter and Result are output arguments; the script run writes the sampled results
             // back into them through the context.

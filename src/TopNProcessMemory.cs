@@ -93,9 +93,7 @@ namespace PolicyExecutor
             Args.Add(new ScriptArgument("MaxSample", MaxSample_ItemProp, typeof(string), this.MaxSample.Get(context), MaxSample.Direction.ToString(), true));
             AddLinkedOjbect("MaxSample", this.MaxSample_Item.Get(context));
             Args.Add(new ScriptArgument("Count", TopCount_ItemProp, typeof(double), this.TopCount.Get(context), TopCount.Direction.ToString(), true));
-            // As in the processor time step, the number itself is linked under "Count" instead of
-            // TopCount_Item.
-            AddLinkedOjbect("Count", this.TopCount.Get(context));
+            AddLinkedOjbect("Count", this.TopCount_Item.Get(context));
             Args.Add(new ScriptArgument("Counter", typeof(IEnumerable<object>), context, Counter));
             Args.Add(new ScriptArgument("Result", typeof(int), context, Result));
             ExecuteDebug(Args);
