@@ -86,11 +86,11 @@ namespace PolicyExecutor
                 {
                     capabilities |= Capabilities.OFFICE365;
                 }
-                else if (token.Contains("Microsoft.Exchange.Management.Powershell.E2010"))
+                else if (token.IndexOf("Microsoft.Exchange.Management.Powershell.E2010", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     capabilities |= Capabilities.EXCHANGE_64;
                 }
-                else if (token.Contains("Microsoft.Exchange.Management.Powershell.Admin"))
+                else if (token.IndexOf("Microsoft.Exchange.Management.Powershell.Admin", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     capabilities |= Capabilities.EXCHANGE_32;
                 }
