@@ -269,9 +269,8 @@ namespace PolicyExecutor
                         {
                             datetime = datetime.ToUniversalTime();
                         }
-                        // Fixed format such as "2014/03/07 16:05:09"; "/" is the culture's date
-                        // separator, so some cultures print a different character.
-                        outElement.Add(new XAttribute(strProperty, datetime.ToString("yyyy/MM/dd HH:mm:ss")));
+                        // Fixed format such as "2014/03/07 16:05:09", in every culture.
+                        outElement.Add(new XAttribute(strProperty, datetime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                     }
                     else
                     {
@@ -311,7 +310,7 @@ namespace PolicyExecutor
                         {
                             datetime = datetime.ToUniversalTime();
                         }
-                        outElement.Add(new XAttribute(strProperty, datetime.ToString("yyyy/MM/dd HH:mm:ss")));
+                        outElement.Add(new XAttribute(strProperty, datetime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                     }
                     else
                     {
