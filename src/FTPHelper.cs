@@ -23,15 +23,16 @@ namespace PolicyExecutor
                 request.Credentials = new NetworkCredential(username, password);
                 request.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
 
-                WebResponse response = request.GetResponse();
-                StreamReader reader = new StreamReader(response.GetResponseStream());
-
-                string line = reader.ReadLine();
-                while (line != null)
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
-                    lines.Add(line);
+                    string line = reader.ReadLine();
+                    while (line != null)
+                    {
+                        lines.Add(line);
 
-                    line = reader.ReadLine();
+                        line = reader.ReadLine();
+                    }
                 }
                 return lines.ToArray();
             }
