@@ -134,7 +134,7 @@ namespace PolicyExecutor
                     {
                         var cItemProps = new Dictionary<string, string>();
                         string strValue = string.Empty;
-                        strValue = (string)((PSObject)k).Members["Name"].Value;
+                        strValue = Convert.ToString(((PSObject)k).Members["Name"].Value);
                         foreach (string strElement in m_lOuputElements)
                         {
                             cItemProps.Add(strElement, ((PSObject)k).Members[strElement].Value == null ? null : ((PSObject)k).Members[strElement].Value.ToString());
