@@ -204,7 +204,8 @@ namespace PolicyExecutor
             if (!File.Exists(filePath))
             {
                 var dataProvider = DataProviderFactory.GetDataProvider();
-                var windowsAudit = (WindowsAuditRuleSet)dataProvider.GetWindowsAuditRuleSet(WindowsAuditRuleSetId);
+                var providerRuleSet = dataProvider.GetWindowsAuditRuleSet(WindowsAuditRuleSetId);
+                var windowsAudit = providerRuleSet == null ? null : (WindowsAuditRuleSet)providerRuleSet;
                 if (windowsAudit == null)
                 {
                     logger.InfoFormat("Failed to find WindowsAuditRuleSet {0}", WindowsAuditRuleSetId.ToString());

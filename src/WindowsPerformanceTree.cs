@@ -199,7 +199,8 @@ namespace PolicyExecutor
             if (!File.Exists(filePath))
             {
                 var dataProvider = PolicyExecutionEngine.DataProvider.DataProviderFactory.GetDataProvider();
-                var windowsPerfTemplateSet = (WindowsPerformanceTemplateSet)dataProvider.GetWindowsPerformanceTemplateSet(WindowsPerformanceTemplateSetId);
+                var providerTemplateSet = dataProvider.GetWindowsPerformanceTemplateSet(WindowsPerformanceTemplateSetId);
+                var windowsPerfTemplateSet = providerTemplateSet == null ? null : (WindowsPerformanceTemplateSet)providerTemplateSet;
                 if (windowsPerfTemplateSet == null)
                 {
                     logger.InfoFormat("Failed to find WindowsPerformanceTemplateSet {0}", WindowsPerformanceTemplateSetId.ToString());
