@@ -71,7 +71,7 @@ namespace PolicyExecutor
             // This test compares the expression's text with "False". It only fires when
             // DismountAll is the literal false; a variable or other expression skips the rule even
             // if it is false at run time.
-            if ("False".Equals(DismountAll.Expression.ToString()) 
+            if (DismountAll != null && "False".Equals(DismountAll.Expression.ToString()) 
                 && string.IsNullOrEmpty(ControllerLocation_DisplayArg)
                 && string.IsNullOrEmpty(ControllerNumber_DisplayArg)) // controllerLocation and controllerNumber
             {

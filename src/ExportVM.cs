@@ -70,7 +70,7 @@ namespace PolicyExecutor
             base.CacheMetadata(metadata);
 
             // Validate that required arguments are not null
-            if ("False".Equals(ExportAll.Expression.ToString()))
+            if (ExportAll != null && "False".Equals(ExportAll.Expression.ToString()))
             {
                 // The check runs only when the expression text is exactly "False". If ExportAll is
                 // true or a variable expression, an empty VMName passes validation.

@@ -89,7 +89,7 @@ namespace PolicyExecutor
 
             // Reads RemoveParent as expression text, so an expression that only evaluates to false
             // at run time skips the check below.
-            if (!String.IsNullOrEmpty(RemoveParent.Expression.ToString()))
+            if (RemoveParent != null && !String.IsNullOrEmpty(RemoveParent.Expression.ToString()))
             {
                 // Compares against "False" exactly as the literal prints, so a bound variable or
                 // other spelling is not treated as false here.

@@ -81,14 +81,14 @@ namespace PolicyExecutor
             ValidateRequiredString   (metadata, Activity_ResourceText.MoveVMStoragePath_IP_VMName_Label,VMName_DisplayArg);
             // The expression text is compared, so only a literal "Same" triggers this rule. A
             // bound variable skips it.
-            if ("Same".Equals(MoveOption.Expression.ToString()) && string.IsNullOrEmpty(DestinationPath_DisplayArg))
+            if (MoveOption != null && "Same".Equals(MoveOption.Expression.ToString()) && string.IsNullOrEmpty(DestinationPath_DisplayArg))
             {
                 metadata.AddValidationError(new System.Activities.Validation.ValidationError(ResourceText.Activities_Cache_MoveVMStorage1));
             }
 
             // For a literal "Separate", an error is raised only when all three separate paths are
             // empty; any one of them is enough.
-            if ("Separate".Equals(MoveOption.Expression.ToString()) 
+            if (MoveOption != null && "Separate".Equals(MoveOption.Expression.ToString()) 
                 && string.IsNullOrEmpty(SmartPagingFilePath_DisplayArg)
                 && string.IsNullOrEmpty(VirtualMachinePath_DisplayArg)
                 && string.IsNullOrEmpty(SnapshotFilePath_DisplayArg))

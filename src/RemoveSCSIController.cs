@@ -44,7 +44,7 @@ namespace PolicyExecutor
 			ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.RemoveSCSIController_IP_VMName_Label, VMName_DisplayArg);
 			// The check compares the designer expression text with "False", so the id is only
 			// required when the flag is literally false; any other expression skips this check.
-			if ("False".Equals(this.DeleteAllControllers.Expression.ToString()) && string.IsNullOrEmpty(ControllerId_DisplayArg))
+			if (this.DeleteAllControllers != null && "False".Equals(this.DeleteAllControllers.Expression.ToString()) && string.IsNullOrEmpty(ControllerId_DisplayArg))
 			{
 			    ValidateRequiredNumber(metadata, GVCommon.Activity_ResourceText.RemoveSCSIController_IP_ControllerId_Label, ControllerId_DisplayArg);
 			}

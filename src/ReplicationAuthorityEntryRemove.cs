@@ -55,7 +55,7 @@ namespace PolicyExecutor
             
             // Compares the text of the bound expression with "False", so a literal false keeps the
             // name required. A true value, or any other expression text, skips the name check.
-            if(this.RemoveAllEntries.Expression.ToString().Equals(System.Boolean.FalseString))
+            if(this.RemoveAllEntries != null && this.RemoveAllEntries.Expression.ToString().Equals(System.Boolean.FalseString))
             {
                 ValidateRequiredString(metadata, Activity_ResourceText.ReplicationAuthorityEntryRemove_IP_SrvTrustName_Label, SrvTrustName_DisplayArg);
             }

@@ -34,7 +34,7 @@ namespace PolicyExecutor
             base.CacheMetadata(metadata);
             // Compares the expression text against "False", so only a literal false triggers the
             // check; a variable or other expression skips it.
-            if ("False".Equals(ResetStatsforAllVMS.Expression.ToString()) && (string.IsNullOrEmpty(VMName_DisplayArg)))
+            if (ResetStatsforAllVMS != null && "False".Equals(ResetStatsforAllVMS.Expression.ToString()) && (string.IsNullOrEmpty(VMName_DisplayArg)))
             {
                 ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.ReplicationStatisticsReset_IP_VMName_Label, VMName_DisplayArg);
             }

@@ -32,7 +32,7 @@ namespace PolicyExecutor
             base.CacheMetadata(metadata);
             // Only a literal false expression triggers the name check; a bound variable skips
             // validation.
-            if ("False".Equals(ResumeForAllVMS.Expression.ToString()))
+            if (ResumeForAllVMS != null && "False".Equals(ResumeForAllVMS.Expression.ToString()))
             {
                 ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.ReplicationVMResumeReplication_IP_VMName_Label, VMName_DisplayArg);
             }

@@ -32,7 +32,7 @@ namespace PolicyExecutor
             base.CacheMetadata(metadata);
             // Only a literal false expression triggers the check; an expression bound to a
             // variable skips it.
-            if ("False".Equals(StopForAllVMS.Expression.ToString()))
+            if (StopForAllVMS != null && "False".Equals(StopForAllVMS.Expression.ToString()))
             {
                 ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.ReplicationVMStopReplication_IP_VMName_Label, VMName_DisplayArg);
             }

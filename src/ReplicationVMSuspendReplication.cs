@@ -33,7 +33,7 @@ namespace PolicyExecutor
             base.CacheMetadata(metadata);
             // Only a literal false expression triggers the name check; a variable binding skips
             // validation.
-            if ("False".Equals(SuspendForAllVMS.Expression.ToString()))
+            if (SuspendForAllVMS != null && "False".Equals(SuspendForAllVMS.Expression.ToString()))
             {
                 ValidateRequiredString(metadata, GVCommon.Activity_ResourceText.ReplicationVMSuspendReplication_IP_VMName_Label, VMName_DisplayArg);
             }

@@ -88,7 +88,7 @@ namespace PolicyExecutor
             ValidateRequiredString(metadata, Activity_ResourceText.UsersGetDeleted_IP_SOffice365AdminPassword_Label, SOffice365AdminPassword_DisplayArg);
             // This compares the text of the bound expression, not a runtime value, so a variable
             // bound to the argument never matches "One" and the email check is skipped.
-            if (ONEORALLDELETEDUSERS.Expression.ToString() == "One")
+            if (ONEORALLDELETEDUSERS != null && ONEORALLDELETEDUSERS.Expression.ToString() == "One")
             {
                 ValidateRequiredString(metadata, Activity_ResourceText.UsersGetDeleted_IP_EmailAddress_Label, EmailAddress_DisplayArg);
             }	

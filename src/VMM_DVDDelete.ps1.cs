@@ -49,7 +49,7 @@ namespace PolicyExecutor
          ValidateRequiredString(metadata, Activity_ResourceText.DVDDelete_IP_VMName_Label, VMName_DisplayArg);
          ValidateNotRequiredNumber(metadata, Activity_ResourceText.DVDDelete_IP_ControllerNumber_Label, ControllerNumber_DisplayArg, ControllerNumber);
          ValidateNotRequiredNumber(metadata, Activity_ResourceText.DVDDelete_IP_ControllerLocation_Label, ControllerLocation_DisplayArg, ControllerLocation);
-         if (("False".Equals(DeleteAll.Expression.ToString())) && (String.IsNullOrEmpty(ControllerLocation_DisplayArg)
+         if (DeleteAll != null && ("False".Equals(DeleteAll.Expression.ToString())) && (String.IsNullOrEmpty(ControllerLocation_DisplayArg)
             && String.IsNullOrEmpty(ControllerNumber_DisplayArg)))
          {
             metadata.AddValidationError(new System.Activities.Validation.ValidationError("Please enter one or both of the following fields: Controller Location, Controller Number"));

@@ -72,7 +72,7 @@ ValidateRequiredString(metadata,ValnoLix.Activity_ResourceText.VMSetBIOSOption_I
 // This tests the expression's text, not its runtime value, so only the literal value true triggers
 // the check. When the flag is bound to a variable the check is skipped, and all four boot devices
 // may then be empty at run time.
-if("True".Equals(ChangeBootDeviceOrder.Expression.ToString()) && BootDevicesNullOrEmpty()){
+if(ChangeBootDeviceOrder != null && "True".Equals(ChangeBootDeviceOrder.Expression.ToString()) && BootDevicesNullOrEmpty()){
 metadata.AddValidationError(new ValidationError(ValnoLix.ResourceText.Activities_VMSetBIOSOption_CompleteAtLeastOneBootDeviceField));
 }
         }
