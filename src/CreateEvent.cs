@@ -104,7 +104,8 @@ namespace PolicyExecutor
 
             // The label is the literal "Computer" rather than a resource string, so the error for
             // this field is not localized.
-            ValidateRequiredString(metadata, "Computer", Computer_DisplayArg);
+            if (!string.IsNullOrEmpty(Computer_DisplayArg))
+                ValidateRequiredString(metadata, "Computer", Computer_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.CreateEvent_IP_LogName_Label, LogName_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.CreateEvent_IP_Source_Label, Source_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.CreateEvent_IP_Message_Label, Message_DisplayArg);

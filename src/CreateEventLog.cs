@@ -58,8 +58,8 @@ namespace PolicyExecutor
         }
 
         /// <summary>
-        /// Computer, LogName and Source are required in the designer, even though the summaries
-        /// mark Computer and LogName as optional.
+        /// LogName and Source are required in the designer, even though the summaries mark LogName
+        /// as optional; Computer may stay empty (the local computer).
         /// </summary>
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
@@ -67,7 +67,8 @@ namespace PolicyExecutor
 
             // Validation covers only the first three fields. MsgResFile and CatResFile may stay
             // empty.
-            ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.CreateEventLog_IP_Computer_Label , Computer_DisplayArg);
+            if (!string.IsNullOrEmpty(Computer_DisplayArg))
+                ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.CreateEventLog_IP_Computer_Label , Computer_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.CreateEventLog_IP_LogName_Label , LogName_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.CreateEventLog_IP_Source_Label , Source_DisplayArg);
         }

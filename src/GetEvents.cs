@@ -101,7 +101,8 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
 
-            ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEvents_IP_Computer_Label, Computer_DisplayArg);
+            if (!string.IsNullOrEmpty(Computer_DisplayArg))
+                ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEvents_IP_Computer_Label, Computer_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEvents_IP_LogName_Label, LogName_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEvents_IP_Count_Label, Count_DisplayArg);
         }

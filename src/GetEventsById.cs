@@ -54,7 +54,8 @@ namespace PolicyExecutor
         {
             base.CacheMetadata(metadata);
 
-            ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEventsById_IP_Computer_Label, Computer_DisplayArg);
+            if (!string.IsNullOrEmpty(Computer_DisplayArg))
+                ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEventsById_IP_Computer_Label, Computer_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEventsById_IP_LogName_Label, LogName_DisplayArg);
             ValidateRequiredString(metadata, ValnoLix.Activity_ResourceText.GetEventsById_IP_EventId_Label, EventId_DisplayArg);
         }
