@@ -555,12 +555,11 @@ namespace PolicyExecutor
                         rkSubKey.SetValue(strValueName, (byte[])oValue);
                         return true;
                     case RegistryValueKind.DWord:
-                        // DWord and QWord are both set to an int 0 with no kind given; the QWord
-                        // value is therefore rewritten as a DWord.
+                        // DWord and QWord are both set to 0 of their own kind.
                         rkSubKey.SetValue(strValueName, 0);
                         return true;
                     case RegistryValueKind.QWord:
-                        rkSubKey.SetValue(strValueName, 0);
+                        rkSubKey.SetValue(strValueName, 0L, RegistryValueKind.QWord);
                         return true;
                     case RegistryValueKind.MultiString:
                         // An empty array is stored with the MultiString kind, so the value keeps
