@@ -116,6 +116,17 @@ namespace PolicyExecutionEngine.Tests
         }
 
         [Fact]
+        public void BackupToAnUnsetOutputDirectoryFailsTheStep()
+        {
+            // The output directory is a variable that holds nothing: the step fails before its
+            // outputs are added.
+            var (exit, output) = PolicyRunner.Run(PolicyRunner.Write(dir, "<Variable x:TypeArguments=\"x:String\" Name=\"Out\" />",
+                "<p:Backup TypeName=\"Backup\" FolderFilters=\"" + dir + "\" BackupName=\"bk\" BackupName_DisplayArg=\"bk\" OutputDirectory=\"[Out]\" OutputDirectory_DisplayArg=\"[Out]\" />"));
+            Assert.True(exit == 1, output);
+            Assert.Contains("Backup = Failed", output);
+        }
+
+        [Fact]
         public void MissingSourceFolderFailsTheStepWithItsReason()
         {
             string missing = Path.Combine(dir, "missing");

@@ -52,6 +52,27 @@ namespace PolicyExecutionEngine.Tests
                 File.ReadAllLines(log).Where(l => l.Contains("PolicyExecutor.Log: ")).Select(l => l.Split("PolicyExecutor.Log: ")[1]));
         }
 
+        [Fact]
+        public void IfElseComparesANumberPropertyOfTheLoopItem()
+        {
+            // The Length of "ab", then of "c" (an Int32), is compared with 1.
+            string amp = PolicyRunner.Write(PolicyRunner.TempFolder(),
+                "<Variable x:TypeArguments=\"scg:IEnumerable(x:Object)\" Name=\"Tokens\" /><Variable x:TypeArguments=\"x:Object\" Name=\"Item\" />",
+                "<p:SplitString TypeName=\"SplitString\" StringToSplit=\"ab,c\" StringToSplit_DisplayArg=\"ab,c\" Separator=\",\" Separator_DisplayArg=\",\" Tokens=\"[Tokens]\" />"
+                + "<p:ForEachLoop TypeName=\"ForEachLoop\" CollectionName=\"[Tokens]\" CollectionDisplayName=\"Tokens\" ItemValue=\"[Item]\">"
+                + "<p:ForEachLoop.Each><p:ForEachSequence DisplayName=\"Each\"><p:ForEachSequence.Activities>"
+                + "<p:IfElse TypeName=\"IfElse\" Type=\"number\" VariableNum_DisplayArg=\"Item.Length\" VariableNum_Item=\"[Item]\" VariableNum_ItemProp=\"Length\""
+                + " Condition=\"greater than\" ValueNum=\"1\" ValueNum_DisplayArg=\"1\">"
+                + Branch("IfElse", "IfOption", "If", Say("then")) + Branch("IfElse", "ElseOption", "Else", Say("else")) + "</p:IfElse>"
+                + "</p:ForEachSequence.Activities></p:ForEachSequence></p:ForEachLoop.Each></p:ForEachLoop>");
+
+            var (exit, output) = PolicyRunner.Run(amp);
+
+            Assert.True(exit == 0, output);
+            Assert.Equal(new[] { "then", "else" },
+                output.Split('\n').Where(l => l.Contains("FormattedString:")).Select(l => l.Split(": ")[1].Trim()));
+        }
+
         [Theory]
         [InlineData("IfElse", "string", "VariableString=\"[S]\" VariableString_DisplayArg=\"[S]\" Condition=\"equals\" ValueString=\"ABC\" ValueString_DisplayArg=\"ABC\"", "then")]
         [InlineData("IfElse", "number", "VariableNum=\"[N]\" VariableNum_DisplayArg=\"[N]\" Condition=\"greater than\" ValueNum=\"7\" ValueNum_DisplayArg=\"7\"", "else")]

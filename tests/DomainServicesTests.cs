@@ -21,7 +21,8 @@ namespace PolicyExecutionEngine.Tests
         private const string AdminPassword = "Adm1n!pass";
 
         private const string Passwords = "<Variable x:TypeArguments=\"p:Password\" Name=\"Pw\"><Variable.Default><Literal x:TypeArguments=\"p:Password\">"
-            + "<p:Password PasswordValue=\"" + AdminPassword + "\" /></Literal></Variable.Default></Variable>";
+            + "<p:Password PasswordValue=\"" + AdminPassword + "\" /></Literal></Variable.Default></Variable>"
+            + "<Variable x:TypeArguments=\"x:String\" Name=\"DcType\" Default=\"DC\" />";
 
         private const string DirectorySeed = """
             {"Domain":{"DNSRoot":"contoso.com","NetBIOSName":"CONTOSO","DomainMode":"Windows2016Domain","DomainSID":"S-1-5-21-1-2-3",
@@ -210,6 +211,8 @@ namespace PolicyExecutionEngine.Tests
                 Row(Step("Replicate", A("DSAList", "DC2"), A("SrcDC", "DC1"), " DSAType=\"DC\""),
                     "ReplicationResults: @{Destination=dc2.contoso.com; Source=dc1.contoso.com; Partition=DC=contoso,DC=com; Result=Success}\n",
                     "activedirectory.json|\"ReplicationQueue\":[]", "activedirectory.json|!8453"),
+                Row(Step("Replicate", A("DSAList", "DC2"), A("SrcDC", "DC1"), " DSAType=\"[DcType]\""),
+                    "ReplicationResults: @{Destination=dc2.contoso.com; Source=dc1.contoso.com; Partition=DC=contoso,DC=com; Result=Success}\n"),
                 Row(Step("ReplicationPartners", " DSAType=\"All\" ErrorsOnly=\"True\""),
                     "RepPartners: @{Server=dc2.contoso.com; Partner=DC1; Partition=DC=contoso,DC=com; LastSuccess=4/30/2024 8:00:00\n; LastResult=8453; Failures=3}\n"),
                 Row(Step("ReplicationSummary", allDcs, " Replicates=\"BOTH\""), "@{Server=DC1; Role=Source; Fails=1; Total=1;\n@{Server=DC1; Role=Destination; Fails=0; Total=1;\n"

@@ -217,6 +217,25 @@ namespace PolicyExecutionEngine.Tests
         }
 
         [Fact]
+        public void FileSearchInALoopTakesItsFilterFromTheItem()
+        {
+            // Each pass searches for the Name of one file that the first search found.
+            string folder = PolicyRunner.TempFolder();
+            File(folder, "a.txt", "");
+            File(folder, "sub/b.txt", "");
+
+            var (exit, output) = Run(folder,
+                "<p:FileSearch TypeName=\"FileSearch\"" + Args("Folder", folder, "Filter", "*.txt") + " Recurse=\"True\" Files=\"[Files]\" />" +
+                "<p:ForEachLoop TypeName=\"ForEachLoop\" CollectionName=\"[Files]\" CollectionDisplayName=\"Files\" ItemValue=\"[Item]\"><p:ForEachLoop.Each><p:ForEachSequence><p:ForEachSequence.Activities>" +
+                "<p:FileSearch TypeName=\"FileSearch\"" + Args("Folder", folder) + " Filter=\"\" Filter_DisplayArg=\"Item.Name\" Filter_Item=\"[Item]\" Filter_ItemProp=\"Name\" Recurse=\"True\" />" +
+                "</p:ForEachSequence.Activities></p:ForEachSequence></p:ForEachLoop.Each></p:ForEachLoop>",
+                "<Variable x:TypeArguments=\"scg:IEnumerable(x:Object)\" Name=\"Files\" /><Variable x:TypeArguments=\"x:Object\" Name=\"Item\" />");
+
+            Assert.True(exit == 0, output);
+            Assert.Equal(2, output.Split('\n').Count(l => l.Trim() == "Files: PolicyExecutor.FileListInfo"));
+        }
+
+        [Fact]
         public void FolderFileCountCountsInEachFolderThatFileSearchFound()
         {
             // Each FileListInfo's Directory feeds the folder of the counting step in a loop: the

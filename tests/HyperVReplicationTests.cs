@@ -113,6 +113,7 @@ namespace PolicyExecutionEngine.Tests
         [InlineData("ReplicationHostDisableReplication", "", H + "host.json|\"ReplicationServer\":{\"ReplicationEnabled\":false")]
         [InlineData("ReplicationHostModifyReplicationSettings", "DefaultReplicationLocalPath=\"%F%/replica2\" DefaultReplicationLocalPath_DisplayArg=\"replica2\" MonitoringIntervalTimeSpan=\"1.00:00:00\" MonitoringIntervalTimeSpan_DisplayArg=\"1 day\""
             + " MonitoringStartTime=\"02:30:00\" MonitoringStartTime_DisplayArg=\"2:30\"", H + "host.json|\"MonitoringInterval\":\"1.00:00:00\",\"MonitoringStartTime\":\"02:30:00\"", H + "host.json|\"DefaultStorageLocation\":\"%F%/replica2\"")]
+        [InlineData("ReplicationHostModifyReplicationSettings", "AllowReplicationFromAnyServer=\"True\"", H + "host.json|\"ReplicationAllowedFromAnyServer\":true")]
         [InlineData("ReplicationHostGetReplicationConfigurationInformation", "",
             "|ReplicationEnabled: True\n   ReplicationAllowedFromAnyServer: False\n   AllowedAuthenticationType: Kerberos\n   KerberosAuthenticationPort: 80\n"
             + "   MonitoringInterval: 12:00:00\n   MonitoringStartTime: 15:00:00\n   DefaultStorageLocation: %F%/replica\n   OperationalStatus: Degraded\n"

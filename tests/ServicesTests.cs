@@ -119,6 +119,8 @@ namespace PolicyExecutionEngine.Tests
             null, "eventlogs/Custom.json|\"Index\":1,\"EntryType\":\"Warning\",\"InstanceId\":42,\"Source\":\"Src1\",\"Message\":\"hello\",\"Category\":3,")]
         [InlineData("<p:SetEventLogRetention TypeName=\"SetEventLogRetention\" Computer=\"localhost\" Computer_DisplayArg=\"localhost\" LogName=\"Application\" LogName_DisplayArg=\"Application\" RetainDays=\"30\" RetainDays_DisplayArg=\"30\" MaximumEventLogAction=\"OverwriteOlder\" />",
             null, "eventlogs/Application.json|\"OverflowAction\":\"OverwriteOlder\",\"MinimumRetentionDays\":30")]
+        [InlineData("<p:SetEventLogRetention TypeName=\"SetEventLogRetention\" LogName=\"Application\" LogName_DisplayArg=\"Application\" RetainDays=\"30\" RetainDays_DisplayArg=\"30\" MaximumEventLogAction=\"OverwriteOlder\" />",
+            null, "eventlogs/Application.json|\"OverflowAction\":\"OverwriteOlder\",\"MinimumRetentionDays\":30")]
         [InlineData("<p:BackupEventLog TypeName=\"BackupEventLog\" Computer=\"localhost\" Computer_DisplayArg=\"localhost\" Path=\"%F%/backup\" Path_DisplayArg=\"backup\" />",
             null, "backup/Application.evtx|\"InstanceId\":400,\"Source\":\"App1\",\"Message\":\"not included\"")]
         [InlineData("<p:ClearEventLogs TypeName=\"ClearEventLogs\" ComputerName=\"localhost\" ComputerName_DisplayArg=\"localhost\" />",
