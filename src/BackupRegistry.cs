@@ -32,8 +32,8 @@ namespace PolicyExecutor
             // The check reads the design-time expression text, so only a literal path is checked
             // for the .reg extension; an empty expression is left to the required-string check
             // above.
-            if (BackupPath != null && BackupPath.Expression is Literal<String> && !string.IsNullOrEmpty((String)BackupPath.Expression.ToString()) &&
-                !Path.GetExtension((String)BackupPath.Expression.ToString()).Equals(".reg", StringComparison.OrdinalIgnoreCase))
+            if (BackupPath != null && BackupPath.Expression is Literal<String> && !string.IsNullOrEmpty(BackupPath.Expression.ToString()) &&
+                !Path.GetExtension(BackupPath.Expression.ToString()).Equals(".reg", StringComparison.OrdinalIgnoreCase))
             {
                 metadata.AddValidationError(new ValidationError(ResourceText.Activities_Cache_BackupRegistry));
             }
