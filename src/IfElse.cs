@@ -236,7 +236,7 @@ namespace PolicyExecutor {
             return ReflectionUtil.GetPropertyValue(runParameters, itemProperty);
         }
 
-        private static double? toNullableDouble(object value) {
+        internal static double? toNullableDouble(object value) {
             if (value is PSObject) {
                 value = ((PSObject)value).BaseObject;
             }

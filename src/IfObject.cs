@@ -239,13 +239,6 @@ namespace PolicyExecutor
             return ReflectionUtil.GetPropertyValue(item, itemProperty);
         }
 
-        private static double? toNullableDouble(object value)
-        {
-            if (value is System.Management.Automation.PSObject)
-                value = ((System.Management.Automation.PSObject)value).BaseObject;
-            return value == null ? (double?)null : Convert.ToDouble(value);
-        }
-
         /// <summary>
         /// Returns a double only for a literal or for a Visual Basic expression whose bracketed
         /// text resolves to a parseable number; any other expression yields null.
@@ -335,13 +328,13 @@ namespace PolicyExecutor
                 // A null property gives null; other numeric types, such as an int, are converted
                 // to double.
                 if (m_dicRunParameters.ContainsKey("IFVAR") && m_dicRunParameters["IFVAR"] != null)
-                    iVariable = toNullableDouble(getIterationValue("IFVAR", VariableNum_ItemProp));
+                    iVariable = IfElse.toNullableDouble(getIterationValue("IFVAR", VariableNum_ItemProp));
                 else
                     iVariable = context.GetValue(this.VariableNum);
 
                 double? iValue = null;
                 if (m_dicRunParameters.ContainsKey("IFVAL") && m_dicRunParameters["IFVAL"] != null)
-                    iValue = toNullableDouble(getIterationValue("IFVAL", ValueNum_ItemProp));
+                    iValue = IfElse.toNullableDouble(getIterationValue("IFVAL", ValueNum_ItemProp));
                 else
                     iValue = context.GetValue(this.ValueNum);
 
