@@ -242,10 +242,12 @@ namespace PolicyExecutor
                     {
                         // The failure came before the outputs were added: Result and ResultString
                         // are added for it.
-                        arguments.Add(new ScriptArgument("Result", typeof(Int32), context, this.Result, false));
-                        arguments.Add(new ScriptArgument("ResultString", typeof(string), context, this.ResultString, false));
-                        arguments[arguments.Count - 2].SetResult(Convert.ToDouble(true));
-                        arguments[arguments.Count - 1].Result = ex.Message;
+                        ScriptArgument result = new ScriptArgument("Result", typeof(Int32), context, this.Result, false);
+                        ScriptArgument resultString = new ScriptArgument("ResultString", typeof(string), context, this.ResultString, false);
+                        result.SetResult(Convert.ToDouble(true));
+                        resultString.Result = ex.Message;
+                        arguments.Add(result);
+                        arguments.Add(resultString);
                     }
                 }
 
