@@ -15,12 +15,12 @@ namespace PolicyExecutor
         public InArgument<string> SOffice365AdminUsername{ get; set;}
 
         public string SOffice365AdminUsername_DisplayArg{ get; set;}    //It is for GUI display only.
-        public InArgument<object> SOffice365AdminUsername_Item{ get; set;}    //It is for GUI display only.
+        public InArgument<object> SOffice365AdminUsername_Item{ get; set;}
         public string SOffice365AdminUsername_ItemProp{ get; set;}       //It is for GUI display only.
         public InArgument<Password> SOffice365AdminPassword{ get; set;}
 
         public string SOffice365AdminPassword_DisplayArg{ get; set;}    //It is for GUI display only.
-        public InArgument<object> SOffice365AdminPassword_Item{ get; set;}    //It is for GUI display only.
+        public InArgument<object> SOffice365AdminPassword_Item{ get; set;}
         public string SOffice365AdminPassword_ItemProp{ get; set;}       //It is for GUI display only.
         /// <summary>
         /// Required, and checked for email format at design time, not just for being present.
@@ -28,7 +28,7 @@ namespace PolicyExecutor
         public InArgument<string> EmailOfMailbox{ get; set;}
 
         public string EmailOfMailbox_DisplayArg{ get; set;}    //It is for GUI display only.
-        public InArgument<object> EmailOfMailbox_Item{ get; set;}    //It is for GUI display only.
+        public InArgument<object> EmailOfMailbox_Item{ get; set;}
         public string EmailOfMailbox_ItemProp{ get; set;}       //It is for GUI display only.
         #endregion
 
@@ -66,18 +66,20 @@ namespace PolicyExecutor
         protected override void Execute(NativeActivityContext context)
         {
             List <ScriptArgument> lstAudits = new List<ScriptArgument>();
-            // This clears run parameters left from a previous run. No linked objects are added
-            // afterwards, so the parameters stay empty for this step.
+            // This clears run parameters left from a previous run.
             m_dicRunParameters.Clear();
 
             #region *   Prepare input argments   ++++++++++++++++++++++++++++++++++
             lstAudits.Add(new ScriptArgument("SOffice365AdminUsername", SOffice365AdminUsername_ItemProp, typeof(string),  SOffice365AdminUsername.Get(context), SOffice365AdminUsername.Direction.ToString(), true));
+            AddLinkedOjbect("SOffice365AdminUsername", SOffice365AdminUsername_Item.Get(context));
             // Decrypted when the step runs. This call has no trailing false flag, unlike the
             // password arguments in the collection steps.
             lstAudits.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(Password),  EncryptUtil.Decrypt((string)SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(), true));
+            AddLinkedOjbect("SOffice365AdminPassword", SOffice365AdminPassword_Item.Get(context));
             // The script sees this value as EmailAddress, not EmailOfMailbox. Renaming either side
             // breaks the binding.
             lstAudits.Add(new ScriptArgument("EmailAddress", EmailOfMailbox_ItemProp, typeof(string),  EmailOfMailbox.Get(context), EmailOfMailbox.Direction.ToString(), true));
+            AddLinkedOjbect("EmailAddress", EmailOfMailbox_Item.Get(context));
             #endregion * Prepare input argments
 
             #region *   Prepare output argments   ++++++++++++++++++++++++++++++++++

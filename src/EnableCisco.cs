@@ -48,8 +48,9 @@ namespace PolicyExecutor
 
             // Get value from EncrytedString input and set IP back
             scriptArguments.Add(new ScriptArgument("EnablePassword", EnablePassword_ItemProp, typeof(Password), EncryptUtil.Decrypt((string)EnablePassword.Get(context)), EnablePassword.Direction.ToString(), true, false));
-            // No linked objects are registered in this step, unlike the other input steps.
+            AddLinkedOjbect("EnablePassword", EnablePassword_Item.Get(context));
             scriptArguments.Add(new ScriptArgument("EnableCommandNameOverride", EnableCommandNameOverride_ItemProp, typeof(string), EnableCommandNameOverride.Get(context), EnableCommandNameOverride.Direction.ToString(), true));
+            AddLinkedOjbect("EnableCommandNameOverride", EnableCommandNameOverride_Item.Get(context));
 
             // The output property is a string and the argument is declared string.
             scriptArguments.Add(new ScriptArgument("HostNameHash", typeof(string), context, Host_Name_Hash, false));

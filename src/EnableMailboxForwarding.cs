@@ -68,11 +68,15 @@ namespace PolicyExecutor
             m_dicRunParameters . Clear ( );
 
             arguments . Add ( new ScriptArgument ( "SOffice365AdminUsername" ,SOffice365AdminUsername_ItemProp ,typeof(string) ,SOffice365AdminUsername . Get ( context ) ,SOffice365AdminUsername . Direction . ToString ( ) ,true ) );
+            AddLinkedOjbect ( "SOffice365AdminUsername" ,SOffice365AdminUsername_Item . Get ( context ) );
             // The password is decrypted just before being handed to the script; the stored
             // argument keeps the encrypted form.
             arguments . Add ( new ScriptArgument ( "SOffice365AdminPassword" ,SOffice365AdminPassword_ItemProp ,typeof(Password) ,EncryptUtil . Decrypt ( SOffice365AdminPassword . Get ( context ) ) ,SOffice365AdminPassword . Direction . ToString ( ) ,true ) );
+            AddLinkedOjbect ( "SOffice365AdminPassword" ,SOffice365AdminPassword_Item . Get ( context ) );
             arguments . Add ( new ScriptArgument ( "EmailOfMailbox" ,EmailOfMailbox_ItemProp ,typeof(string) ,EmailOfMailbox . Get ( context ) ,EmailOfMailbox . Direction . ToString ( ) ,true ) );
+            AddLinkedOjbect ( "EmailOfMailbox" ,EmailOfMailbox_Item . Get ( context ) );
             arguments . Add ( new ScriptArgument ( "EmailToFwdTo" ,EmailToFwdTo_ItemProp ,typeof(string) ,EmailToFwdTo . Get ( context ) ,EmailToFwdTo . Direction . ToString ( ) ,true ) );
+            AddLinkedOjbect ( "EmailToFwdTo" ,EmailToFwdTo_Item . Get ( context ) );
             // This overload takes no item property, and the bool value is declared as string for
             // the script.
             arguments . Add ( new ScriptArgument ( "FwdAndDeliver" ,typeof(string) ,FwdAndDeliver . Get ( context ) ,FwdAndDeliver . Direction . ToString ( ) ,true ) );

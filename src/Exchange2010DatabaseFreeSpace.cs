@@ -90,9 +90,9 @@ namespace PolicyExecutor
             args.Add(new ScriptArgument("FreeSpace", typeof(string), context, FreeSpace, false));
             args.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
 
-            // In a 32-bit process nothing runs, and no output, Result included, is set by this
-            // method.
-            if (PolicyExecutor.Utils.OSDetection.Is64BitProc(Process.GetCurrentProcess()))
+            // The script runs in the 64-bit PowerShell, also from a 32-bit process; on a 32-bit
+            // system nothing runs, and no output, Result included, is set by this method.
+            if (PolicyExecutor.Utils.OSDetection.IsWin64BitOS(Environment.OSVersion))
             {
                 // XML output, as text output would bring back neither FreeSpace nor Result.
                 Execute64bit(args, ExecutionEngineEnums.RunspaceType.rtNone, OutputType.Xml);

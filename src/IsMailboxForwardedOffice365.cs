@@ -62,9 +62,12 @@ namespace PolicyExecutor
             m_dicRunParameters . Clear ( );
 
             arguments . Add ( new ScriptArgument ( "SOffice365AdminUsername" ,SOffice365AdminUsername_ItemProp ,typeof(string) ,SOffice365AdminUsername . Get ( context ) ,SOffice365AdminUsername . Direction . ToString ( ) ,true ) );
+            AddLinkedOjbect ( "SOffice365AdminUsername" ,SOffice365AdminUsername_Item . Get ( context ) );
             // Decrypted here so the script receives the usable password.
             arguments . Add ( new ScriptArgument ( "SOffice365AdminPassword" ,SOffice365AdminPassword_ItemProp ,typeof(Password) ,EncryptUtil . Decrypt ( SOffice365AdminPassword . Get ( context ) ) ,SOffice365AdminPassword . Direction . ToString ( ) ,true ) );
+            AddLinkedOjbect ( "SOffice365AdminPassword" ,SOffice365AdminPassword_Item . Get ( context ) );
             arguments . Add ( new ScriptArgument ( "EmailOfMailbox" ,EmailOfMailbox_ItemProp ,typeof(string) ,EmailOfMailbox . Get ( context ) ,EmailOfMailbox . Direction . ToString ( ) ,true ) );
+            AddLinkedOjbect ( "EmailOfMailbox" ,EmailOfMailbox_Item . Get ( context ) );
 
             // Output arguments are registered with the context so the base class can assign the
             // script's values after it finishes.

@@ -34,7 +34,7 @@ namespace PolicyExecutor
 
 
 
-            string sFolder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), @"Agent");
+            string sFolder = System.IO.Path.Combine(PrileFenConfiguration.AppDataDirectory, @"Agent");
             if (!System.IO.Directory.Exists(sFolder))
             {
                 System.IO.Directory.CreateDirectory(sFolder);

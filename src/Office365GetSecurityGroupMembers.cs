@@ -25,9 +25,8 @@ namespace PolicyExecutor
 		public InArgument<string> SOffice365AdminUsername { get; set; }
 		public string SOffice365AdminUsername_DisplayArg { get; set; }
 		/// <summary>
-		/// Override slot for the admin username. Unlike the other two activities, Execute never
-		/// reads this _Item argument or registers it as a linked object, so only
-		/// SOffice365AdminUsername reaches the script.
+		/// Override slot for the admin username; Execute registers it as the linked object of
+		/// SOffice365AdminUsername.
 		/// </summary>
 		[Category("1.Input")]
 		[DisplayName("? SOffice365 Admin username")]
@@ -133,12 +132,15 @@ namespace PolicyExecutor
           m_dicRunParameters.Clear();
 
           oPSParms.Add(new ScriptArgument("SOffice365AdminUsername", SOffice365AdminUsername_ItemProp, typeof(string), SOffice365AdminUsername.Get(context), SOffice365AdminUsername.Direction.ToString(),true));
+          AddLinkedOjbect("SOffice365AdminUsername", SOffice365AdminUsername_Item.Get(context));
           
           // The password is decrypted only here, just before it is handed to the script. The extra
           // trailing false is not given for the username or group name.
           oPSParms.Add(new ScriptArgument("SOffice365AdminPassword", SOffice365AdminPassword_ItemProp, typeof(Password), EncryptUtil.Decrypt(SOffice365AdminPassword.Get(context)), SOffice365AdminPassword.Direction.ToString(),true,false));
+          AddLinkedOjbect("SOffice365AdminPassword", SOffice365AdminPassword_Item.Get(context));
           
           oPSParms.Add(new ScriptArgument("GroupName", GroupName_ItemProp, typeof(string), GroupName.Get(context), GroupName.Direction.ToString(),true));
+          AddLinkedOjbect("GroupName", GroupName_Item.Get(context));
           
 		  oPSParms.Add(new ScriptArgument("OutPut_64", typeof(string), context, OutPut_64, false));
 		  

@@ -67,12 +67,14 @@ namespace PolicyExecutor
 
             //Input Parameter
             argList.Add(new ScriptArgument("SOffice365AdminUsername", this.SOffice365AdminUsername_ItemProp, typeof(string), this.SOffice365AdminUsername.Get(context), this.SOffice365AdminUsername.Direction.ToString(), true));
+            AddLinkedOjbect("SOffice365AdminUsername", this.SOffice365AdminUsername_Item.Get(context));
             // The password is decrypted only for the script call; the workflow keeps it encrypted.
             argList.Add(new ScriptArgument("SOffice365AdminPassword", this.SOffice365AdminPassword_ItemProp, typeof(Password), EncryptUtil.Decrypt((string)this.SOffice365AdminPassword.Get(context)), this.SOffice365AdminPassword.Direction.ToString(), true, false));
+            AddLinkedOjbect("SOffice365AdminPassword", this.SOffice365AdminPassword_Item.Get(context));
             argList.Add(new ScriptArgument("GroupName", this.GroupName_ItemProp, typeof(string), this.GroupName.Get(context), this.GroupName.Direction.ToString(), true));
-            // These inputs register no linked objects, unlike the distribution-group steps, so
-            // their _Item arguments are not passed on.
+            AddLinkedOjbect("GroupName", this.GroupName_Item.Get(context));
             argList.Add(new ScriptArgument("Emailaddress", this.Emailaddress_ItemProp, typeof(string), this.Emailaddress.Get(context), this.Emailaddress.Direction.ToString(), true));
+            AddLinkedOjbect("Emailaddress", this.Emailaddress_Item.Get(context));
             //Output Parmeter
             argList.Add(new ScriptArgument("OutPut_64", typeof(string), context, this.OutPut_64, false));
             argList.Add(new ScriptArgument("Conditional", typeof(string), context, this.Conditional, false));

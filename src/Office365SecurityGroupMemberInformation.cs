@@ -85,13 +85,15 @@ namespace PolicyExecutor
 
             //Input Parameter
             argList.Add(new ScriptArgument("SOffice365AdminUsername", this.SOffice365AdminUsername_ItemProp, typeof(string), this.SOffice365AdminUsername.Get(context), this.SOffice365AdminUsername.Direction.ToString(), true));
+            AddLinkedOjbect("SOffice365AdminUsername", this.SOffice365AdminUsername_Item.Get(context));
             // The encrypted password is decrypted here so the script gets the plain value it needs
             // to sign in.
             argList.Add(new ScriptArgument("SOffice365AdminPassword", this.SOffice365AdminPassword_ItemProp, typeof(Password), EncryptUtil.Decrypt((string)this.SOffice365AdminPassword.Get(context)), this.SOffice365AdminPassword.Direction.ToString(), true, false));
+            AddLinkedOjbect("SOffice365AdminPassword", this.SOffice365AdminPassword_Item.Get(context));
             argList.Add(new ScriptArgument("GroupName", this.GroupName_ItemProp, typeof(string), this.GroupName.Get(context), this.GroupName.Direction.ToString(), true));
-            // No linked objects are registered for these inputs, so their _Item arguments are not
-            // used.
+            AddLinkedOjbect("GroupName", this.GroupName_Item.Get(context));
             argList.Add(new ScriptArgument("Emailaddress", this.Emailaddress_ItemProp, typeof(string), this.Emailaddress.Get(context), this.Emailaddress.Direction.ToString(), true));
+            AddLinkedOjbect("Emailaddress", this.Emailaddress_Item.Get(context));
             //Output Parmeter
             argList.Add(new ScriptArgument("CommonName", typeof(string), context, this.CommonName, false));
             argList.Add(new ScriptArgument("MemberDisplayedName", typeof(string), context, this.MemberDisplayedName, false));

@@ -96,9 +96,10 @@ namespace PolicyExecutor {
             // Result is inherited from ScriptActivity and is always passed as an int output, so
             // every activity reports a numeric status alongside its named outputs.
             lstArguments.Add(new ScriptArgument("Result", typeof(int), context, Result, false));
-            // Export runs the script only when the current process is 64-bit. In a 32-bit process
-            // nothing is executed and every output argument keeps whatever value it had before.
-            if (OSDetection.Is64BitProc(System.Diagnostics.Process.GetCurrentProcess())) {
+            // Export runs the script in the 64-bit PowerShell, also from a 32-bit process, when the
+            // system is 64-bit. On a 32-bit system nothing is executed and every output argument
+            // keeps whatever value it had before.
+            if (OSDetection.IsWin64BitOS(System.Environment.OSVersion)) {
                 // rtNone is passed as the runspace type, and Xml output lets typed values such as
                 // the object ExportRequest be read back rather than only text.
                 Execute64bit(lstArguments, ExecutionEngineEnums.RunspaceType.rtNone

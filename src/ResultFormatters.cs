@@ -126,9 +126,10 @@ namespace PolicyExecutor
         {
             var outval = new Dictionary<string, Dictionary<string, string>>();
 
-            if (m_val is Array)
+            if (m_val is Array || m_val is PSObject)
             {
-                foreach (var k in ((Array)m_val))
+                // A single PSObject is collected as the one item of an array.
+                foreach (var k in (m_val as Array ?? new[] { m_val }))
                 {
                     if (k != null)
                     {
@@ -145,7 +146,7 @@ namespace PolicyExecutor
             }
             else
             {
-                // A non-array value yields an empty dictionary; its text goes only into sb, and a
+                // Any other value yields an empty dictionary; its text goes only into sb, and a
                 // null value throws here.
                 sb.AppendLine(Indent(9) + m_val.ToString());
             }

@@ -164,10 +164,10 @@ namespace PolicyExecutor
             {
                 this.revert();
                 int result = 0;
-                // The script is wrapped in "& { }" inside a quoted -Command, so double quotes in
-                // the script text end the command argument early.
+                // The script is wrapped in "& { }" and passed as -EncodedCommand (Base64 of its
+                // UTF-16 text), so quotes in the script text reach PowerShell as written.
                 bool started = ApplicationLoader.StartProcessAsUser_ForRunScript(
-                    "c:\\WINDOWS\\system32\\windowspowershell\\v1.0\\powershell.exe -WindowStyle Hidden -NonInteractive -Command \" & { " + strScript + " } \" ", m_policy.UserName, m_policy.Domain, m_policy.Password,
+                    "c:\\WINDOWS\\system32\\windowspowershell\\v1.0\\powershell.exe -WindowStyle Hidden -NonInteractive -EncodedCommand " + Convert.ToBase64String(Encoding.Unicode.GetBytes(" & { " + strScript + " } ")), m_policy.UserName, m_policy.Domain, m_policy.Password,
                     out procInfo, out result); 
 
                 int ProcessID = (int)procInfo.dwProcessId;
@@ -198,7 +198,7 @@ namespace PolicyExecutor
                 int sessionId = 3333;
                 string errorMsg = string.Empty;
                 if (ApplicationLoader.StartProcessAsLoggedOnUser_FromRunScript(
-                    "c:\\WINDOWS\\system32\\windowspowershell\\v1.0\\powershell.exe -NonInteractive -Command \"&{ " + strScript + " } \" ",  out procInfo, out sessionId, out errorMsg))
+                    "c:\\WINDOWS\\system32\\windowspowershell\\v1.0\\powershell.exe -NonInteractive -EncodedCommand " + Convert.ToBase64String(Encoding.Unicode.GetBytes("&{ " + strScript + " } ")),  out procInfo, out sessionId, out errorMsg))
                 {
                     int ProcessID = (int)procInfo.dwProcessId;
 

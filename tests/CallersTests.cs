@@ -31,6 +31,33 @@ namespace PolicyExecutionEngine.Tests
             Assert.True(File.Exists(output));
         }
 
+        /// <summary>
+        /// A designer step whose linked input comes null fails in PowerShell's parameter binding:
+        /// that error is reported, and no second one after it.
+        /// </summary>
+        [Fact]
+        public void InteractiveStepWithANullLinkedInputReportsOnlyItsOwnError()
+        {
+            var args = new System.Collections.Generic.List<ScriptArgument> { new ScriptArgument("Count", typeof(int), "Count", "Out", false) };
+            string errorMessage = string.Empty;
+            TextWriter stderr = Console.Error;
+            var errors = new StringWriter();
+            Console.SetError(errors);
+            try
+            {
+                PipelineEngine.Execute("$_A_Count = 1", "A", ref args, new PolicyHost.AgentHost(), null, null, null, false, false, ExecutionEngineEnums.RunspaceType.rtNone);
+                PipelineEngine.ExecuteSubsequent("$_B_Count = $_B_Folder", "B", ref args, new System.Collections.Generic.Dictionary<string, object> { { "Folder", null } }, ref errorMessage);
+            }
+            finally
+            {
+                Console.SetError(stderr);
+                PipelineEngine.CloseInteractiveRunspace();
+            }
+
+            Assert.Contains("_B_Folder", errors.ToString());
+            Assert.DoesNotContain("Object reference", errors.ToString());
+        }
+
         [Fact]
         public void SecondScheduledRunHarvestsTheEventsSinceTheFirstRunsStart()
         {

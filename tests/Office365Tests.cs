@@ -281,6 +281,26 @@ namespace PolicyExecutionEngine.Tests
             Assert.Contains("UserInformation: @{DisplayName=Eve Hill; UserPrincipalName=eve@fabrikam.com;", output);
         }
 
+        /// <summary>
+        /// The security group steps in a loop over a group's members, the group name linked to the
+        /// item's DisplayName: the member that is a group (Sales Leads) gives its own members.
+        /// </summary>
+        [Fact]
+        public void SecurityGroupStepsInALoopTakeTheGroupNameFromTheItem()
+        {
+            string Linked(string type, string inputs) => Step(type, "!GroupName=|!GroupName_DisplayArg=Item.DisplayName|!GroupName_Item=[Item]|!GroupName_ItemProp=DisplayName" + inputs);
+            var (_, output) = PolicyRunner.Run(PolicyRunner.Write(Seed(), Variables + "<Variable x:TypeArguments=\"scg:IEnumerable(x:Object)\" Name=\"Members\" /><Variable x:TypeArguments=\"x:Object\" Name=\"Item\" />",
+                Step("Office365GetSecurityGroupMembers", "GroupName=Sales|!GroupMembers=[Members]")
+                + "<p:ForEachLoop TypeName=\"ForEachLoop\" CollectionName=\"[Members]\" CollectionDisplayName=\"Members\" ItemValue=\"[Item]\"><p:ForEachLoop.Each><p:ForEachSequence><p:ForEachSequence.Activities>"
+                + Linked("Office365GetSecurityGroupMembers", "") + Linked("Office365SecurityGroupIsUserMember", "|Emailaddress=bob@contoso.com")
+                + Linked("Office365SecurityGroupMemberInformation", "|Emailaddress=bob@contoso.com")
+                + "</p:ForEachSequence.Activities></p:ForEachSequence></p:ForEachLoop.Each></p:ForEachLoop>"));
+
+            Assert.Contains("GroupMembers: @{DisplayName=Bob Jones;", output);
+            Assert.Contains("Conditional: True", output);
+            Assert.Contains("MemberDisplayedName: Bob Jones", output);
+        }
+
         [Fact]
         public void CollectingADomainGivesTheGuidsTheResultsCacheReads()
         {

@@ -63,6 +63,7 @@ namespace PolicyExecutionEngine
             if (imp != null)
             {
                 imp.UndoImpersonation();
+                imp = null;
             }
         }
         
@@ -165,7 +166,7 @@ namespace PolicyExecutionEngine
                                             var wid = 0;
                                             foreach (var hu in ht.Values)
                                             {
-                                                ram[wid] = (System.Management.Automation.PSObject)hu;
+                                                ram[wid] = hu;
                                                 wid++;
                                             }
 
@@ -401,7 +402,8 @@ namespace PolicyExecutionEngine
                 }
 
                 // Script failures here only fill strErrorMessage, so output variables are still
-                // collected afterwards.
+                // collected afterwards; a failure that ExecuteImpl has reported itself closed the
+                // session, and there is nothing to collect.
                 try
                 {
                     ExecuteImpl(interactiveRSpace, strScript, strUnique, dicParms);
@@ -409,6 +411,10 @@ namespace PolicyExecutionEngine
                 catch (Exception e)
                 {
                     strErrorMessage = e.Message;
+                }
+                if (null == interactiveRSpace)
+                {
+                    return;
                 }
 
                 foreach (ScriptArgument argument in outArgs)
@@ -531,12 +537,11 @@ namespace PolicyExecutionEngine
         }
 
         /// <summary>
-        /// Closes the instance runspace r, which nothing shown ever assigns, so this throws on
-        /// null.
+        /// Closes the instance runspace r, if one was assigned.
         /// </summary>
         public void Dispose()
         {
-            r.Close();
+            r?.Close();
             r = null;
         }
 

@@ -405,8 +405,8 @@ namespace PolicyExecutionEngine.ResultsCache
             {
                 try
                 {
-                    // Trusts are keyed by Source only, so two trusts from one source share a key.
-                    return item => item.GetAttributeValue("Source", true);
+                    // Trusts are keyed by Source and Target, as the trusts of one domain share their Source.
+                    return item => item.GetAttributeValue("Source", true) + item.GetAttributeValue("Target", true);
                 }
                 catch (Exception exception)
                 {
